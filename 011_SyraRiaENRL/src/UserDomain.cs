@@ -1,0 +1,13 @@
+using System;
+
+namespace SyraRia.ENRL
+{
+    /// <summary>
+    /// Holds a user name paired with its domain name.
+    /// </summary>
+    public class UserDomain
+    {
+        public String UserName;
+        public String DomainName;
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Text;
+using SyraRia.TBAUtilities;
+
+namespace SyraRia.FPL
+{
+    class FPLGlobalization
+    {
+        public static string m_TSFPL_CFPLM_EU = Mui.GetString(514);
+        public static string m_TSFPL_CFPLM_UNA = Mui.GetString(476);
+
+        public static string m_TSFPL_CLM_SUIT_UAUD = Mui.GetString(505);
+        public static string m_TSFPL_CLM_SUIT_UAUV = Mui.GetString(506);
+
+        public static void SetStrings()
+        {
+            try
+            {
+                m_TSFPL_CFPLM_EU = Mui.GetString(514);
+                m_TSFPL_CFPLM_UNA = Mui.GetString(476);
+
+                m_TSFPL_CLM_SUIT_UAUD = Mui.GetString(505);
+                m_TSFPL_CLM_SUIT_UAUV = Mui.GetString(506);
+            }
+            catch (Exception Exp)
+            {
+
+            }
+        }
+
+        public static string GetUICulture()
+        {
+            int localeID;
+            localeID = (int)Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software").OpenSubKey("SyraRia").GetValue("LanguageID", 0x409);
+            string cultString = "";
+
+            switch (localeID)
+            {
+                case (int)Mui.LocaleID.enumDE:
+                    cultString = "de-DE"; break;
+                case (int)Mui.LocaleID.enumES:
+                    cultString = "es-ES"; break;
+                case (int)Mui.LocaleID.enumFR:
+                    cultString = "fr-FR"; break;
+                default:
+                    cultString = "en-US"; break;
+            }
+            return cultString;
+        }
+    }
+}
