@@ -182,7 +182,7 @@ namespace SyraRia.TBAUtilities
         {
             // Always reads under HKEY_LOCAL_MACHINE; other roots cannot be reached through this
             // wrapper.
-            m_objregservice.ReadRegistry((int)EnumRootkeys.LOCALMACHINE, keyname, valuename, out value);
+            m_objregservice.ReadRegistry((int)RegistryRootKeys.HKLM, keyname, valuename, out value);
         }
         #endregion
 

@@ -58,7 +58,7 @@ namespace SyraRia.TBAUtilities
             		objreg = new CRegistryServices();
 		    string LanguageID = "1033";
 		    objreg.ReadRegistry(
-		    (int)(int)CRegistryKeys.HKEY_LOCAL_MACHINE,
+		    (int)(int)RegistryRootKeys.HKLM,
 		    "Software\\SyraRia", 
 		    "LanguageID", 
 		    out LanguageID);

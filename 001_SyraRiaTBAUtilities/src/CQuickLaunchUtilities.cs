@@ -617,7 +617,7 @@ namespace SyraRia.TBAUtilities
 
                 objReg = new CRegistryServices();
                 strIEVersion =
-                     objReg.GetValue(Convert.ToInt32(DataManagementAPI.REGISTRY_CLASS.HKEY_LOCAL_MACHINE),
+                     objReg.GetValue(Convert.ToInt32(RegistryRootKeys.HKLM),
                      "Software\\Microsoft\\Internet Explorer", "Version");
                 if (strIEVersion != null)
                 {
@@ -726,7 +726,7 @@ namespace SyraRia.TBAUtilities
             // default browser. Major 5 reads the http open command instead.
             if (Environment.OSVersion.Version.Major > 5)
             {
-                string IE_UserChoice = objReg.GetValue((int)DataManagementAPI.REGISTRY_CLASS.HKEY_CURRENT_USER,
+                string IE_UserChoice = objReg.GetValue((int)RegistryRootKeys.HKCU,
                     "Software\\\\Microsoft\\\\Windows\\\\Shell\\\\Associations\\\\UrlAssociations\\\\http\\\\UserChoice",
                     "Progid");
                 IE_UserChoice = IE_UserChoice.ToUpper();
@@ -757,7 +757,7 @@ namespace SyraRia.TBAUtilities
             }
             else
             {
-                string IE_Command = objReg.GetValue((int)DataManagementAPI.REGISTRY_CLASS.HKEY_CLASSES_ROOT, "http\\shell\\open\\command", "");
+                string IE_Command = objReg.GetValue((int)RegistryRootKeys.HKCR, "http\\shell\\open\\command", "");
                 //change all letters to upper case before searching
                 IE_Command = IE_Command.ToUpper();
 
@@ -787,7 +787,7 @@ namespace SyraRia.TBAUtilities
             {
                 //Get main path of IE from the registry entry
                 BrowserCommand = objReg.GetValue(
-                    (int)DataManagementAPI.REGISTRY_CLASS.HKEY_LOCAL_MACHINE,
+                    (int)RegistryRootKeys.HKLM,
                     "SOFTWARE\\\\Microsoft\\\\Windows\\\\CurrentVersion\\\\App Paths\\\\IEXPLORE.EXE",
                     "");
             }
@@ -807,7 +807,7 @@ namespace SyraRia.TBAUtilities
                 {
                     //Get main path of FireFox from the registry entry
                     BrowserCommand = objReg.GetValue(
-                        (int)DataManagementAPI.REGISTRY_CLASS.HKEY_LOCAL_MACHINE,
+                        (int)RegistryRootKeys.HKLM,
                         "SOFTWARE\\\\Microsoft\\\\Windows\\\\CurrentVersion\\\\App Paths\\\\firefox.exe",
                         "");
                 }
@@ -825,7 +825,7 @@ namespace SyraRia.TBAUtilities
                 {
                     //Get main path of Chrome from the registry entry
                     BrowserCommand = objReg.GetValue(
-                        (int)DataManagementAPI.REGISTRY_CLASS.HKEY_LOCAL_MACHINE,
+                        (int)RegistryRootKeys.HKLM,
                         "SOFTWARE\\\\Microsoft\\\\Windows\\\\CurrentVersion\\\\App Paths\\\\chrome.exe",
                         "");
                 }
@@ -847,13 +847,13 @@ namespace SyraRia.TBAUtilities
             {
                 //Get main path of IE from the registry entry
                 BrowserCommand = objReg.GetValue(
-                    (int)DataManagementAPI.REGISTRY_CLASS.HKEY_LOCAL_MACHINE,
+                    (int)RegistryRootKeys.HKLM,
                     "SOFTWARE\\\\Microsoft\\\\Windows\\\\CurrentVersion\\\\App Paths\\\\IEXPLORE.EXE",
                     "");
             }
             else if (browserType == BrowserType.FireFox)
             {
-                string IE_UserChoice = objReg.GetValue((int)DataManagementAPI.REGISTRY_CLASS.HKEY_CURRENT_USER,
+                string IE_UserChoice = objReg.GetValue((int)RegistryRootKeys.HKCU,
                     "Software\\\\Microsoft\\\\Windows\\\\Shell\\\\Associations\\\\UrlAssociations\\\\http\\\\UserChoice",
                     "Progid");
 
@@ -868,14 +868,14 @@ namespace SyraRia.TBAUtilities
                 {
                     //Get main path of FireFox from the registry entry
                     BrowserCommand = objReg.GetValue(
-                        (int)DataManagementAPI.REGISTRY_CLASS.HKEY_LOCAL_MACHINE,
+                        (int)RegistryRootKeys.HKLM,
                         "SOFTWARE\\\\Microsoft\\\\Windows\\\\CurrentVersion\\\\App Paths\\\\firefox.exe",
                         "");
                 }
             }
             else if (browserType == BrowserType.Chrome)
             {
-                string IE_UserChoice = objReg.GetValue((int)DataManagementAPI.REGISTRY_CLASS.HKEY_CURRENT_USER,
+                string IE_UserChoice = objReg.GetValue((int)RegistryRootKeys.HKCU,
                     "Software\\\\Microsoft\\\\Windows\\\\Shell\\\\Associations\\\\UrlAssociations\\\\http\\\\UserChoice",
                     "Progid");
 
@@ -890,7 +890,7 @@ namespace SyraRia.TBAUtilities
                 {
                     //Get main path of Chrome from the registry entry
                     BrowserCommand = objReg.GetValue(
-                        (int)DataManagementAPI.REGISTRY_CLASS.HKEY_LOCAL_MACHINE,
+                        (int)RegistryRootKeys.HKLM,
                         "SOFTWARE\\\\Microsoft\\\\Windows\\\\CurrentVersion\\\\App Paths\\\\chrome.exe",
                         "");
                 }

@@ -84,18 +84,18 @@ namespace SyraRia.TBAUtilities
 
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CLASSESROOT:
+                    case (int)RegistryRootKeys.HKCR:
                         rootkey = Microsoft.Win32.Registry.ClassesRoot;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
@@ -146,13 +146,13 @@ namespace SyraRia.TBAUtilities
 
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;
@@ -201,18 +201,18 @@ namespace SyraRia.TBAUtilities
 
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CLASSESROOT:
+                    case (int)RegistryRootKeys.HKCR:
                         rootkey = Microsoft.Win32.Registry.ClassesRoot;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
@@ -262,13 +262,13 @@ namespace SyraRia.TBAUtilities
                
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;
@@ -317,18 +317,18 @@ namespace SyraRia.TBAUtilities
 
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CLASSESROOT:
+                    case (int)RegistryRootKeys.HKCR:
                         rootkey = Microsoft.Win32.Registry.ClassesRoot;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
@@ -373,13 +373,13 @@ namespace SyraRia.TBAUtilities
 
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;
@@ -429,18 +429,18 @@ namespace SyraRia.TBAUtilities
 
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
 
-                    case (int)EnumRootkeys.CLASSESROOT:
+                    case (int)RegistryRootKeys.HKCR:
                         rootkey = Microsoft.Win32.Registry.ClassesRoot;
                         subkey = rootkey.OpenSubKey(keyname);
                         break;
@@ -484,13 +484,13 @@ namespace SyraRia.TBAUtilities
 
                 switch (iRootKey)
                 {
-                    case (int)EnumRootkeys.LOCALMACHINE:
+                    case (int)RegistryRootKeys.HKLM:
 
                         rootkey = Microsoft.Win32.Registry.LocalMachine;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;
 
-                    case (int)EnumRootkeys.CURRENTUSER:
+                    case (int)RegistryRootKeys.HKCU:
                         rootkey = Microsoft.Win32.Registry.CurrentUser;
                         subkey = rootkey.OpenSubKey(keyname, true);
                         break;

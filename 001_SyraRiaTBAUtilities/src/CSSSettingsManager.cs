@@ -50,10 +50,10 @@ namespace SyraRia.TBAUtilities
                 {
                     if (bActive)
                     {
-                        m_objregservices.WriteRegistry(CRegistryServices.strRegCurUser + @"Control Panel\Desktop\", "ScreenSaveActive", "1");
-                        m_objregservices.SetValue((uint)CRegistryServices.RegType.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE", strPath1);
-                        BroadcastInformation((uint)ScreenMessages.SPI_SETSCREENSAVEACTIVE, 1);
-                        string strTimeOut = m_objregservices.GetValue((uint)CRegistryServices.RegType.HKCU, @"Control Panel\Desktop", "ScreenSaveTimeOut");
+                        m_objregservices.WriteRegistry(@"HKEY_CURRENT_USER\Control Panel\Desktop\", "ScreenSaveActive", "1");
+                        m_objregservices.SetValue((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE", strPath1);
+                        BroadcastInformation((uint)ScreenSaverSystemMessages.SPI_SETSCREENSAVEACTIVE, 1);
+                        string strTimeOut = m_objregservices.GetValue((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop", "ScreenSaveTimeOut");
                         int itimeout = GetScreenSaveTimeOut();
                         // The registry holds seconds while GetScreenSaveTimeOut asks the system
                         // and returns whole minutes rounded up. For example, a registry value of
@@ -73,14 +73,14 @@ namespace SyraRia.TBAUtilities
                     }
                     else
                     {
-                        m_objregservices.WriteRegistry(CRegistryServices.strRegCurUser + @"Control Panel\Desktop\", "ScreenSaveActive", "0");
+                        m_objregservices.WriteRegistry(@"HKEY_CURRENT_USER\Control Panel\Desktop\", "ScreenSaveActive", "0");
                         // SCRNSAVE.EXE is removed only when it is present.
-                        if (m_objregservices.GetValue((uint)CRegistryServices.RegType.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE") != null)
+                        if (m_objregservices.GetValue((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE") != null)
                         {
-                            m_objregservices.DeleteRegistryKey((uint)CRegistryServices.RegType.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE");
+                            m_objregservices.DeleteRegistryKey((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE");
                         }
                         m_bSSActive = false;
-                        BroadcastInformation((uint)ScreenMessages.SPI_SETSCREENSAVEACTIVE, 0);
+                        BroadcastInformation((uint)ScreenSaverSystemMessages.SPI_SETSCREENSAVEACTIVE, 0);
                     }
                 }
             }
@@ -182,7 +182,7 @@ namespace SyraRia.TBAUtilities
             try
             {
 
-                string strActive = m_objregservices.GetValue((uint)CRegistryServices.RegType.HKCU, @"Control Panel\Desktop", "ScreenSaveActive");
+                string strActive = m_objregservices.GetValue((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop", "ScreenSaveActive");
                 if (string.IsNullOrEmpty(strActive))
                 {
                     if (m_objlogger != null)
@@ -190,7 +190,7 @@ namespace SyraRia.TBAUtilities
                         m_objlogger.Error(@"Registry key [HCU\Control Panel\Desktop\ScreenSaveActive] isn't existent");
                     }
                     // A missing value is created as "0" so that later reads find it.
-                    m_objregservices.WriteRegistry(CRegistryServices.strRegCurUser + @"Control Panel\Desktop\", "ScreenSaveActive", "0");
+                    m_objregservices.WriteRegistry(@"HKEY_CURRENT_USER\Control Panel\Desktop\", "ScreenSaveActive", "0");
                     strActive = "0";
                 }
 
@@ -198,7 +198,7 @@ namespace SyraRia.TBAUtilities
                 // names a file. The cache is only ever raised here, never lowered.
                 if (strActive.ToLower().Equals("1"))
                 {
-                    string strScrnSavePath = m_objregservices.GetValue((uint)CRegistryServices.RegType.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE");
+                    string strScrnSavePath = m_objregservices.GetValue((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE");
                     if (!string.IsNullOrEmpty(strScrnSavePath))
                     {
                         bActive = true;
@@ -262,11 +262,11 @@ namespace SyraRia.TBAUtilities
 
                 if (bissecure)
                 {
-                    m_objregservices.WriteRegistry(CRegistryServices.strRegCurUser + @"Control Panel\Desktop\", "ScreenSaverIsSecure", "1");
+                    m_objregservices.WriteRegistry(@"HKEY_CURRENT_USER\Control Panel\Desktop\", "ScreenSaverIsSecure", "1");
                 }
                 else
                 {
-                    m_objregservices.WriteRegistry(CRegistryServices.strRegCurUser + @"Control Panel\Desktop\", "ScreenSaverIsSecure", "0");
+                    m_objregservices.WriteRegistry(@"HKEY_CURRENT_USER\Control Panel\Desktop\", "ScreenSaverIsSecure", "0");
                 }
             }
             catch (Exception excapModInfo)
@@ -300,10 +300,10 @@ namespace SyraRia.TBAUtilities
                 // The value in minutes is multiplied by 60 without a range check. For example, 5
                 // minutes is written as "300". Values above 35791394 minutes wrap in the int
                 // multiplication.
-                m_objregservices.WriteRegistry(CRegistryServices.strRegCurUser + @"Control Panel\Desktop\", "ScreenSaveTimeOut", itimeout.ToString());
+                m_objregservices.WriteRegistry(@"HKEY_CURRENT_USER\Control Panel\Desktop\", "ScreenSaveTimeOut", itimeout.ToString());
                 // The seconds go in uiParam, so running programs pick up the new timeout without a
                 // new logon.
-                BroadcastInformation((uint)ScreenMessages.SPI_SETSCREENSAVETIMEOUT, (uint)itimeout);
+                BroadcastInformation((uint)ScreenSaverSystemMessages.SPI_SETSCREENSAVETIMEOUT, (uint)itimeout);
             }
             catch (Exception excapModInfo)
             {
@@ -332,14 +332,14 @@ namespace SyraRia.TBAUtilities
             try
             {
 
-                string strIsSecure = m_objregservices.GetValue((uint)CRegistryServices.RegType.HKCU, @"Control Panel\Desktop", "ScreenSaverIsSecure");
+                string strIsSecure = m_objregservices.GetValue((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop", "ScreenSaverIsSecure");
                 if (string.IsNullOrEmpty(strIsSecure))
                 {
                     if (m_objlogger != null)
                     {
                         m_objlogger.Error(@"Registry key [HCU\Control Panel\Desktop\ScreenSaverIsSecure] isn't existent");
                     }
-                    m_objregservices.WriteRegistry(CRegistryServices.strRegCurUser + @"Control Panel\Desktop\", "ScreenSaverIsSecure", "0");
+                    m_objregservices.WriteRegistry(@"HKEY_CURRENT_USER\Control Panel\Desktop\", "ScreenSaverIsSecure", "0");
                     strIsSecure = "0";
                 }
                 if (strIsSecure.ToLower().Equals("1"))

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using SyraRia.DBUtilities;
 
 namespace SyraRia.TBAUtilities
 {

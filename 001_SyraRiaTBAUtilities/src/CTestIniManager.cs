@@ -43,7 +43,7 @@ namespace SyraRia.TBAUtilities
 
         // ignored because of an exception --
         // create the initial file first
-        [Test, Ignore]
+        [Test, Ignore("depends on what the ini file already holds")]
         public void Read()
         {
             // instantiation: SyraRia.TBAUtilities.CTBAUtilities
@@ -76,7 +76,7 @@ namespace SyraRia.TBAUtilities
             }
         }
 
-        [Test, Ignore]
+        [Test, Ignore("needs drive G:")]
         public void MakeFile()
         {
             // instantiation: SyraRia.TBAUtilities.CTBAUtilities

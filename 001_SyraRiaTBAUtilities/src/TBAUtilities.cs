@@ -1194,7 +1194,7 @@ namespace SyraRia.TBAUtilities
                 // Each subkey under ProfileList is named by the SID string of a profile on this
                 // machine. Names that fail to parse or translate are logged at trace level and
                 // skipped.
-                if (m_objregservice.GetSubKeyNames(RegistryKeyType.HKLM, "Software\\Microsoft\\Windows NT\\CurrentVersion\\ProfileList", out strSubKeyNames))
+                if (m_objregservice.GetSubKeyNames((int)RegistryRootKeys.HKLM, "Software\\Microsoft\\Windows NT\\CurrentVersion\\ProfileList", out strSubKeyNames))
                 {
                     foreach (string strSID in strSubKeyNames)
                     {

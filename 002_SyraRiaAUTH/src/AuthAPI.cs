@@ -319,6 +319,18 @@ namespace SyraRia.AUTH
     public delegate void GUIEventsDelegate(int intCode, string strData);
 
     /// <summary>
+    /// Codes the dialogs raise through GUIEventsDelegate: closed or cancelled, password entered,
+    /// focus regained after a cancelled transaction, and the window closed by its cross.
+    /// </summary>
+    public static class GUIEvent
+    {
+        public const int GUI_CLOSED = 0;
+        public const int GUI_COMPLETED = 1;
+        public const int GUI_GETFOCUS = 2;
+        public const int GUI_CLOSE_BY_USER_CROSS = 3;
+    }
+
+    /// <summary>
     /// Gui delay delegate
     /// </summary>
     [ComVisible(false)]
@@ -363,7 +375,11 @@ namespace SyraRia.AUTH
         StartLock = 9,
         EndLock = 10,
 	LockedNow = 11,
-	NoFingerPrintEnrolled = 12
+	NoFingerPrintEnrolled = 12,
+        /// <summary>
+        /// No result to report; the module passes no callback for it.
+        /// </summary>
+        None = 13
     }
 
     /// <summary>

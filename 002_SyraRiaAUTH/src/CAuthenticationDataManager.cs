@@ -120,6 +120,30 @@ namespace SyraRia.AUTH
             }
         }
 
+        /// <summary>
+        /// This method is invoked to get the fingertemplates of the users enrolled for fast user
+        /// switching, other than the given user
+        /// </summary>
+        public void GetFusEnrolledUsersTemplates(string strUserName, string strDomain, out List<FingerTemplate> lstFingerTemplates_out)
+        {
+            lstFingerTemplates_out = new List<FingerTemplate>();
+            EDSUserCollection objUserDataCollection = null;
+            System.Collections.ArrayList lstUsers = null;
+            if (1 == CEnrollmentDatastore.GetInstance().GetAllUsersInfo(out objUserDataCollection) && 1 == objUserDataCollection.GetEnrolledUsersAndDomains(out lstUsers))
+            {
+                foreach (string strUser in lstUsers)
+                {
+                    string[] words = strUser.Split(';');
+                    EDSUser objUser = null;
+                    if (1 == CEnrollmentDatastore.GetInstance().GetUser(words[0], words[1], out objUser) && objUser.EnableFUS &&
+                        !(words[0].ToLower() == strUserName.ToLower() && words[1].ToLower() == strDomain.ToLower()))
+                    {
+                        lstFingerTemplates_out.AddRange(objUser.FingerTemplates);
+                    }
+                }
+            }
+        }
+
         public bool GetAutoLogonUser(out string strName, out string strDomain, out string strPassword)
         {
             strName = "";

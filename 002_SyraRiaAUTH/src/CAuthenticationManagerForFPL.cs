@@ -293,7 +293,7 @@ namespace SyraRia.AUTH
                     // must therefore stay the same between starting a transaction and its success
                     // event. ReStartOperation replaces both.
                     this.m_isensor.StartAuthenticationTransaction(this.m_lstFingerTemplates, this.m_ucPriority, true, m_strKey, m_strIV);//EventsHandlerSensor will received event
-                    this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.SwipeDialog);
+                    this.m_GUIContainer.ShowAuthenticationDialogs((int)AuthDialogs.VerifyDialog);
                     // ShowDialog blocks this thread until StopOperation closes the container.
                     // Sensor and GUI events are handled while it is open, and the code after this
                     // if/else runs only once the dialog is gone.
@@ -311,7 +311,7 @@ namespace SyraRia.AUTH
                     // EventHandler_GUI can still complete the transaction.
                     this.m_isensor.StartNullTransaction();//EventsHandlerSensor will received event
                     errCode = 219;
-                    this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.SwipeDialog);
+                    this.m_GUIContainer.ShowAuthenticationDialogs((int)AuthDialogs.VerifyDialog);
                     this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, errCode, AuthManager.AuthFPL, true);
                     this.m_GUIContainer.ShowDialog();
                 }

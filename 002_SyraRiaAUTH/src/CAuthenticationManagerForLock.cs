@@ -299,7 +299,7 @@ namespace SyraRia.AUTH
                     m_strIV = randomStr.GetRndStrOnlyFor(8, true, true);
 
                     m_isensor.StartAuthenticationTransaction(m_lstFingerTemplates, m_ucPriority,true, m_strKey,m_strIV);
-                    m_GUIContainer.ShowAuthenticationDialogs((int)AuthDialogs.InputTypeDialog);
+                    m_GUIContainer.ShowAuthenticationDialogs((int)AuthDialogs.VerifyLockDialog);
 
                     m_GUIContainer.ShowDialog();
                 }
@@ -316,7 +316,7 @@ namespace SyraRia.AUTH
 
                     lintMessageID = (int)MessageType.SensorNotConnected;
 
-                    m_GUIContainer.ShowAuthenticationDialogs((int)AuthDialogs.InputTypeDialog);
+                    m_GUIContainer.ShowAuthenticationDialogs((int)AuthDialogs.VerifyLockDialog);
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock, true);
 
                     m_GUIContainer.ShowDialog();

@@ -1033,7 +1033,7 @@ namespace SyraRia.AUTH
                     m_Logger.Trace("Current Thread ID in EventHandler_GUI(): " + Thread.CurrentThread.ManagedThreadId);
                     m_Logger.Trace("Current Thread Aprtment State in EventHandler_GUI(): " + Thread.CurrentThread.GetApartmentState().ToString());
                 }
-                if (intEventCode == (int)eGUIEvents.Event_Login)
+                if (intEventCode == (int)GUIEvent.GUI_COMPLETED)
                 {
                     // Here strData field is Password
                     m_objTransactionDataForTAPI.Password = Encoding.Unicode.GetBytes(strData);
@@ -1097,7 +1097,7 @@ namespace SyraRia.AUTH
                     }
                     
                 }
-                else if (intEventCode == (int)eGUIEvents.Event_BackToFPR)
+                else if (intEventCode == (int)GUIEvent.GUI_GETFOCUS)
                 {
                     
                     // Re-attaches the handler removed on User_Cancel. ReStartOperation relies on
@@ -1107,7 +1107,7 @@ namespace SyraRia.AUTH
 
                     m_GUIContainer.VerifyUC.bTransactionDForFPRCancelled = false;//tapi
                 }
-                else if (intEventCode == (int)eGUIEvents.Event_UseAnotherAccount)
+                else if (intEventCode == (int)GUIEvent.GUI_CLOSE_BY_USER_CROSS)
                 {
                     // Only marks a cancel. The dialog stays open until something stops the
                     // transaction.
@@ -1116,7 +1116,7 @@ namespace SyraRia.AUTH
                         this.m_eTransactionEvent = eOAEEventType.User_Cancel;
                     }
                 }
-                else if (intEventCode == (int)eGUIEvents.Event_Cancel)
+                else if (intEventCode == (int)GUIEvent.GUI_CLOSED)
                 {
                     
                     // Unlike the case above, this cancels unconditionally and closes the dialog.

@@ -5,7 +5,6 @@ using System.Text;
 using SyraRia.OAE;
 using SyraRia.OAE.Domain;
 using System.Windows.Threading;
-using SyraRia.AUTH.CardSwipeDll;
 using SyraRia.TBAUtilities;
 using System.Diagnostics;
 
@@ -1180,7 +1179,7 @@ namespace SyraRia.AUTH
                     }
                 }
 
-                if (intEventCode == (int)AuthGUIEvents.GUI_CLOSE_PASSWORD_OK)
+                if (intEventCode == (int)GUIEvent.GUI_COMPLETED)
                 {
                     // The typed password replaces whatever came from the sensor or the store,
                     // stored as UTF-16 bytes.
@@ -1259,7 +1258,7 @@ namespace SyraRia.AUTH
                         m_GUIContainer.VerifyUC.ShowMessage((int)MsgCode.CARD_PASSWORD_FOR_USER_INCORRECT);
                     }
                 }
-                else if (intEventCode == (int)AuthGUIEvents.GUI_CLOSE_PASSWORD_CANCEL)
+                else if (intEventCode == (int)GUIEvent.GUI_GETFOCUS)
                 {
                     // Pairs with the detach in the AUTHENTICATION_STOPPED case of
                     // EventsHandlerSensor. Each += adds one more subscription, so the handler must
@@ -1270,7 +1269,7 @@ namespace SyraRia.AUTH
                     // transaction has started.
                     m_GUIContainer.VerifyUC.bTransactionDForFPRCancelled = false;
                 }
-                else if (intEventCode == (int)AuthGUIEvents.GUI_CLOSE_BY_USER_CROSS)
+                else if (intEventCode == (int)GUIEvent.GUI_CLOSE_BY_USER_CROSS)
                 {
                     // Nothing is stopped here. Unless a match was already accepted, an abort is
                     // recorded, and StartOperation turns it into the reported result after
@@ -1280,7 +1279,7 @@ namespace SyraRia.AUTH
                         m_eTransactionEvent = eOAEEventType.AUTHENTICATION_STOPPED;
                     }
                 }
-                else if (intEventCode == (int)AuthGUIEvents.CORPORATE_SWITCH_CLICK_SWIPE) // Corporate Button click in GUI, switch to Swipe
+                else if (intEventCode == (int)GUIEvent.GUI_CLOSED) // Corporate Button click in GUI, switch to Swipe
                 {
                     // Unlike the cross, this records an abort even after a successful match, and
                     // then closes the dialog.

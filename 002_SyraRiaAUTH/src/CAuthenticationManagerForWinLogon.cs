@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using SyraRia.EDS;
-using SyraRia.TBAUtilities.Constants;
 using SyraRia.TBAUtilities;
 using SyraRia.OAE;
 using SyraRia.OAE.Domain;
@@ -311,7 +310,7 @@ namespace SyraRia.AUTH
                             == 1)
                         {
                             List<UserInfo> tempUserinfo = new List<UserInfo>();
-                            m_isensor.GetAllEnrolledUserFingerInfo(ref tempUserinfo, m_bIsSensorSecurity);
+                            m_isensor.GetAllEnrolledUserFingerInfo(out tempUserinfo, m_bIsSensorSecurity);
                             tempCount = tempUserinfo.Count;
                             
                             if (m_Logger != null)
@@ -547,7 +546,7 @@ namespace SyraRia.AUTH
                             == 1)
                         {
                             List<UserInfo> tempUserinfo = new List<UserInfo>();
-                            m_isensor.GetAllEnrolledUserFingerInfo(ref tempUserinfo, m_bIsSensorSecurity);
+                            m_isensor.GetAllEnrolledUserFingerInfo(out tempUserinfo, m_bIsSensorSecurity);
                             tempCount = tempUserinfo.Count;
 
                             if (m_Logger != null)

@@ -921,7 +921,7 @@ namespace SyraRia.AUTH
                 {
                     m_Logger.Trace("Entering GetAutoLogonUserInfo method");
                 }
-                if (SyraRia.EDS.CEnrollmentDatastore.GetInstance().GetAutoLogonUser(ref strName, ref strDomain, ref strPassword))
+                if (SyraRia.EDS.CEnrollmentDatastore.GetInstance().GetAutoLogonUser(out strName, out strDomain, out strPassword))
                 {
                     blnReturn = true;
                 }
@@ -953,7 +953,7 @@ namespace SyraRia.AUTH
             bool m_FlashCorrupt=false;
             bool bReturn = false;
             m_SensorID = 0;
-            bReturn = SyraRia.OAE.COAE.GetInstance().GetSensorAllProperty(ref m_Issecurity, ref m_IsInit,ref m_SensorID, ref m_HaveFlash, ref m_FlashCorrupt);
+            bReturn = SyraRia.OAE.COAE.GetInstance().GetSensorAllProperty(out m_Issecurity, out m_IsInit,out m_SensorID, out m_HaveFlash, out m_FlashCorrupt);
 
             if (m_Issecurity == true)
                 bIsSecurity = 1;
@@ -1009,7 +1009,7 @@ namespace SyraRia.AUTH
                     m_Logger.Trace("Entering GetPBAStatus method");
                 }
 
-                bRetVal = OAE.COAE.GetInstance().GetSSOStatus(ref m_bPBAStatus, ref m_bSSOStatus, ref m_sensorBlob);
+                bRetVal = OAE.COAE.GetInstance().GetSSOStatus(out m_bPBAStatus, out m_bSSOStatus, out m_sensorBlob);
                 if (m_Logger != null)
                 {
                     m_Logger.Trace("after GetSSOStatus()");

@@ -53,7 +53,7 @@ namespace SyraRia.AUTH
                     if (strDomain.ToLower() != strMachinename.ToLower())
                     {
                         verificationCode = objUserUtilities.VerifyDomainUserPassword(strUserName, strPassword, strDomain);
-                        if (verificationCode == enmPasswordVerificationCode.Correct)
+                        if (verificationCode == enmPasswordVerificationCode.Success)
                         {
                             if (m_Logger != null)
                             {
@@ -61,11 +61,11 @@ namespace SyraRia.AUTH
                             }
                             iStatusCode = 1;
                         }                                               
-                        else if (verificationCode == enmPasswordVerificationCode.PasswordExpired)
+                        else if (verificationCode == enmPasswordVerificationCode.UserMustChangePassword)
                         {
                             iStatusCode = 2;
                         }   
-                        else if (verificationCode == enmPasswordVerificationCode.AccountLocked || verificationCode == enmPasswordVerificationCode.AccountDisabled)
+                        else if (verificationCode == enmPasswordVerificationCode.LockedOut || verificationCode == enmPasswordVerificationCode.UserAccountDisabled)
                         {
                             // Locked and disabled accounts both map to 3, so callers cannot tell
                             // them apart.
@@ -83,7 +83,7 @@ namespace SyraRia.AUTH
                     else
                     {
                         verificationCode = objUserUtilities.VerifyLocalWinUserPassword(strUserName, strPassword);
-                        if (verificationCode == enmPasswordVerificationCode.Correct)
+                        if (verificationCode == enmPasswordVerificationCode.Success)
                         {
                             if (m_Logger != null)
                             {
@@ -91,11 +91,11 @@ namespace SyraRia.AUTH
                             }
                             iStatusCode = 1;
                         }
-                        else if (verificationCode == enmPasswordVerificationCode.PasswordExpired)
+                        else if (verificationCode == enmPasswordVerificationCode.UserMustChangePassword)
                         {
                             iStatusCode = 2;
                         }   
-                        else if (verificationCode == enmPasswordVerificationCode.AccountLocked || verificationCode == enmPasswordVerificationCode.AccountDisabled)
+                        else if (verificationCode == enmPasswordVerificationCode.LockedOut || verificationCode == enmPasswordVerificationCode.UserAccountDisabled)
                         {
                             iStatusCode = 3;
                         }                     

@@ -7,6 +7,8 @@ namespace SyraRia.AUTH
     /// </summary>
     public class CTransactionData
     {
+        public enum AuthenticationType { Identification, Verification }
+
         #region Members        
         private UserAuthenticationCodes m_intAuthenticationCodes;
         private byte[] m_byUserName;

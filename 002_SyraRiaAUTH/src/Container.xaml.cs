@@ -516,15 +516,15 @@ namespace SyraRia.AUTH
                 // received and ignored.
                 switch (msg)
                 {
-                    case WindowsSessionChangsytaNors.ConsoleDisconnect:
+                    case WindowsSessionChangsytaNors.MSG_WTS_CONSOLE_DISCONNECT:
                         break;
-                    case WindowsSessionChangsytaNors.RemoteDisconnect:
+                    case WindowsSessionChangsytaNors.MSG_WTS_REMOTE_DISCONNECT:
                         break;
-                    case WindowsSessionChangsytaNors.Lock:
+                    case WindowsSessionChangsytaNors.MSG_WTS_SESSION_LOCK:
                         break;
-                    case WindowsSessionChangsytaNors.ConsoleConnect:
-                    case WindowsSessionChangsytaNors.RemoteConnect:
-                    case WindowsSessionChangsytaNors.UnLock:
+                    case WindowsSessionChangsytaNors.MSG_WTS_CONSOLE_CONNECT:
+                    case WindowsSessionChangsytaNors.MSG_WTS_REMOTE_CONNECT:
+                    case WindowsSessionChangsytaNors.MSG_WTS_SESSION_UNLOCK:
                         m_dtTimeStamp = DateTime.Now;
                         break;
                 }

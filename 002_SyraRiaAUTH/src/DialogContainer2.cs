@@ -68,7 +68,7 @@ namespace SyraRia.AUTH
                 SetAuthenticationWindowsStyle(AuthDialogs.All);
             }
 
-            // Values other than Reading, ShowVerify and TryAgain add nothing and leave the form
+            // Values other than Reading, VerifyDialog and TryAgainDialog add nothing and leave the form
             // empty.
             switch (intUserControl)
             {
@@ -79,10 +79,10 @@ namespace SyraRia.AUTH
                     break;
                 // The verify control has no timer, so it stays until the caller switches or hides
                 // the form.
-                case (int)AuthDialogs.ShowVerify:
+                case (int)AuthDialogs.VerifyDialog:
                     Controls.Add(m_dlgVerifyUC);                                              
                     break;
-                case (int)AuthDialogs.TryAgain:
+                case (int)AuthDialogs.TryAgainDialog:
                     Controls.Add(m_objTryAgain);
 
                     //start timer to close the process...

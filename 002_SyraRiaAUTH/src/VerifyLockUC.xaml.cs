@@ -70,7 +70,7 @@ namespace SyraRia.AUTH
                 string szName = "";
                 string szDomain = "";
                 CLoginUserUtilities loginUser = new CLoginUserUtilities();
-                loginUser.GetSessionUser(out szName, out szDomain);
+                loginUser.GetSessionUser(ref szName, ref szDomain);
                 string themeName = CEnrollmentDatastore.GetInstance().GetTheme(szName, szDomain);
                 if (themeName == "")
                 {
@@ -202,7 +202,7 @@ namespace SyraRia.AUTH
         {
             if (bTransactionDForLockCancelled)
             {
-                m_handlGuiThreadCallMainThread(CGuiEvents.CLCFormControlID.GetFocus, "GetFocus");
+                m_handlGuiThreadCallMainThread(GUIEvent.GUI_GETFOCUS, "GetFocus");
             }
         }
 
@@ -223,11 +223,11 @@ namespace SyraRia.AUTH
                 szPassword = m_txtPassword.Password;
             }
 
-            m_handlGuiThreadCallMainThread(CGuiEvents.CLCFormControlID.OnPassButtonClicked, szPassword);
+            m_handlGuiThreadCallMainThread(GUIEvent.GUI_COMPLETED, szPassword);
         }
         protected void OnCancelButtonClick(object sender, RoutedEventArgs e)
         {
-            m_handlGuiThreadCallMainThread(CGuiEvents.CLCFormControlID.OnCancelButtonClicked, "Close");
+            m_handlGuiThreadCallMainThread(GUIEvent.GUI_CLOSED, "Close");
         }
 
         public void ShowVerifyCircle()

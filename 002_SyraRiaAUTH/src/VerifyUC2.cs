@@ -66,13 +66,13 @@ namespace SyraRia.AUTH
                 strTempPassword = m_txtPassword.Text;
             }
 
-            m_evtGUIUpdate(GUIEnumDelegate.VERIFYUCUSERNAMEPASSWORDENTERED, strTempPassword);
+            m_evtGUIUpdate(GUIEvent.GUI_COMPLETED, strTempPassword);
         }
 
         // They it Cancel button clicked
         private void m_btnCancel_Click(object sender, EventArgs e)
         {
-            m_evtGUIUpdate(GUIEnumDelegate.VERIFYUCCANCEL, "Close");
+            m_evtGUIUpdate(GUIEvent.GUI_CLOSED, "Close");
         }
 
         public void ShowMessage(int strMessage)

@@ -112,7 +112,7 @@ namespace SyraRia.ProfileManagement
 
                 int iresult = 0;
 
-                if (eSDKType.eSDKType_Plus != COAE.GetInstance().GetSDKType()) {
+                if (eSDKType.SDK_WBF != COAE.GetInstance().GetSDKType()) {
                     iresult = CEnrollmentDatastore.GetInstance().ExportFingerprintData(password, ref lstBackupFingerprintData);
                     if (iresult == 0) {
                         if (m_objLogger != null) {
@@ -126,7 +126,7 @@ namespace SyraRia.ProfileManagement
                 bool bissensorsupportonboardmatching = false;
                 bool bissensorsupportensc = false;
                 bool isModelSupportsPassword = CEnrollmentDatastore.GetInstance().IsEnhancedSecurityModal(ref bissensorsupportonboardmatching, ref bissensorsupportensc);
-                if (eSDKType.eSDKType_Plus == COAE.GetInstance().GetSDKType()) {
+                if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType()) {
                     iresult = CEnrollmentDatastore.GetInstance().GetUser(m_strusername, m_strdomainname, out objEDSUser);
                     if (iresult != 0) {
                         bresult = true;
@@ -169,7 +169,7 @@ namespace SyraRia.ProfileManagement
                 List<QLData> lstQLData = null;
                 List<QLData> lstQLWebsiteData = new List<QLData>();
 
-                bool bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLDataForUser(m_strusername, m_strdomainname, ref lstQLData);
+                bool bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLDataForUser(m_strusername, m_strdomainname, out lstQLData);
                 if (bGetlstQLDataResult && (lstQLData != null)) {
                     if (m_objLogger != null) {
                         m_objLogger.Trace("lstQLData count is " + lstQLData.Count);
@@ -177,7 +177,7 @@ namespace SyraRia.ProfileManagement
                     
                     if (lstQLData.Count > 0) {
                         foreach (QLData objQLData in lstQLData) {
-                            if (objQLData.QLDataBaseType == eQLIconDataBaseType.eQLIconDataBaseType_Website) {
+                            if (objQLData.QLDataBaseType == eQLIconDataBaseType.QLIcon_DataBase_Website) {
                                 lstQLWebsiteData.Add(objQLData);
                             }
                         }
@@ -191,7 +191,7 @@ namespace SyraRia.ProfileManagement
                 }
 
                 List<QLIcon> lstQLIcon = null;
-                bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLIconForUser(m_strusername, m_strdomainname, eQLIconDataBaseType.eQLIconDataBaseType_Website, ref lstQLIcon);
+                bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLIconForUser(m_strusername, m_strdomainname, eQLIconDataBaseType.QLIcon_DataBase_Website, out lstQLIcon);
                 if (bGetlstQLDataResult && (lstQLIcon != null)) {
                     objCTSUserProfile.LstQLIcon = lstQLIcon;
 
@@ -201,7 +201,7 @@ namespace SyraRia.ProfileManagement
                 }
 
                 List<QLImage> lstQLImage = null;
-                bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLImageList(ref lstQLImage);
+                bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLImageList(out lstQLImage);
                 if (bGetlstQLDataResult && (lstQLImage != null)) {
                     objCTSUserProfile.LstQLImage = lstQLImage;
 
@@ -212,7 +212,7 @@ namespace SyraRia.ProfileManagement
 
                 objCTSUserProfileCollection.AddCTSUserProfile(objCTSUserProfile);
 
-                if (eSDKType.eSDKType_Plus != COAE.GetInstance().GetSDKType()) {
+                if (eSDKType.SDK_WBF != COAE.GetInstance().GetSDKType()) {
                     objCTSUserProfileCollection.BackupFingerprintDataList = lstBackupFingerprintData;
                 }
 
@@ -264,7 +264,7 @@ namespace SyraRia.ProfileManagement
                         COAE objOAE = COAE.GetInstance();
                         bool bResult = objOAE.GetSensorProperty(ref bissensorsupportonboardmatching, ref bissensorsupportensc);
 
-                        if (eSDKType.eSDKType_Plus == COAE.GetInstance().GetSDKType()) {
+                        if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType()) {
                             iresult = CWebsiteLogOnDatastore.GetInstance().ImportProfile(objCTSUserProfile.WDSUser);
                             if (m_objLogger != null) {
                                 m_objLogger.Trace("CWebsiteLogOnDatastore.GetInstance().ImportProfile result is " + iresult);
@@ -289,7 +289,7 @@ namespace SyraRia.ProfileManagement
                             foreach (QLData objQLData in objCTSUserProfile.ListQLData) {
                                 efingertype = 0;
                                 eqlicondatabasetype = 0;
-                                objQLIcon = QuickLaunchModule.GetInstance().ConvertQLData2QLIcon(objQLData, ref efingertype, ref eqlicondatabasetype);
+                                objQLIcon = QuickLaunchModule.GetInstance().ConvertQLData2QLIcon(objQLData, out efingertype, out eqlicondatabasetype);
 
                                 lstQLIcon = new List<QLIcon>();
                                 lstQLIcon.Add(objQLIcon);
@@ -300,7 +300,7 @@ namespace SyraRia.ProfileManagement
                                 m_objLogger.Trace("ListQLData count is " + objCTSUserProfile.ListQLData.Count);
                             }
 
-                            QuickLaunchModule.GetInstance().AddQLIconForUser(m_strusername, m_strdomainname, eQLIconDataBaseType.eQLIconDataBaseType_Website, objCTSUserProfile.LstQLIcon);
+                            QuickLaunchModule.GetInstance().AddQLIconForUser(m_strusername, m_strdomainname, eQLIconDataBaseType.QLIcon_DataBase_Website, objCTSUserProfile.LstQLIcon);
                             if (m_objLogger != null) {
                                 m_objLogger.Trace("LstQLIcon count is " + objCTSUserProfile.LstQLIcon.Count);
                             }
@@ -355,7 +355,7 @@ namespace SyraRia.ProfileManagement
                             foreach (QLData objQLData in objCTSUserProfile.ListQLData) {
                                 efingertype = 0;
                                 eqlicondatabasetype = 0;
-                                objQLIcon = QuickLaunchModule.GetInstance().ConvertQLData2QLIcon(objQLData, ref efingertype, ref eqlicondatabasetype);
+                                objQLIcon = QuickLaunchModule.GetInstance().ConvertQLData2QLIcon(objQLData, out efingertype, out eqlicondatabasetype);
 
                                 lstQLIcon = new List<QLIcon>();
                                 lstQLIcon.Add(objQLIcon);
@@ -366,7 +366,7 @@ namespace SyraRia.ProfileManagement
                                 m_objLogger.Trace("ListQLData count is " + objCTSUserProfile.ListQLData.Count);
                             }
 
-                            QuickLaunchModule.GetInstance().AddQLIconForUser(m_strusername, m_strdomainname, eQLIconDataBaseType.eQLIconDataBaseType_Website, objCTSUserProfile.LstQLIcon);
+                            QuickLaunchModule.GetInstance().AddQLIconForUser(m_strusername, m_strdomainname, eQLIconDataBaseType.QLIcon_DataBase_Website, objCTSUserProfile.LstQLIcon);
                             if (m_objLogger != null) {
                                 m_objLogger.Trace("LstQLIcon count is " + objCTSUserProfile.LstQLIcon.Count);
                             }
@@ -474,7 +474,7 @@ namespace SyraRia.ProfileManagement
                     List<QLData> lstQLData = null;
                     List<QLData> lstQLWebsiteData = new List<QLData>();
 
-                    bool bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLDataForUser(objEDSUser.Name, objEDSUser.Domain, ref lstQLData);
+                    bool bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLDataForUser(objEDSUser.Name, objEDSUser.Domain, out lstQLData);
                     if (bGetlstQLDataResult && (lstQLData != null))
                     {
                         if (m_objLogger != null) {
@@ -485,7 +485,7 @@ namespace SyraRia.ProfileManagement
                         {
                             foreach (QLData objQLData in lstQLData)
                             {
-                                if (objQLData.QLDataBaseType == eQLIconDataBaseType.eQLIconDataBaseType_Website)
+                                if (objQLData.QLDataBaseType == eQLIconDataBaseType.QLIcon_DataBase_Website)
                                 {
                                     lstQLWebsiteData.Add(objQLData);
                                 }
@@ -500,7 +500,7 @@ namespace SyraRia.ProfileManagement
                     }
 
                     List<QLIcon> lstQLIcon = null;
-                    bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLIconForUser(objEDSUser.Name, objEDSUser.Domain, eQLIconDataBaseType.eQLIconDataBaseType_Website, ref lstQLIcon);
+                    bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLIconForUser(objEDSUser.Name, objEDSUser.Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, out lstQLIcon);
                     if (bGetlstQLDataResult && (lstQLIcon != null))
                     {
                         objCTSUserProfile.LstQLIcon = lstQLIcon;
@@ -511,7 +511,7 @@ namespace SyraRia.ProfileManagement
                     }
 
                     List<QLImage> lstQLImage = null;
-                    bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLImageList(ref lstQLImage);
+                    bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLImageList(out lstQLImage);
                     if (bGetlstQLDataResult && (lstQLImage != null))
                     {
                         objCTSUserProfile.LstQLImage = lstQLImage;
@@ -651,7 +651,7 @@ namespace SyraRia.ProfileManagement
                             List<QLData> lstQLData = null;
                             List<QLData> lstQLWebsiteData = new List<QLData>();
 
-                            bool bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLDataForUser(objEDSUser.Name, objEDSUser.Domain, ref lstQLData);
+                            bool bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLDataForUser(objEDSUser.Name, objEDSUser.Domain, out lstQLData);
                             if (bGetlstQLDataResult && (lstQLData != null))
                             {
                                 if (m_objLogger != null) {
@@ -662,7 +662,7 @@ namespace SyraRia.ProfileManagement
                                 {
                                     foreach (QLData objQLData in lstQLData)
                                     {
-                                        if (objQLData.QLDataBaseType == eQLIconDataBaseType.eQLIconDataBaseType_Website)
+                                        if (objQLData.QLDataBaseType == eQLIconDataBaseType.QLIcon_DataBase_Website)
                                         {
                                             lstQLWebsiteData.Add(objQLData);
                                         }
@@ -677,7 +677,7 @@ namespace SyraRia.ProfileManagement
                             }
 
                             List<QLIcon> lstQLIcon = null;
-                            bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLIconForUser(objEDSUser.Name, objEDSUser.Domain, eQLIconDataBaseType.eQLIconDataBaseType_Website, ref lstQLIcon);
+                            bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLIconForUser(objEDSUser.Name, objEDSUser.Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, out lstQLIcon);
                             if (bGetlstQLDataResult && (lstQLIcon != null))
                             {
                                 objCTSUserProfile.LstQLIcon = lstQLIcon;
@@ -688,7 +688,7 @@ namespace SyraRia.ProfileManagement
                             }
 
                             List<QLImage> lstQLImage = null;
-                            bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLImageList(ref lstQLImage);
+                            bGetlstQLDataResult = QuickLaunchModule.GetInstance().GetQLImageList(out lstQLImage);
                             if (bGetlstQLDataResult && (lstQLImage != null))
                             {
                                 objCTSUserProfile.LstQLImage = lstQLImage;
@@ -767,6 +767,11 @@ namespace SyraRia.ProfileManagement
                     }
 
                     List<CTSUserProfile> lstCTSUserProfile = new List<CTSUserProfile>();
+                    ArrayList lstAllProfiles = null;
+                    objAllUserProfileCollection.GetAllCTSUserProfiles(out lstAllProfiles);
+                    foreach (CTSUserProfile objProfile in lstAllProfiles) {
+                        lstCTSUserProfile.Add(objProfile);
+                    }
                     {
                         int iresult = 0;
 
@@ -818,7 +823,7 @@ namespace SyraRia.ProfileManagement
                                         foreach (QLData objQLData in objCTSUserProfile.ListQLData)
                                         {
                                             List<QLData> lstQLData = null;
-                                            QuickLaunchModule.GetInstance().GetQLDataForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, objQLData.QLDataFingerType, ref lstQLData);
+                                            QuickLaunchModule.GetInstance().GetQLDataForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, objQLData.QLDataFingerType, out lstQLData);
                                             if (lstQLData.Count >= GetQLDataMaxCount(objQLData.QLDataFingerType)) {
                                                 if (m_objLogger != null) {
                                                     m_objLogger.Trace("icons on " + objQLData.QLDataFingerType + "is enough");
@@ -829,10 +834,10 @@ namespace SyraRia.ProfileManagement
 
                                             QuickLaunchModule.GetInstance().AddQLDataForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, objQLData);
                                             QLIcon objQLIcon = null;
-                                            QuickLaunchModule.GetInstance().RemoveQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.eQLIconDataBaseType_Website, ((QLIcon)objQLData).QLIconUri, ref objQLIcon);
+                                            QuickLaunchModule.GetInstance().RemoveQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, ((QLIcon)objQLData).QLIconUri, out objQLIcon);
                                         }
 
-                                        QuickLaunchModule.GetInstance().AddQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.eQLIconDataBaseType_Website, objCTSUserProfile.LstQLIcon);
+                                        QuickLaunchModule.GetInstance().AddQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, objCTSUserProfile.LstQLIcon);
                                         if (m_objLogger != null) {
                                             m_objLogger.Trace("LstQLIcon count is " + objCTSUserProfile.LstQLIcon.Count);
                                         }
@@ -907,7 +912,7 @@ namespace SyraRia.ProfileManagement
                                         foreach (QLData objQLData in objCTSUserProfile.ListQLData)
                                         {
                                             List<QLData> lstQLData = null;
-                                            QuickLaunchModule.GetInstance().GetQLDataForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, objQLData.QLDataFingerType, ref lstQLData);
+                                            QuickLaunchModule.GetInstance().GetQLDataForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, objQLData.QLDataFingerType, out lstQLData);
                                             if (lstQLData.Count >= GetQLDataMaxCount(objQLData.QLDataFingerType)) {
                                                 if (m_objLogger != null) {
                                                     m_objLogger.Trace("icons on " + objQLData.QLDataFingerType + "is enough");
@@ -918,10 +923,10 @@ namespace SyraRia.ProfileManagement
 
                                             QuickLaunchModule.GetInstance().AddQLDataForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, objQLData);
                                             QLIcon objQLIcon = null;
-                                            QuickLaunchModule.GetInstance().RemoveQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.eQLIconDataBaseType_Website, ((QLIcon)objQLData).QLIconUri, ref objQLIcon);                                            
+                                            QuickLaunchModule.GetInstance().RemoveQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, ((QLIcon)objQLData).QLIconUri, out objQLIcon);                                            
                                         }  
 
-                                        QuickLaunchModule.GetInstance().AddQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.eQLIconDataBaseType_Website, objCTSUserProfile.LstQLIcon);
+                                        QuickLaunchModule.GetInstance().AddQLIconForUser(objCTSUserProfile.EDSUser.Name, objCTSUserProfile.EDSUser.Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, objCTSUserProfile.LstQLIcon);
                                         if (m_objLogger != null) {
                                             m_objLogger.Trace("LstQLIcon count is " + objCTSUserProfile.LstQLIcon.Count);
                                         }
@@ -972,34 +977,34 @@ namespace SyraRia.ProfileManagement
             int iMaxCount = 0;
             switch (objFingerType)
             {
-                case eFingerType.FEP_LEFT_THUMB:
+                case eFingerType.FINGER_LEFT_THUMB:
                     iMaxCount = 2;
                     break;
-                case eFingerType.FEP_LEFT_INDEX:
+                case eFingerType.FINGER_LEFT_INDEX:
                     iMaxCount = 4;
                     break;
-                case eFingerType.FEP_LEFT_MIDDLE:
+                case eFingerType.FINGER_LEFT_MIDDLE:
                     iMaxCount = 4;
                     break;
-                case eFingerType.FEP_LEFT_RING:
+                case eFingerType.FINGER_LEFT_RING:
                     iMaxCount = 4;
                     break;
-                case eFingerType.FEP_LEFT_LITTLE:
+                case eFingerType.FINGER_LEFT_PINKIE:
                     iMaxCount = 2;
                     break;
-                case eFingerType.FEP_RIGHT_THUMB:
+                case eFingerType.FINGER_RIGHT_THUMB:
                     iMaxCount = 2;
                     break;
-                case eFingerType.FEP_RIGHT_INDEX:
+                case eFingerType.FINGER_RIGHT_INDEX:
                     iMaxCount = 4;
                     break;
-                case eFingerType.FEP_RIGHT_MIDDLE:
+                case eFingerType.FINGER_RIGHT_MIDDLE:
                     iMaxCount = 4;
                     break;
-                case eFingerType.FEP_RIGHT_RING:
+                case eFingerType.FINGER_RIGHT_RING:
                     iMaxCount = 4;
                     break;
-                case eFingerType.FEP_RIGHT_LITTLE:
+                case eFingerType.FINGER_RIGHT_PINKIE:
                     iMaxCount = 2;
                     break;
                 default:

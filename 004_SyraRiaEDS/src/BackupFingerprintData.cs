@@ -1,7 +1,5 @@
 using System;
 using SyraRia.OAE.Domain;
-using SyraRia.OAE.Security;
-using SyraRia.OAE.Configuration;
 
 namespace SyraRia.EDS
 {

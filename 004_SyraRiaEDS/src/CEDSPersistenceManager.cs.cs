@@ -2340,13 +2340,13 @@ namespace SyraRia.EDS
                     //call the decrypt function here, the output of this function will be a collection
                     string strKeyContainer = "";
                     string strMachineKeyContainer = "";
-                    aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_USER_KEY, ref strKeyContainer, ref strMachineKeyContainer);
+                    aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_EDS, ref strKeyContainer, ref strMachineKeyContainer);
 
                     object resObj = null;
                     // Both key container names come from GetPrivateKey with the user key type.
                     // Save uses the same call, so a file written by Save can be read back here
                     // under the same key setup.
-                    if (aes.DecryptObjectFromFile(strKeyContainer, strMachineKeyContainer, strFileName, ref resObj) == true)
+                    if (aes.DecryptObjectFromFile(strKeyContainer, strMachineKeyContainer, strFileName, out resObj) == true)
                     {
                         if (m_objLogger != null)
                         {
@@ -2439,7 +2439,7 @@ namespace SyraRia.EDS
                     CAesEncrypt aes = new CAesEncrypt();
                     string strKeyContainer = "";
                     string strMachineKeyContainer = "";
-                    aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_USER_KEY, ref strKeyContainer, ref strMachineKeyContainer);
+                    aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_EDS, ref strKeyContainer, ref strMachineKeyContainer);
 
                     // The entire collection is written each time, not only the changed user. The
                     // last caller to save wins.
@@ -2482,7 +2482,7 @@ namespace SyraRia.EDS
 		private bool IsSIDUsed()
 		{
 			bool bRet = false;
-			if (SyraRia.OAE.Domain.eSDKType.SdkTypeLocalCredentialsActiveDirectoryAuthorization == SyraRia.OAE.COAE.GetInstance().GetSDKType())
+			if (SyraRia.OAE.Domain.eSDKType.SDK_WBF == SyraRia.OAE.COAE.GetInstance().GetSDKType())
 			{
 				bRet = true;
 			}
@@ -2507,7 +2507,7 @@ namespace SyraRia.EDS
 				CAccountProfileUtilities objAccountUtilities = new CAccountProfileUtilities();
 
 				string strOutSID = "";
-				if (objAccountUtilities.GetAccountSID(strUserName, strDomainName, ref strOutSID))
+				if (objAccountUtilities.GetAccountSID(strUserName, strDomainName, out strOutSID))
 				{
 					strSID = strOutSID;
 				}
@@ -2578,7 +2578,7 @@ namespace SyraRia.EDS
                                 userelement.MinorVersion = 10;
 
 								// in version2, we support separa SID and Domain Name.
-								if (objAccountUtilities.GetAccountSID(userelement.Name, userelement.Domain, ref strSID))
+								if (objAccountUtilities.GetAccountSID(userelement.Name, userelement.Domain, out strSID))
 								{
 									userelement.SID = strSID;
 								}

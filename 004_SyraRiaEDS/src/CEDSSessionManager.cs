@@ -5,7 +5,6 @@ using SyraRia.OAE.Domain;
 using SyraRia.TBAUtilities;
 using NLog;
 using System.Windows.Forms;
-using NUnit.Framework;
 
 namespace SyraRia.EDS
 {
@@ -631,7 +630,7 @@ namespace SyraRia.EDS
             bool bReturn = false;
             // Only the Windows SDK type identifies users by SID, and every other type compares by
             // name and domain.
-            if (eSDKType.eWindowSDK == COAE.GetInstance().GetSDKType())
+            if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType())
             {
                 bReturn = true;
             }
@@ -659,7 +658,7 @@ namespace SyraRia.EDS
                 string strSID = "";
                 // Any failure or exception gives an empty string, so callers must check for it,
                 // for example with IsValidSID.
-                if (true == objUtil.GetAccountSID(strUserName, strDomainName, ref strSID))
+                if (true == objUtil.GetAccountSID(strUserName, strDomainName, out strSID))
                 {
                     strSID_out = strSID;
                 }

@@ -116,25 +116,25 @@ namespace SyraRia.EDS
         /// Both flags start out false, so they are false whenever the sensor query leaves them
         /// unset.
         /// </summary>
-        public bool IsEnhancedSecurityModal(out bool isSecureSensor,
-                                    out bool isSensorAccessibility)
+        public bool IsEnhancedSecurityModal(ref bool isSecureSensor,
+                                    ref bool isSensorAccessibility)
         {
             isSecureSensor = false;
             isSensorAccessibility = false;
-            return COAE.GetInstance().GetSensorProperty(ref isSecureSensor,
-                                                        ref isSensorAccessibility);
+            return COAE.GetInstance().GetSensorProperty(out isSecureSensor,
+                                                        out isSensorAccessibility);
         }
 
         public bool IsSensorConnected()
         {
             return COAE.GetInstance().IsSensorConnected();
         }
-        public bool GetAllEnrolledUserInfo(out EDSUserCollection objUsrCollection_out,bool bIsSecurity)
+        public bool GetAllEnrolledUserInfo(ref EDSUserCollection objUsrCollection_out,bool bIsSecurity)
         {
             List<UserInfo> UserInfoList = null;
 
             COAE.GetInstance().GetAllEnrolledUserFingerInfo(
-                                            ref UserInfoList,bIsSecurity);
+                                            out UserInfoList,bIsSecurity);
 
             objUsrCollection_out = new EDSUserCollection();
             // UserInfoList is assumed to be filled in by the call above. If it stays null, the
@@ -157,11 +157,11 @@ namespace SyraRia.EDS
             return true;
         }
 
-        public bool GetEnrolledUserInfo(string strUsername, string strDomain, out EDSUser objUsr_out, bool bIsSecurity)
+        public bool GetEnrolledUserInfo(string strUsername, string strDomain, ref EDSUser objUsr_out, bool bIsSecurity)
         {
             objUsr_out = new EDSUser();
             List<UserInfo> UserInfoList = null;
-            COAE.GetInstance().GetAllEnrolledUserFingerInfo(ref UserInfoList, bIsSecurity);
+            COAE.GetInstance().GetAllEnrolledUserFingerInfo(out UserInfoList, bIsSecurity);
             if (UserInfoList.Count < 1)
             {
                 return false;
@@ -202,7 +202,7 @@ namespace SyraRia.EDS
                 bool bIsSecurity = false;
                 bool bIsDisableSensor = false;
                 COAE coae = COAE.GetInstance();
-                bool isSensorProperty = coae.GetSensorProperty(ref bIsSecurity, ref bIsDisableSensor);
+                bool isSensorProperty = coae.GetSensorProperty(out bIsSecurity, out bIsDisableSensor);
                 // Returns 1 without exporting anything when the sensor reports a non-secure mode.
                 // In that case the data is not read from the sensor at all.
                 if(isSensorProperty)
@@ -240,7 +240,7 @@ namespace SyraRia.EDS
                                 }
 
                                 int iRet = coae.ExportFingerprintData(COAE.GetInstance().GetPassPhrase(), password, COAE.GetInstance().GetSensorSerialNumber(),
-                                                                      ref data, userName, bIsSecurity);
+                                                                      out data, userName, bIsSecurity);
                                 // The first entry that fails stops the whole export with 0.
                                 // Entries already processed keep their data, and later entries are
                                 // left untouched.
@@ -816,7 +816,7 @@ namespace SyraRia.EDS
             try
             {
                 COAE.GetInstance().GetAllEnrolledUserFingerInfo(
-                                                ref UserInfoList, bIsSecurity);
+                                                out UserInfoList, bIsSecurity);
                 // The outputs are reset only after the sensor query, so an exception in that query
                 // leaves the caller's strings unchanged.
                 strNames = @"";
@@ -855,7 +855,7 @@ namespace SyraRia.EDS
             {
                 // The result of the property query is ignored. If it fails, both flags stay false
                 // and the method falls back to the product ID checks below.
-                COAE.GetInstance().GetSensorProperty(ref bIsSecuritySensor, ref bAccessby);
+                COAE.GetInstance().GetSensorProperty(out bIsSecuritySensor, out bAccessby);
 
                 // The sensor is the source of truth only when it is secure and accessible, or when
                 // the product ID and custom ID checks below select it. Otherwise the persisted
@@ -919,12 +919,12 @@ namespace SyraRia.EDS
                 bool bIsSecurity = false;
                 bool bAccessby = false;
 
-                COAE.GetInstance().GetSensorProperty(ref bIsSecurity, ref bAccessby);
+                COAE.GetInstance().GetSensorProperty(out bIsSecurity, out bAccessby);
 
                 // Under the WBF SDK the count is taken from Windows Biometrics first. The
                 // persisted temporary count is used only when that query returns false, for
                 // example right after an enrollment that the framework does not yet report.
-                if (COAE.GetInstance().GetSDKType() == eSDKType.SDK_TYPE_WBF)
+                if (COAE.GetInstance().GetSDKType() == eSDKType.SDK_WBF)
                 {
                     IOAE ioae = COAE.GetInstance();
 
@@ -954,14 +954,14 @@ namespace SyraRia.EDS
                 }
                 else if (bIsSecurity && bAccessby != false)
                 {
-                    // iRetVal is passed by ref and filled with the finger count by the sensor
+                    // iRetVal is passed as out and filled with the finger count by the sensor
                     // call. FingerIDArray is not used afterwards.
                     COAE.GetInstance().GetEnrolledUserFingerInfo(
                                                     strUserName,
                                                     strDomainName,
                                                     bIsSecurity,
-                                                    ref FingerIDArray,
-                                                    ref iRetVal);
+                                                    out FingerIDArray,
+                                                    out iRetVal);
                 }
                 else
                 {
@@ -974,8 +974,8 @@ namespace SyraRia.EDS
                                 strUserName,
                                 strDomainName,
                                 bIsSecurity,
-                                ref FingerIDArray,
-                                ref iRetVal);
+                                out FingerIDArray,
+                                out iRetVal);
                         }
                         else
                         {
@@ -1506,7 +1506,7 @@ namespace SyraRia.EDS
             bool result = false;
 
             // Returns true only under the WBF SDK.
-            if (eSDKType.SDK_TYPE_WBF == COAE.GetInstance().GetSDKType())
+            if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType())
             {
                 result = true;
             }
@@ -1528,7 +1528,7 @@ namespace SyraRia.EDS
                 CAccountProfileUtilities objAccountUtilities = new CAccountProfileUtilities();
 
                 string strLocalSID = "";
-                if (objAccountUtilities.GetAccountSID(strUserName, strDomainName, ref strLocalSID))
+                if (objAccountUtilities.GetAccountSID(strUserName, strDomainName, out strLocalSID))
                 {
                     strSID = strLocalSID;
                 }

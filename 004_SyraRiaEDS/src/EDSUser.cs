@@ -694,7 +694,7 @@ namespace SyraRia.EDS
         protected int IsValidFinder(FingerTemplate objFinger)
         {
             int nIsValidFinder = 0;
-            if ((objFinger.FingerType != eFingerType.UNKNOWN) &&
+            if ((objFinger.FingerType != eFingerType.FINGER_ALL_FINGERS) &&
                 (objFinger.TemplateData != null) &&
                 (objFinger.TemplateData.Length > 0))
             {

@@ -2186,7 +2186,7 @@ namespace SyraRia.EDS
         private bool IsSIDUsed()
         {
             bool bRet = false;
-            if (eSDKType.MPWBF == COAE.GetInstance().GetSDKType())
+            if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType())
             {
                 bRet = true;
             }
@@ -2205,7 +2205,7 @@ namespace SyraRia.EDS
             {
                 CAccountProfileUtilities objAccount = new CAccountProfileUtilities();
                 string stSid = "";
-                if (objAccount.GetAccountSID(strUserName, strDomainName, ref stSid))
+                if (objAccount.GetAccountSID(strUserName, strDomainName, out stSid))
                 {
                     strSID = stSid;
                 }
@@ -2228,7 +2228,7 @@ namespace SyraRia.EDS
             try
             {
                 CAccountProfileUtilities objAccount = new CAccountProfileUtilities();
-                if (objAccount.GetAccount(strSDDLForm, ref strUserName, ref strDomainName))
+                if (objAccount.GetAccount(strSDDLForm, out strUserName, out strDomainName))
                 {
                     bRet = true;
                 }

@@ -34,9 +34,8 @@ namespace SyraRia.EDS
         /// Test the AddFinger() method on EDSUser() object.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestAddFinger()
-        {
+        { Assert.Throws<ArgumentException>(() => {
             int nRetVal;
 
 			byte[] btFingerData = new byte[1000];
@@ -77,7 +76,7 @@ namespace SyraRia.EDS
             nRetVal = m_objTestUser.AddFinger(objCharlieFinger);
 
             Assert.AreEqual(0, nRetVal);
-        }
+        }); }
 
        /// <summary>
         /// Method to Test the GetFinger() method.

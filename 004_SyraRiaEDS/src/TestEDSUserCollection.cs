@@ -25,9 +25,8 @@ namespace SyraRia.EDS
         /// and the test fails.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(System.ArgumentException))]
         public void TestAddUser()
-        {
+        { Assert.Throws<System.ArgumentException>(() => {
             // Stays 0 when the first AddUser throws, so the assertion below also holds in that
             // case.
             int intRet = 0;
@@ -99,7 +98,7 @@ namespace SyraRia.EDS
                 throw new System.ArgumentException();
             }
 
-        }
+        }); }
 
         [Test]
         public void TestGetUser()

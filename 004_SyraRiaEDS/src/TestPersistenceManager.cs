@@ -30,9 +30,8 @@ namespace SyraRia.EDS
         /// only when both invalid commits threw.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(System.ArgumentException))]
         public void TestCommit()
-        {
+        { Assert.Throws<System.ArgumentException>(() => {
             int nResult;
             int nExcep1 = 0;
             int nExcep2 = 0;
@@ -91,14 +90,14 @@ namespace SyraRia.EDS
                 // now raise the exception
                 throw new System.ArgumentException();
             }
-        }
+        }); }
 
 		/// <summary>
 		/// Ignored by the runner; it also depends on whatever the store already holds, e.g. no
 		/// existing user "hugo".
 		/// </summary>
 		[Test]
-		[Ignore]
+		[Ignore("Depends on what the store already holds")]
 		public void TestGetUser()
 		{
 			int nResult;

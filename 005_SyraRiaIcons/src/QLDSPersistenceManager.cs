@@ -133,7 +133,7 @@ namespace SyraRia.Icons
                     objEncy.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_QLDS, ref strKey, ref strIV);
                     object objDecryptRetVal = null;
 
-                    if (objEncy.DecryptObjectFromFile(strKey, strIV, strFileName, ref objDecryptRetVal))
+                    if (objEncy.DecryptObjectFromFile(strKey, strIV, strFileName, out objDecryptRetVal))
                     {
                         if (m_objLogger != null)
                             m_objLogger.Trace("QLDS Decrypt Success");
@@ -955,7 +955,7 @@ namespace SyraRia.Icons
                                 objUser.MinorVersion = 5;
                                 //Set the SID up
                                 {
-                                    if (objAccountProfileUtil.GetAccountSID(objUser.Name, objUser.Domain, ref strSID))
+                                    if (objAccountProfileUtil.GetAccountSID(objUser.Name, objUser.Domain, out strSID))
                                     {
                                         objUser.SID = strSID;
                                     }
@@ -1281,7 +1281,7 @@ namespace SyraRia.Icons
         {
             bool bRetVal = false;
 
-            if (eSDKType.SDK_PRE_STARTUP == COAE.GetInstance().GetSDKType())
+            if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType())
             {
                 //This is the case while the system has booting up
                 bRetVal = true;
@@ -1306,7 +1306,7 @@ namespace SyraRia.Icons
             {
                  CAccountProfileUtilities objAccountProfileUtil = new CAccountProfileUtilities();
                  string temp = "";
-                 if (objAccountProfileUtil.GetAccountSID(strUserName, strDomainName, ref temp))
+                 if (objAccountProfileUtil.GetAccountSID(strUserName, strDomainName, out temp))
                  {
                      strSID = temp;
                  }

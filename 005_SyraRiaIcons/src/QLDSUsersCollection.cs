@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SyraRia.OAE.Common;
 using SyraRia.OAE.Domain;
-using SyraRia.OAE.DAO;
 using SyraRia.OAE;
 using SyraRia.TBAUtilities;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -727,7 +725,7 @@ namespace SyraRia.Icons
             bool blnRet = false;
             // Decides for every lookup whether matching is by SID or by name and domain, read from
             // the COAE singleton each time.
-            if (eSDKType.SyraRiaOAE == COAE.GetInstance().GetSDKType() )
+            if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType() )
             {
                 blnRet = true;
             }

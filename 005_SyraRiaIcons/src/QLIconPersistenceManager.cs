@@ -142,13 +142,13 @@ namespace SyraRia.Icons
 
                     String strRsaCspKeyContainerName = "";
                     String strRsaCspKeyUsageDescription = "";
-                    objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.QLDS_OTHERS, ref strRsaCspKeyContainerName, ref strRsaCspKeyUsageDescription);
+                    objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_QLICON, ref strRsaCspKeyContainerName, ref strRsaCspKeyUsageDescription);
 
                     object objDeserialize = null;
                     bool bSucceed = objAesEncrypt.DecryptObjectFromFile(strRsaCspKeyContainerName,
                                                           strRsaCspKeyUsageDescription,
                                                           strFileName,
-                                                          ref objDeserialize);
+                                                          out objDeserialize);
                     if (bSucceed)
                     {
                         if (m_objLogger != null)
@@ -231,7 +231,7 @@ namespace SyraRia.Icons
 
                         String strRsaCspKeyContainerName = "";
                         String strRsaCspKeyUsageDescription = "";
-                        objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.QLDS_OTHERS, ref strRsaCspKeyContainerName, ref strRsaCspKeyUsageDescription);
+                        objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_QLICON, ref strRsaCspKeyContainerName, ref strRsaCspKeyUsageDescription);
 
                         if (objAesEncrypt.EncryptObjectToFile(objUserCollection,
                                                               strRsaCspKeyContainerName,
@@ -642,7 +642,7 @@ namespace SyraRia.Icons
                 }
 
                 objImage = new QLIcon();
-                objImage.QLIconTip = Mui.GetString(eMuiStringRs.QUICKLAUNCHAPPTIP_ID);
+                objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchLocalItem_Calculator);
                 objImage.QLIconType = eQLIconType.QLIcon_External_NoDataBase;
                 objImage.QLIconUri = strIconFileName;
                 objImage.QLIconLaunchPath = strIconFileName;
@@ -660,7 +660,7 @@ namespace SyraRia.Icons
         public void LoadDefaultActionQLIcon(string strUserName, string strDomain, QLIconUser objUser_out)
         {
             QLIcon objImage = new QLIcon();
-            objImage.QLIconTip = Mui.GetString(eMuiStringRs.QuickLaunchActionLockTip_ID);
+            objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchAction_Lock);
             objImage.QLIconType = eQLIconType.QLIcon_Internal_DataBase;
             objImage.QLIconUri = "/SyraRia.Icons;component/ico/ActionLock.ico";
             objImage.QLIconLaunchPath = "Lock";
@@ -668,7 +668,7 @@ namespace SyraRia.Icons
             objUser_out.lstQLIcon.Add(objImage);
 
             objImage = new QLIcon();
-            objImage.QLIconTip = Mui.GetString(eMuiStringRs.QuickLaunchActionLOTip_ID);
+            objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchAction_LogOff);
             objImage.QLIconType = eQLIconType.QLIcon_Internal_DataBase;
             objImage.QLIconUri = "/SyraRia.Icons;component/ico/ActionLogOff.ico";
             objImage.QLIconLaunchPath = "Log Off";
@@ -676,7 +676,7 @@ namespace SyraRia.Icons
             objUser_out.lstQLIcon.Add(objImage);
 
             objImage = new QLIcon();
-            objImage.QLIconTip = Mui.GetString(eMuiStringRs.QuickLaunchActionSHDTip_ID);
+            objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchAction_ShutDown);
             objImage.QLIconType = eQLIconType.QLIcon_Internal_DataBase;
             objImage.QLIconUri = "/SyraRia.Icons;component/ico/ActionShutDown.ico";
             objImage.QLIconLaunchPath = "Shut Down";
@@ -684,7 +684,7 @@ namespace SyraRia.Icons
             objUser_out.lstQLIcon.Add(objImage);
 
             objImage = new QLIcon();
-            objImage.QLIconTip = Mui.GetString(eMuiStringRs.QuickLaunchActionRSTTip_ID);
+            objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchAction_Restart);
             objImage.QLIconType = eQLIconType.QLIcon_Internal_DataBase;
             objImage.QLIconUri = "/SyraRia.Icons;component/ico/ActionRestart.ico";
             objImage.QLIconLaunchPath = "Restart";
@@ -692,7 +692,7 @@ namespace SyraRia.Icons
             objUser_out.lstQLIcon.Add(objImage);
 
             objImage = new QLIcon();
-            objImage.QLIconTip = Mui.GetString(eMuiStringRs.QuickLaunchActionSLTip_ID);
+            objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchAction_Sleep);
             objImage.QLIconType = eQLIconType.QLIcon_Internal_DataBase;
             objImage.QLIconUri = "/SyraRia.Icons;component/ico/ActionSleep.ico";
             objImage.QLIconLaunchPath = "Sleep";
@@ -700,7 +700,7 @@ namespace SyraRia.Icons
             objUser_out.lstQLIcon.Add(objImage);
 
             objImage = new QLIcon();
-            objImage.QLIconTip = Mui.GetString(eMuiStringRs.QuickLaunchActionHIBTip_ID);
+            objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchAction_Hibernate);
             objImage.QLIconType = eQLIconType.QLIcon_Internal_DataBase;
             objImage.QLIconUri = "/SyraRia.Icons;component/ico/ActionHibernate.ico";
             objImage.QLIconLaunchPath = "Hibernate";
@@ -708,7 +708,7 @@ namespace SyraRia.Icons
             objUser_out.lstQLIcon.Add(objImage);
 
             objImage = new QLIcon();
-            objImage.QLIconTip = Mui.GetString(eMuiStringRs.QuickLaunchActionCPTip_ID);
+            objImage.QLIconTip = Mui.GetString(StringId.QuickLaunchAction_ControlPanel);
             objImage.QLIconType = eQLIconType.QLIcon_Internal_DataBase;
             objImage.QLIconUri = "/SyraRia.Icons;component/ico/ActionControlPanel.ico";
             objImage.QLIconLaunchPath = "Control Panel";
@@ -1180,7 +1180,7 @@ namespace SyraRia.Icons
                                 objUser.MajorVersion = 2;
                                 objUser.MinorVersion = 5;
 
-                                if (objCAccountProfileUtilities.GetAccountSID(objUser.Name, objUser.Domain, ref strSID))
+                                if (objCAccountProfileUtilities.GetAccountSID(objUser.Name, objUser.Domain, out strSID))
                                 {
                                     objUser.SID = strSID;
                                 }
@@ -1436,7 +1436,7 @@ namespace SyraRia.Icons
         private bool IsSIDUsed()
         {
             bool bIsUserSIDEnabled = false;
-            if (eSDKType.eSDKType_OAE == COAE.GetInstance().GetSDKType())
+            if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType())
             {
                 bIsUserSIDEnabled = true;
             }
@@ -1459,7 +1459,7 @@ namespace SyraRia.Icons
             {
                 CAccountProfileUtilities objCAccountProfileUtilities = new CAccountProfileUtilities();
                 String strSID = "";
-                if (objCAccountProfileUtilities.GetAccountSID(strUserName, strDomainName, ref strSID))
+                if (objCAccountProfileUtilities.GetAccountSID(strUserName, strDomainName, out strSID))
                 {
                     strRet = strSID;
                 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SyraRia.OAE.Common;
 using SyraRia.OAE.Domain;
-using SyraRia.OAE.DAO;
 using SyraRia.OAE;
 using SyraRia.TBAUtilities;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -284,7 +282,7 @@ namespace SyraRia.Icons
             bool blnRet = false;
             // SID matching depends on the SDK type of the COAE singleton at call time, so the
             // matching rule can change while the program runs.
-            if (eSDKType.SyraRiaOAE == COAE.GetInstance().GetSDKType())
+            if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType())
             {
                 blnRet = true;
             }

@@ -116,9 +116,9 @@ namespace SyraRia.Icons
                     string strPwd = "";
                     // Load and Save fetch the key the same way, so the file can only be read back
                     // with the key of this same certificate type.
-                    objAes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_TYPE_ORG, ref str_cert, ref strPwd);
+                    objAes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_QLIMAGE, ref str_cert, ref strPwd);
                     Object obj = null;
-                    if (objAes.DecryptObjectFromFile(str_cert, strPwd, strCacheFile, ref obj))
+                    if (objAes.DecryptObjectFromFile(str_cert, strPwd, strCacheFile, out obj))
                     {
                         if (m_objLogger != null)
                         {
@@ -191,7 +191,7 @@ namespace SyraRia.Icons
                         CAesEncrypt objAes = new CAesEncrypt();
                         string str_cert = "";
                         string strPwd = "";
-                        objAes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_TYPE_ORG, ref str_cert, ref strPwd);
+                        objAes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_QLIMAGE, ref str_cert, ref strPwd);
                         if (objAes.EncryptObjectToFile(objUserCollection, str_cert, strPwd, strCacheFile))
                         {
                             if (m_objLogger != null)

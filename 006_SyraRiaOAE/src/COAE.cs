@@ -1150,7 +1150,7 @@ namespace SyraRia.OAE
 
                 if (objResult == Lib.AT_RESULT.OK)
                 {
-                    if (templateCount > 0 && templateCount <= 20)
+                    if (templateCount >= 0 && templateCount <= 20)
                     {
                         int iIndex;
                         for (iIndex = 0; iIndex < templateCount; iIndex++)
@@ -1240,8 +1240,8 @@ namespace SyraRia.OAE
 
                                         string keyPath = "";
                                         string iVectorPath = "";
-                                        aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.FINGERPRINT_CERTIFICATE, ref keyPath, ref iVectorPath);
-                                        if (aes.EncryptByteToByte(bs, keyPath, iVectorPath, ref cipherText))
+                                        aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_OAE, ref keyPath, ref iVectorPath);
+                                        if (aes.EncryptByteToByte(bs, keyPath, iVectorPath, out cipherText))
                                         {
                                             objResult = pba.InsertPBATemplate(m_SensorName, m_AFSSTemplate, cipherText, out authIndex);
                                             if (objResult != Lib.AT_RESULT.OK)
@@ -1433,11 +1433,11 @@ namespace SyraRia.OAE
                                 CAesEncrypt objAesDecrypt = new CAesEncrypt();
                                 string strKeyPath = "";
                                 string strIVPath = "";
-                                objAesDecrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.FINGERPRINT_CERTIFICATE, ref strKeyPath, ref strIVPath);
+                                objAesDecrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_OAE, ref strKeyPath, ref strIVPath);
 
                                 Byte[] ppDecryptedCredentials = null;
 
-                                if (objAesDecrypt.DecryptByteFromByte(ppEncryptedCredentials, strKeyPath, strIVPath, ref ppDecryptedCredentials))
+                                if (objAesDecrypt.DecryptByteFromByte(ppEncryptedCredentials, strKeyPath, strIVPath, out ppDecryptedCredentials))
                                 {
                                     if (m_objLogger != null)
                                         m_objLogger.Trace("aft RetrievePBACredentialBlob() return " + objResult);
@@ -2041,7 +2041,7 @@ namespace SyraRia.OAE
                                     && enrolledUserInfo.DomainName == domain)
                                 {
                                     bFound = true;
-                                    enrolledUserInfo.FingerIndexList.Add(enrollFinger.FingerIndex);
+                                    enrolledUserInfo.FingerIndexList.Add(FingerTemplate.GetFingerType(enrollFinger.FingerIndex));
                                     break;
                                 }
                             }
@@ -2051,7 +2051,7 @@ namespace SyraRia.OAE
                                 finger.UserName = userName;
                                 finger.DomainName = domain;
 
-                                finger.FingerIndexList.Add(enrollFinger.FingerIndex);
+                                finger.FingerIndexList.Add(FingerTemplate.GetFingerType(enrollFinger.FingerIndex));
                                 listUserInfo.Add(finger);
                             }
                         }
@@ -2117,7 +2117,7 @@ namespace SyraRia.OAE
                                                 UserInfo finger = new UserInfo();
                                                 finger.UserName = userName;
                                                 finger.DomainName = domain;
-                                                finger.FingerIndexList.Add(template.FingerIndex);
+                                                finger.FingerIndexList.Add(FingerTemplate.GetFingerType(template.FingerIndex));
                                                 listUserInfo.Add(finger);
                                                 if (m_objLogger != null) 
                                                     m_objLogger.Trace("aft add user ");
@@ -2130,7 +2130,7 @@ namespace SyraRia.OAE
                                                         && enrolledUserInfo.DomainName.ToLower() == domain.ToLower())
                                                     {
                                                         bFound = true;
-                                                        enrolledUserInfo.FingerIndexList.Add(template.FingerIndex);
+                                                        enrolledUserInfo.FingerIndexList.Add(FingerTemplate.GetFingerType(template.FingerIndex));
                                                         if (m_objLogger != null) 
                                                             m_objLogger.Trace("aft add fingerprint ");
                                                         break;
@@ -2141,7 +2141,7 @@ namespace SyraRia.OAE
                                                     UserInfo finger = new UserInfo();
                                                     finger.UserName = userName;
                                                     finger.DomainName = domain;
-                                                    finger.FingerIndexList.Add(template.FingerIndex);
+                                                    finger.FingerIndexList.Add(FingerTemplate.GetFingerType(template.FingerIndex));
                                                     listUserInfo.Add(finger);
                                                     if (m_objLogger != null) 
                                                         m_objLogger.Trace("add new user ");
@@ -2471,11 +2471,11 @@ namespace SyraRia.OAE
                                     CAesEncrypt objAesEncrypt = new CAesEncrypt();
                                     string strKeyPath = "";
                                     string strIVPath = "";
-                                    objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.FINGERPRINT_CERTIFICATE, ref strKeyPath, ref strIVPath);
+                                    objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_OAE, ref strKeyPath, ref strIVPath);
 
                                     Byte[] ppDecryptedCredentials = null;
 
-                                    if (objAesEncrypt.DecryptByteFromByte(ppEncryptedCredentials, strKeyPath, strIVPath, ref ppDecryptedCredentials))
+                                    if (objAesEncrypt.DecryptByteFromByte(ppEncryptedCredentials, strKeyPath, strIVPath, out ppDecryptedCredentials))
                                     {
                                         if (m_objLogger != null) m_objLogger.Trace("aft RetrievePBACredentialBlob() return " + objResult);
 
@@ -2524,10 +2524,10 @@ namespace SyraRia.OAE
                                                 string strKeyPath1 = "";
                                                 string strIVPath1 = "";
                                                 objAesEncrypt = new CAesEncrypt();
-                                                objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.FINGERPRINT_CERTIFICATE, ref strKeyPath1, ref strIVPath1);
+                                                objAesEncrypt.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_OAE, ref strKeyPath1, ref strIVPath1);
 
 
-                                                if (objAesEncrypt.EncryptByteToByte(m_pBioDataTemp, strKeyPath1, strIVPath1, ref cipherText_))
+                                                if (objAesEncrypt.EncryptByteToByte(m_pBioDataTemp, strKeyPath1, strIVPath1, out cipherText_))
                                                 {
                                                     // Update the blob
                                                     objResult = pba.UpdatePBACredentialBlob(m_SensorName, cipherText_, nIndex);
@@ -3366,6 +3366,26 @@ namespace SyraRia.OAE
             remove
             {
                 this.m_sensorStatusHandler -= value;
+            }
+        }
+
+        /// <summary>
+        /// The sensor's callback: its event goes to the OAEUpdates subscribers, and a sensor arrival
+        /// or removal to the SensorStatusUpdates subscribers as well.
+        /// </summary>
+        private void HandleSensorEvent(Lib.AFSSEvent clientEvent)
+        {
+            try
+            {
+                OAEEvent objEvent = new OAEEvent(clientEvent);
+                if (objEvent.EventType == eOAEEventType.OAE_Event_SensorDetected || objEvent.EventType == eOAEEventType.OAE_Event_SensorRemoved)
+                    FireSensorStatusEvent(objEvent);
+                FireTransactionEvent(objEvent);
+            }
+            catch (Exception ex)
+            {
+                if (m_objLogger != null)
+                    m_objLogger.Error("Exception Occured in HandleSensorEvent(): " + ex.Message);
             }
         }
 

@@ -61,6 +61,16 @@ namespace SyraRia.OAE
             OAE_Event_WBFEvent_TriggerFUSFailure,
             OAE_Event_WBFEvent_CannotStartEnrollment,
             OAE_Event_WBFEvent_BioUnitIDChanged,
+            // Events of another sensor engine that enrollment (011) still names; this engine fires none of them.
+            EVENT_SWIPE_FAILED_REMOVE_FINGER,
+            EVENT_MAX_ATTENTPTS_REACHED,
+            EVENT_LOCK_TIMER_RUNNING,
+            EVENT_LOCK_TIMER_FINISHED,
+            EVENT_TAMPER,
+            EVENT_VERIFICATION_SWIPE,
+            EVENT_ENROLLMENT_VERIFICATION_SWIPE,
+            EVENT_PASSWORD_RECEIVED,
+            EVENT_LOCKED_FP_BLOB,
         };
 
         /// <summary>
@@ -118,6 +128,7 @@ namespace SyraRia.OAE
             /// before it.
             /// </summary>
             SDK_WBF = 11,
+            ST_PAMSDK, // another engine's SDK that enrollment (011) names; never reported here
         }
     }
 }

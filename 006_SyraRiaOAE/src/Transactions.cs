@@ -2,16 +2,10 @@ using System;
 
 using NLog;
 
-using Authentec.AWCClientLib;
-using Authentec.AWCClientLib.OperationCenter;
-using Authentec.AWCClientLib.OperationCenter.test2;
-using Authentec.AWCClientLib.Transactions;
 
 using System.Windows.Forms;
 
-using Wbf.Sdk;
 
-using SyraRia.Platform.Tracking;
 
 namespace SyraRia.OAE
 {

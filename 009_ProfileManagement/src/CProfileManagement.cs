@@ -168,30 +168,30 @@ namespace ProfileManagement
 					if (IntPtr.Size == 8) //64 Bit
 					{
 						LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, "64 Bit Runtime");
-						objCssUserCollection.RuntimeType = (uint)CSSRuntimeTypeVersion2.CSS_RuntimeType_64Bit;
+						objCssUserCollection.RuntimeType = (int)CSSRuntimeTypeVersion2.CSS_RuntimeType_64Bit;
 					}
 					else if (IntPtr.Size == 4) //32 Bit
 					{
 						LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, "32 Bit Runtime");
-						objCssUserCollection.RuntimeType = (uint)CSSRuntimeTypeVersion2.CSS_RuntimeType_32Bit;
+						objCssUserCollection.RuntimeType = (int)CSSRuntimeTypeVersion2.CSS_RuntimeType_32Bit;
 					}
 				
 					// 3.BioSDKID
-					objCssUserCollection.BioSDKID = (uint)CSSBioSDKIDVersion2.BioSDKID_BioAPIV1_0;
+					objCssUserCollection.BioSDKID = (int)CSSBioSDKIDVersion2.BioSDKID_BioAPIV1_0;
 
 					// 4.CustomID,Get From Registry
-					objCssUserCollection.CustomID = m_objregservice.GetValue((int)eHKeyType.HKLM,
+					objCssUserCollection.CustomID = m_objregservice.GetValue((int)RegistryRootKeys.HKLM,
 						m_strSyraRiaRegistryKey, "CustomId", RegistryValueKind.DWord);
 
 					// 5.ProductCode
-					objCssUserCollection.ProductCode = m_objregservice.GetValue((int)eHKeyType.HKLM,
+					objCssUserCollection.ProductCode = m_objregservice.GetValue((int)RegistryRootKeys.HKLM,
 						m_strSyraRiaRegistryKey, "ProductCode", RegistryValueKind.DWord);
 
 					// 6.Password
 					objCssUserCollection.Password = strpassword;	
 
 					// 7.Save to File
-					if (CPMPersistentManager.GetInstance().Save(objCssUserCollection, strpassword, strfilename)==SAMPLE_FLOW_STATUS.FLOW_OK)
+					if (CPMPersistentManager.GetInstance().Save(objCssUserCollection, strpassword, strfilename)==UserProfileStatus.Success)
 					{
 						eStatus = UserProfileStatus.Success;
 					}

@@ -7,6 +7,7 @@ using SyraRia.EDS;
 using SyraRia.OAE;
 using NLog;
 using SyraRia.TBAUtilities;
+using EnrollmentUpdateDelegate = SyraRia.ENRL.CEnrollmentModule.EnrollmentUpdateDelegate;
 
 namespace SyraRia.ENRL
 {
@@ -32,7 +33,6 @@ namespace SyraRia.ENRL
         /// </summary>
         bool m_bIsEffectiveOAEEventType;
 
-        public delegate void EnrollmentUpdateDelegate(int intResultCode, string strDescription, int intCustomData, string strCustomData);
         private EnrollmentUpdateDelegate EnrollmentUpdate;
 
         public event EnrollmentUpdateDelegate EnrollmentUpdateEvent
@@ -324,7 +324,7 @@ namespace SyraRia.ENRL
                 
                 // The success callback is sent only if an enrollment was started with a user,
                 // domain and finger; an unprompted enrollment event is ignored.
-                if(m_strUserName!="" && m_strDomainName!="" && m_enumEnrollmentFinger!=eFingerType.NONE)
+                if(m_strUserName!="" && m_strDomainName!="" && m_enumEnrollmentFinger!=eFingerType.FINGER_ALL_FINGERS)
                 {
                     if (m_objSensor.GetSDKType() != eSDKType.ST_PAMSDK)
                     {
@@ -412,7 +412,7 @@ namespace SyraRia.ENRL
 
                 switch (sensorEvent.EventType)
                 {
-                    case eOAEEventType.EVENT_ENROLLMENT:
+                    case eOAEEventType.OAE_Event_EnrollmentSuccessful:
                         {
                             // The cast assumes enrollment events always arrive as
                             // OAEEnrollmentEvent; any other type throws and is only logged.
@@ -420,7 +420,7 @@ namespace SyraRia.ENRL
                             EnrollmentTransactionCompleted(enrollEvent);
                             break;
                         }
-                    case eOAEEventType.EVENT_ADD_TEMPLATE:
+                    case eOAEEventType.OAE_Event_GoodSwipe:
                         {
                             if (EnrollmentUpdate != null)
                             {
@@ -428,7 +428,7 @@ namespace SyraRia.ENRL
                             }
                             break;
                         }
-                    case eOAEEventType.EVENT_FINGER_ALREADY_ENROLLED_TRANSACTION:
+                    case eOAEEventType.OAE_Event_Duplicate_Enrollment:
                         {
                             if (EnrollmentUpdate != null)
                             {
@@ -436,7 +436,7 @@ namespace SyraRia.ENRL
                             }
                             break;
                         }
-                    case eOAEEventType.EVENT_FAILED_CAPTURE:
+                    case eOAEEventType.OAE_Event_BadSwipe:
                         {
                             if (EnrollmentUpdate != null)
                             {
@@ -444,7 +444,7 @@ namespace SyraRia.ENRL
                             }
                             break;
                         }
-                    case eOAEEventType.EVENT_ENROLLMENT_FAILED:
+                    case eOAEEventType.OAE_Event_EnrollmentFailure:
                         {
                             // On the PAM SDK, a failure that came before any swipe prompt is not
                             // reported.
@@ -477,7 +477,7 @@ namespace SyraRia.ENRL
                             }
                             break;
                         }
-                    case eOAEEventType.EVENT_ENROLLMENT_SWIPE:
+                    case eOAEEventType.OAE_Event_BeginSample:
                         {
                             m_bIsEffectiveOAEEventType = true;
 
@@ -487,7 +487,7 @@ namespace SyraRia.ENRL
                             }
                             break;
                         }
-                    case eOAEEventType.EVENT_ABORTED:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         {
                             if (m_objSensor.GetSDKType() == eSDKType.ST_PAMSDK)
                             {
@@ -505,7 +505,7 @@ namespace SyraRia.ENRL
                             }
                             break;
                         }
-                    case eOAEEventType.EVENT_LOCAL_ERROR:
+                    case eOAEEventType.OAE_Event_Exception:
                         {
                             if (EnrollmentUpdate != null)
                             {
@@ -525,10 +525,10 @@ namespace SyraRia.ENRL
                     // nothing during enrollment, so they are ignored.
                     case eOAEEventType.EVENT_LOCK_TIMER_RUNNING:
                     case eOAEEventType.EVENT_LOCK_TIMER_FINISHED:
-                    case eOAEEventType.EVENT_OPERATION_SUCCESSFULL:
-                    case eOAEEventType.EVENT_OPERATION_UNSUCCESSFULL:
+                    case eOAEEventType.OAE_Event_OperationCompleted:
+                    case eOAEEventType.OAE_Event_OperationFailed:
                     case eOAEEventType.EVENT_TAMPER:
-                    case eOAEEventType.EVENT_VERIFICATION:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                     case eOAEEventType.EVENT_VERIFICATION_SWIPE:
                     case eOAEEventType.EVENT_ENROLLMENT_VERIFICATION_SWIPE:
                     case eOAEEventType.EVENT_PASSWORD_RECEIVED:

@@ -334,7 +334,7 @@ namespace SyraRia.ENRL
                                 if (objUserCol != null)
                                 {
                                     bool blnEdsEliminate = false;
-                                    if (1 == objUserCol.GetAllEDSUser(ref aryEDSUsers, ref blnEdsEliminate))
+                                    if (1 == objUserCol.GetAllEDSUser(out aryEDSUsers, out blnEdsEliminate))
                                     {
                                         foreach (EDSUser objEDSUser in aryEDSUsers)
                                         {
@@ -750,7 +750,7 @@ namespace SyraRia.ENRL
 
 
                         m_objEnrollmentMgr.EnrollmentUpdateEvent +=
-                            new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                            new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                         m_objEnrollmentMgr.StartEnrollment(strUserName,
                                         strDomainName,
@@ -784,7 +784,7 @@ namespace SyraRia.ENRL
                                     if (1 == InstallationUtilities.GetCustomID())
                                     {
                                         m_objEnrollmentMgr.EnrollmentUpdateEvent +=
-                                            new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                                            new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                                         m_objEnrollmentMgr.StartEnrollment(strUserName,
                                                     strDomainName,
@@ -815,7 +815,7 @@ namespace SyraRia.ENRL
                                     }
 
                                     m_objEnrollmentMgr.EnrollmentUpdateEvent +=
-                                        new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                                        new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                                     m_objEnrollmentMgr.StartEnrollment(strUserName,
                                                     strDomainName,
@@ -829,7 +829,7 @@ namespace SyraRia.ENRL
                             else if ((blnIsSecuredSensor == true) && (blnIsSensorAccessibility != false))
                             {
                                 m_objEnrollmentMgr.EnrollmentUpdateEvent +=
-                                    new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                                    new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                                 m_objEnrollmentMgr.StartEnrollment(strUserName,
                                                 strDomainName,
@@ -845,7 +845,7 @@ namespace SyraRia.ENRL
                                 // compare by target and method, so this removes any subscription
                                 // left from an earlier start.
                                 m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                                    new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                                    new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                                 if (EnrollmentUpdateEvent != null)
                                     EnrollmentUpdateEvent((int)enumEnrollmentUpdateCodes.SensorNotInitializedByTS2,
@@ -860,7 +860,7 @@ namespace SyraRia.ENRL
                         m_objLogger.Error("sensor not connected");
 
                     m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                                new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                                new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                     // StartEnrollment reports through the event instead of a return value or an
                     // exception, so callers must be subscribed before calling.
@@ -875,7 +875,7 @@ namespace SyraRia.ENRL
                     m_objLogger.Error(ex.Message);
 
                 m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                    new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                    new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                 if (EnrollmentUpdateEvent != null)
                     EnrollmentUpdateEvent((int)enumEnrollmentUpdateCodes.Failure, ex.Message, 0, "");
@@ -893,7 +893,7 @@ namespace SyraRia.ENRL
 
                 // Unsubscribe the current enrollment update event.
                 m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                       new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                       new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                 // Release all TCS related object
                 m_objEnrollmentMgr.AbortTransaction();
@@ -1053,7 +1053,7 @@ namespace SyraRia.ENRL
                 iRet = CEnrollmentDatastore.GetInstance().GetAllUsersInfo(out objUserCol);
                 if (iRet == 1)
                 {
-                    if (1 == objUserCol.GetEnrolledUsersAndDomains(ref aryUserDomains))
+                    if (1 == objUserCol.GetEnrolledUsersAndDomains(out aryUserDomains))
                     {
                         // Sized from the raw list. Entries that do not split into exactly a user
                         // and a domain are skipped, which leaves default-valued UserDomain entries
@@ -1120,7 +1120,7 @@ namespace SyraRia.ENRL
                 case enumEnrollmentUpdateCodes.Abort:
                 case enumEnrollmentUpdateCodes.Failure:
                     m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                        new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                        new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                     if (EnrollmentUpdateEvent != null)
                         EnrollmentUpdateEvent((int)intResultCode, strDescription, 0, "");
@@ -1129,7 +1129,7 @@ namespace SyraRia.ENRL
 
                 case enumEnrollmentUpdateCodes.SensorNotInitializedByTS2:
                     m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                        new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                        new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                     if (EnrollmentUpdateEvent != null)
                         EnrollmentUpdateEvent((int)intResultCode, strDescription, 0, "");
@@ -1138,7 +1138,7 @@ namespace SyraRia.ENRL
 
                 case enumEnrollmentUpdateCodes.Success:
                     m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                        new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                        new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                     if (EnrollmentUpdateEvent != null)
                         EnrollmentUpdateEvent((int)intResultCode, "Setup Complete...",
@@ -1174,7 +1174,7 @@ namespace SyraRia.ENRL
                 case enumEnrollmentUpdateCodes.SensorUnPlugged:
                 case enumEnrollmentUpdateCodes.SensorNotPresent:
                     m_objEnrollmentMgr.EnrollmentUpdateEvent -=
-                        new CEnrollmentManager.EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
+                        new EnrollmentUpdateDelegate(EnrollmentUpdateHandler);
 
                     if (EnrollmentUpdateEvent != null)
                         EnrollmentUpdateEvent((int)intResultCode, strDescription, 0, "");

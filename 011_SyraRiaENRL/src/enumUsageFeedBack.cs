@@ -1,4 +1,3 @@
-using SyraRia.EDS.Interface;
 
 namespace SyraRia.ENRL
 {

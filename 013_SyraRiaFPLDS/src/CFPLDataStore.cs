@@ -45,7 +45,7 @@ namespace SyraRia.FPLDS
         /// The ArgumentException for an empty name is caught here and reported as -1 with a null
         /// user.
         /// </summary>
-        public int GetUser(string strUserName, out FPLUser objFPLUser_out)
+        public int GetUser(string strUserName, ref FPLUser objFPLUser_out)
         {
             int iResult = -1;
             objFPLUser_out = null;

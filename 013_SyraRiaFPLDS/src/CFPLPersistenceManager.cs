@@ -81,9 +81,9 @@ namespace SyraRia.FPLDS
                     string strPrivateKey = "";
                     // Save fetches the same key pair. Both sides must use the same pair for the
                     // file to decrypt.
-                    objCEncryption.GetPrivateKey(CAesEncrypt.CERT_TYPE.RSA, ref strPublicKey, ref strPrivateKey);
+                    objCEncryption.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_FPLDS, ref strPublicKey, ref strPrivateKey);
                     object objEncrypted = null;
-                    if (objCEncryption.DecryptObjectFromFile(strPublicKey, strPrivateKey, strFilePath, ref objEncrypted))
+                    if (objCEncryption.DecryptObjectFromFile(strPublicKey, strPrivateKey, strFilePath, out objEncrypted))
                     {
                         if (m_objLogger != null) m_objLogger.Trace("FPLDS Decrypt Success");
 
@@ -212,7 +212,7 @@ namespace SyraRia.FPLDS
                         CAesEncrypt objCEncryption = new CAesEncrypt();
                         string strPublicKey = "";
                         string strPrivateKey = "";
-                        objCEncryption.GetPrivateKey(CAesEncrypt.CERT_TYPE.RSA, ref strPublicKey, ref strPrivateKey);
+                        objCEncryption.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_FPLDS, ref strPublicKey, ref strPrivateKey);
                         if (objCEncryption.EncryptObjectToFile(objUserCollection, strPublicKey, strPrivateKey, strFilePath))
                         {
                             if (m_objLogger != null) m_objLogger.Trace("FPLDS Encrypt Success");
@@ -282,7 +282,7 @@ namespace SyraRia.FPLDS
                                 // '@' throws at index [1], and the catch below ends the loop.
                                 strAccountName = user.strUserName.Split('@')[0];
                                 strDomain = user.strUserName.Split('@')[1];
-                                if (accountListUtil.GetAccountSID(strAccountName, strDomain, ref strSID))
+                                if (accountListUtil.GetAccountSID(strAccountName, strDomain, out strSID))
                                 {
                                     user.SID = strSID;
                                 }
@@ -371,7 +371,7 @@ namespace SyraRia.FPLDS
         private bool IsSIDUsed()
         {
             bool bIsSIDUsed = false;
-            if (OAE.Domain.eSDKType.LIVEAGENT == OAE.COAE.GetInstance().GetSDKType())
+            if (OAE.Domain.eSDKType.SDK_WBF == OAE.COAE.GetInstance().GetSDKType())
             {
                 bIsSIDUsed = true;
             }
@@ -395,7 +395,7 @@ namespace SyraRia.FPLDS
                 string strSIDTemp = "";
                 string strAccountName = strUserName.Split('@')[0];
                 string strDomain = strUserName.Split('@')[1];
-                if (accountListUtil.GetAccountSID(strAccountName, strDomain, ref strSIDTemp))
+                if (accountListUtil.GetAccountSID(strAccountName, strDomain, out strSIDTemp))
                 {
                     strSID = strSIDTemp;
                 }

@@ -164,7 +164,7 @@ namespace SyraRia.FPLDS
         private bool IsSIDUsed()
         {
             bool bIsSIDUsed = false;
-            if (OAE.Domain.eSDKType.LIVEAGENT == OAE.COAE.GetInstance().GetSDKType())
+            if (OAE.Domain.eSDKType.SDK_WBF == OAE.COAE.GetInstance().GetSDKType())
             {
                 bIsSIDUsed = true;
             }
@@ -184,7 +184,7 @@ namespace SyraRia.FPLDS
                 string strSIDTemp = "";
                 string strAccountName = strUserName.Split('@')[0];
                 string strDomain = strUserName.Split('@')[1];
-                if (accountListUtil.GetAccountSID(strAccountName, strDomain, ref strSIDTemp))
+                if (accountListUtil.GetAccountSID(strAccountName, strDomain, out strSIDTemp))
                 {
                     strSID = strSIDTemp;
                 }

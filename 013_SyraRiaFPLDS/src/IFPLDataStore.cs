@@ -11,7 +11,7 @@ namespace SyraRia.FPLDS
         /// </summary>
         /// <param name="strUserName">User name</param>
         /// <param name="objFPLUser_out">User Information</param>
-        int GetUser(string strUserName, out FPLUser objFPLUser_out);
+        int GetUser(string strUserName, ref FPLUser objFPLUser_out);
 
         /// <summary>
         /// Returns information about all users

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ApplicationFramework;
 using AuthenTec.DotNetClientLib;
 using System.Threading;
 using System.Diagnostics;
@@ -251,7 +250,7 @@ namespace SyraRia.OAE.Transactions
                             m_objLogger.Trace("StartOperationThreadProc() Not Security Sensor Authentication Start");
                         }
                         AFSSTemplateList tempTemplateList = m_objTransactionData.TemplatesOfAlreadyEnrolledUsers;
-                        result = m_objTransactionData.ClientInterface.ReqIdentifyUser(out userInfo, out tempTemplateList, true, null, null, m_ucPriority);
+                        result = m_objTransactionData.ClientInterface.ReqIdentifyUser(out userInfo, ref tempTemplateList, true, null, null, m_ucPriority);
                         if (m_objLogger != null)
                         {
                             m_objLogger.Trace("StartOperationThreadProc() Not Security Sensor Authentication End");
@@ -366,9 +365,9 @@ namespace SyraRia.OAE.Transactions
                             byte[] byDomainName = null;
                             byte[] byUserName = null;
                             byte[] byPassword = null;
-                            objCAesEncrypt.EncryptByteToByte(m_objTransactionData.UserName, m_strKey, m_strIV, ref byUserName);
-                            objCAesEncrypt.EncryptByteToByte(m_objTransactionData.DomainName, m_strKey, m_strIV, ref byDomainName);
-                            objCAesEncrypt.EncryptByteToByte(m_objTransactionData.Password, m_strKey, m_strIV, ref byPassword);
+                            objCAesEncrypt.EncryptByteToByte(m_objTransactionData.UserName, m_strKey, m_strIV, out byUserName);
+                            objCAesEncrypt.EncryptByteToByte(m_objTransactionData.DomainName, m_strKey, m_strIV, out byDomainName);
+                            objCAesEncrypt.EncryptByteToByte(m_objTransactionData.Password, m_strKey, m_strIV, out byPassword);
                             m_objTransactionData.UserName = byUserName;
                             m_objTransactionData.DomainName = byDomainName;
                             m_objTransactionData.Password = byPassword;
