@@ -251,7 +251,7 @@ namespace SyraRia.AUTH
                     // For the BLE SDK type, or a secure sensor that is initialized, an empty
                     // template list is passed to the sensor. Otherwise the user's stored templates
                     // are loaded by user name and domain; all three branches make the same call.
-                    if (eSDKType.SecugenBLE == this.m_isensor.GetSDKType())
+                    if (eSDKType.ST_PAMSDK == this.m_isensor.GetSDKType())
                     {
                         this.m_lstFingerTemplates = new List<FingerTemplate>();
                     }
@@ -320,9 +320,9 @@ namespace SyraRia.AUTH
                 // WrongFinger or Cancel result with a live transaction ends as Abort.
                 if (this.m_isensor.IsTransactionInProgress())
                 {
-                    if (this.m_eTransactionEvent != eOAEEventType.SuccessfulAuthentication)
+                    if (this.m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                     {
-                        this.m_eTransactionEvent = eOAEEventType.Abort;
+                        this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     }
                     if (CAbstractAuthenticationManager.m_Logger != null)
                     {
@@ -383,7 +383,7 @@ namespace SyraRia.AUTH
 
                 if (this.m_isensor.IsSensorConnected())
                 {
-                    if (eSDKType.SecugenBLE == this.m_isensor.GetSDKType())
+                    if (eSDKType.ST_PAMSDK == this.m_isensor.GetSDKType())
                     {
                         this.m_lstFingerTemplates = new List<FingerTemplate>();
                     }
@@ -467,22 +467,22 @@ namespace SyraRia.AUTH
                 }
                 switch (objSensorEvent.EventType)
                 {
-                    case eOAEEventType.SensorDisconnect:
+                    case eOAEEventType.OAE_Event_SensorRemoved:
                         this.m_bIsSensorConnected = false;
-                        errCode = ConstantValues.ERROR_CODE_429;
+                        errCode = StringId.m_TSAUTH_OAEUpdate_SUP;
                         this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, errCode, AuthManager.AuthFPL, true);
                         break;
-                    case eOAEEventType.SensorReconnect:
+                    case eOAEEventType.OAE_Event_SensorDetected:
                         // m_bIsSensorConnected starts true, so code 407 is shown only after a
                         // disconnect or a missing sensor was seen during this run.
                         if (!this.m_bIsSensorConnected)
                         {
-                            errCode = ConstantValues.ERROR_CODE_407;
+                            errCode = StringId.TSVerifyUCDialog_Swipe;
                             this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, errCode, AuthManager.AuthFPL);
                             this.m_bIsSensorConnected = true;
                         }
                         break;
-                    case eOAEEventType.SwipeFinger:
+                    case eOAEEventType.OAE_Event_OperationCompleted:
                         // A swipe with no transaction running starts a new one. A swipe during a
                         // transaction is left to the sensor.
                         if (!this.m_isensor.IsTransactionInProgress())
@@ -490,18 +490,18 @@ namespace SyraRia.AUTH
                             this.ReStartOperation();
                         }
                         break;
-                    case eOAEEventType.VerifyFinger:
+                    case eOAEEventType.OAE_Event_BeginSample:
                         this.m_GUIContainer.ShowVerifyCircle();
                         break;
-                    case eOAEEventType.DuplicateSwipe:
+                    case eOAEEventType.OAE_Event_Duplicate_Enrollment:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : Duplicate Swipe");
                         }
-                        errCode = ConstantValues.ERROR_CODE_202;
+                        errCode = StringId.EnrlPanel_swipeDuplicate;
                         this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, errCode, AuthManager.AuthFPL);
                         break;
-                    case eOAEEventType.BadSwipe:
+                    case eOAEEventType.OAE_Event_BadSwipe:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : BadSwipe");
@@ -510,36 +510,26 @@ namespace SyraRia.AUTH
                         // below is still shown with that code.
                         switch (objSensorEvent.UsageFeedback)
                         {
-                            case eUsageFeedback.Registered:
-                                errCode = ConstantValues.ERROR_CODE_415;
+                            case eUsageFeedback.UsageFeedback_SwipeTooFast:
+                                errCode = StringId.EnrlPanel_swipeTooFast;
                                 break;
-                            case eUsageFeedback.UpdatedTemplate:
-                                errCode = ConstantValues.ERROR_CODE_416;
+                            case eUsageFeedback.UsageFeedback_SwipeTooShort:
+                                errCode = StringId.EnrlPanel_swipeTooShort;
                                 break;
-                            case eUsageFeedback.UsedBefore:
-                                errCode = ConstantValues.ERROR_CODE_417;
+                            case eUsageFeedback.UsageFeedback_SwipeTooSlow:
+                                errCode = StringId.EnrlPanel_swipeTooSlow;
                                 break;
-                            case eUsageFeedback.HardwareMismatchError:
-                                errCode = ConstantValues.ERROR_CODE_403;
+                            case eUsageFeedback.UsageFeedback_TooSoft:
+                                errCode = StringId.m_TSAUTH_OAEUpdate_STSF;
                                 break;
-                            case eUsageFeedback.WrongDevice:
-                                errCode = ConstantValues.ERROR_CODE_374;
+                            case eUsageFeedback.UsageFeedback_SensorDirty:
+                                errCode = StringId.m_TSAUTH_OAEUpdate_SD;
                                 break;
-                            case eUsageFeedback.SwipeTooShort:
-                                errCode = ConstantValues.ERROR_CODE_204;
+                            case eUsageFeedback.UsageFeedback_TooFarRight:
+                                errCode = StringId.m_TSAUTH_AEUpdate_SFR;
                                 break;
-                            case eUsageFeedback.SwipeTooFast:
-                                errCode = ConstantValues.ERROR_CODE_203;
-                                break;
-                            case eUsageFeedback.Verified:
-                                break;
-                            case eUsageFeedback.VerifyError:
-                                break;
-                            case eUsageFeedback.UnknownError:
-                                break;
-                            case eUsageFeedback.Unverified:
-                                break;
-                            case eUsageFeedback.IncompleteFingerprint:
+                            case eUsageFeedback.UsageFeedback_TooFarLeft:
+                                errCode = StringId.m_TSAUTH_OAEUpdate_SFL;
                                 break;
                             default:
                                 break;
@@ -556,49 +546,49 @@ namespace SyraRia.AUTH
                             this.m_GUIContainer.PlaySwipeVedio(AuthDialogs.VerifyDialog);
                         }
                         break;
-                    case eOAEEventType.OperationQueued:
+                    case eOAEEventType.OAE_Event_OperationQueued:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : Operation Queued");
                         }
                         break;
-                    case eOAEEventType.OperationDelayed:
+                    case eOAEEventType.OAE_Event_OperationDelayed:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : Operation Delayed");
                         }
                         break;
-                    case eOAEEventType.RequestPreemption:
+                    case eOAEEventType.OAE_Event_RequestPreemption:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : Request Preemption");
                         }
                         break;
-                    case eOAEEventType.OperationPreempted:
+                    case eOAEEventType.OAE_Event_OperationPreempted:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : Operation Preempted");
                         }
                         break;
-                    case eOAEEventType.NotPreempted:
+                    case eOAEEventType.OAE_Event_PreemptionRejected:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : Preemption Rejected");
                         }
                         break;
-                    case eOAEEventType.FlashOperationCompleted:
+                    case eOAEEventType.OAE_Event_FlashOperationCompleted:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : FlashOperation Completed");
                         }
                         break;
-                    case eOAEEventType.WBFInvalidBioUnitID:
+                    case eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("WBF Event : Invalid BioUnitID");
                         }
                         break;
-                    case eOAEEventType.SuccessfulAuthentication:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         if (CAbstractAuthenticationManager.m_Logger != null)
                         {
                             CAbstractAuthenticationManager.m_Logger.Trace("Event : Authentication Successful");
@@ -647,11 +637,11 @@ namespace SyraRia.AUTH
                             {
                                 CAbstractAuthenticationManager.m_Logger.Trace("Not Current User");
                             }
-                            errCode = ConstantValues.ERROR_CODE_475;
+                            errCode = StringId.m_TSAUTH_OAEUpdate_NOMATCH;
                             this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, errCode, AuthManager.AuthFPL);
                             // Overwrites the success recorded above, so a finger that decrypts to
                             // another user never ends as a success result.
-                            this.m_eTransactionEvent = eOAEEventType.WrongFinger;
+                            this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                             m_NotAuthenticateNum++;
                             if (m_NotAuthenticateNum == 3)//3 times not Authenticate, will play Swiping Vedio
                             {
@@ -667,7 +657,7 @@ namespace SyraRia.AUTH
                             // ID 1. Otherwise it is read from the authentication data store and
                             // stored as UTF-16 bytes, the same encoding the typed-password path
                             // uses.
-                            if (eSDKType.SecugenBLE == this.m_isensor.GetSDKType())
+                            if (eSDKType.ST_PAMSDK == this.m_isensor.GetSDKType())
                             {
                                 this.m_objTransactionDataForFPL.Password = _stdnPwd;
                             }
@@ -747,7 +737,7 @@ namespace SyraRia.AUTH
 
                             // For the BLE SDK type the transaction ends without checking the
                             // password against the system.
-                            if (eSDKType.SecugenBLE == this.m_isensor.GetSDKType())
+                            if (eSDKType.ST_PAMSDK == this.m_isensor.GetSDKType())
                             {
                                 this.m_isensor.OAEUpdates -= new OAEEventHandler(this.EventsHandlerSensor);
                                 this.StopTransaction();
@@ -770,7 +760,7 @@ namespace SyraRia.AUTH
                                     else
                                     {
                                         //Sensor return SuccessfulAuthentication and userName and domain equal current user's, but password incorrect, need check password again.
-                                        this.m_eTransactionEvent = eOAEEventType.WrongFinger;
+                                        this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                                         // This may set m_bIsNeedOverridePWD and show code 530, so
                                         // that a later correct typed password is written back. The
                                         // sensor is then restarted for another swipe.
@@ -786,7 +776,7 @@ namespace SyraRia.AUTH
                                     int stCredential = m_PasswordManager.IsPasswordCorrect(this.GetStringSafe(this.m_objTransactionDataForFPL.UserName), this.GetStringSafe(this.m_objTransactionDataForFPL.Password), this.GetStringSafe(this.m_objTransactionDataForFPL.Domain));
                                     if (stCredential == 1)
                                     {
-                                        errCode = ConstantValues.ERROR_CODE_321;
+                                        errCode = StringId.m_TSAUTH_OAEUpdate_REVEALPWDSUCCESS;
                                         this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, errCode, AuthManager.AuthFPL);
                                         this.m_GUIContainer.VerifyUC.DisplayRevealPWDMessage(this.GetStringSafe(this.m_objTransactionDataForFPL.Password), true);
                                         this.m_GUIContainer.VerifyUC.bRevealPWDSuccessStatus = true;
@@ -795,19 +785,19 @@ namespace SyraRia.AUTH
                                     }
                                     else
                                     {
-                                        errCode = ConstantValues.ERROR_CODE_529;
+                                        errCode = StringId.m_TSAUTH_OAEUpdate_REVEALPWD_Hint3;
                                         this.m_GUIContainer.VerifyUC.DisplayRevealPWDMessage(errCode);
                                     }
                                     // The event is recorded as WrongFinger and the sensor
                                     // restarted in both cases, so ending the transaction is left
                                     // to the typed-password or cancel path.
-                                    this.m_eTransactionEvent = eOAEEventType.WrongFinger;
+                                    this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                                     this.ReStartOperation();
                                 }
                             }
                         }
                         break;
-                    case eOAEEventType.Abort:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         // Abort detaches this handler and marks the dialog cancelled. GUI event
                         // code 2 is the counterpart: it re-attaches the handler, restarts the
                         // sensor and clears the flag.
@@ -821,33 +811,24 @@ namespace SyraRia.AUTH
                         }
                         this.StopTransaction();
                         break;
-                    case eOAEEventType.Cancel:
+                    case eOAEEventType.OAE_Event_AuthenticationFailure:
                         this.m_NotAuthenticateNum = 0;
                         // Cancel only records the event. OnAuthenticationEvent has no case for it,
                         // and if a transaction is still running when the dialog closes, the result
                         // becomes Abort.
                         this.m_eTransactionEvent = objSensorEvent.EventType;
                         break;
-                    case eOAEEventType.WrongFinger:
+                    case eOAEEventType.OAE_Event_OperationNoMatch:
                         this.m_NotAuthenticateNum++;
                         if (m_NotAuthenticateNum == 3)//3 times not Authenticate, will play Swiping Vedio
                         {
                             m_NotAuthenticateNum = 0;
                             this.m_GUIContainer.PlaySwipeVedio(AuthDialogs.VerifyDialog);
                         }
-                        errCode = ConstantValues.ERROR_CODE_475;
+                        errCode = StringId.m_TSAUTH_OAEUpdate_NOMATCH;
                         this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, errCode, AuthManager.AuthFPL);
                         break;
-                    case eOAEEventType.SensorResponseTimeout:
-                        break;
-                    case eOAEEventType.UpdatedTemplateFingerData:
-                    case eOAEEventType.TemplateSavedOnEnrollment:
-                    case eOAEEventType.SensorError:
-                    case eOAEEventType.SensorCommunicationError:
-                    case eOAEEventType.InfraredError:
-                    case eOAEEventType.LatentFingerDetected:
-                    case eOAEEventType.BSPNotFoundError:
-                    case eOAEEventType.NullTransaction:
+                    case eOAEEventType.OAE_Event_Exception:
                         break;
                 }
             }
@@ -897,7 +878,7 @@ namespace SyraRia.AUTH
                     {
                         // Set before the update below, so the abort inside it leaves the result as
                         // success.
-                        this.m_eTransactionEvent = eOAEEventType.SuccessfulAuthentication;
+                        this.m_eTransactionEvent = eOAEEventType.OAE_Event_AuthenticationSuccessful;
                         // Runs only when CheckUserAndUpdatedPassword found that the stored
                         // password failed for an existing account. The typed password, now known
                         // to be correct, is written back to the sensor or the data store.
@@ -915,9 +896,9 @@ namespace SyraRia.AUTH
                                     {
                                         if (this.m_isensor.IsTransactionInProgress())
                                         {
-                                            if (this.m_eTransactionEvent != eOAEEventType.SuccessfulAuthentication)
+                                            if (this.m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                                             {
-                                                this.m_eTransactionEvent = eOAEEventType.Abort;
+                                                this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                                             }
                                             // For product 9552 or 5632 with custom ID 1, the
                                             // running sensor transaction is aborted before the
@@ -943,7 +924,7 @@ namespace SyraRia.AUTH
                     }
                     else if (st == 2)
                     {
-                        this.m_GUIContainer.VerifyUC.ShowMessage(ConstantValues.ERROR_CODE_517);
+                        this.m_GUIContainer.VerifyUC.ShowMessage(StringId.PasswordDialog_AccountLockedOut);
                     }
                     else
                     {
@@ -951,11 +932,11 @@ namespace SyraRia.AUTH
                         // otherwise. The dialog stays open for another try.
                         if (strData == "")
                         {
-                            this.m_GUIContainer.VerifyUC.ShowMessage(ConstantValues.ERROR_CODE_129);
+                            this.m_GUIContainer.VerifyUC.ShowMessage(StringId.TSVerifyUCDialog_EmptyPassword);
                         }
                         else
                         {
-                            this.m_GUIContainer.VerifyUC.ShowMessage(ConstantValues.ERROR_CODE_313);
+                            this.m_GUIContainer.VerifyUC.ShowMessage(StringId.PasswordDialog_PwdInCorrect);
                         }
                     }
                 }
@@ -972,7 +953,7 @@ namespace SyraRia.AUTH
                 {
                     // Code 0 ends the dialog with an Abort result. Codes other than 0, 1 and 2 are
                     // ignored.
-                    this.m_eTransactionEvent = eOAEEventType.Abort;
+                    this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     this.StopTransaction();
                 }
             }
@@ -1131,10 +1112,10 @@ namespace SyraRia.AUTH
                 }
                 switch (this.m_eTransactionEvent)
                 {
-                    case eOAEEventType.Abort:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         this.OnAbortEvent();
                         break;
-                    case eOAEEventType.SuccessfulAuthentication:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         this.OnSuccessEvent();
                         break;
                     default:
@@ -1287,12 +1268,12 @@ namespace SyraRia.AUTH
                                     // written back.
                                     if (err_msg == 2)
                                     {
-                                        m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ConstantValues.ERROR_CODE_517, AuthManager.AuthFPL);
+                                        m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, StringId.PasswordDialog_AccountLockedOut, AuthManager.AuthFPL);
                                     }
                                     else
                                     {
                                         this.m_bIsNeedOverridePWD = true;
-                                        m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ConstantValues.ERROR_CODE_530, AuthManager.AuthFPL);
+                                        m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, StringId.m_TSAUTH_OAEUpdate_CHANGEPWD, AuthManager.AuthFPL);
                                     }
                                 }
                             }

@@ -316,7 +316,7 @@ namespace SyraRia.AUTH
                     // CBE6000SDK and a secured, initialized sensor get an empty template list. The
                     // other branches load the user's templates from the data store by user name
                     // and domain.
-                    if (eSDKType.CBE6000SDK == m_isensor.GetSDKType() )
+                    if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType() )
                     {
                         m_lstFingerTemplates = new List<FingerTemplate>();
                     }
@@ -403,9 +403,9 @@ namespace SyraRia.AUTH
                 // UpdatedTemplate.
                 if (m_isensor.IsTransactionInProgress())
                 {
-                    if (m_eTransactionEvent != eOAEEventType.UpdatedTemplate)
+                    if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                     {
-                        m_eTransactionEvent = eOAEEventType.Stop;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     }
 
                     if (m_Logger != null)
@@ -505,7 +505,7 @@ namespace SyraRia.AUTH
 
                     // These are the same template rules as in StartOperation. If the sensor is not
                     // connected, nothing is restarted and the dialog stays as it is.
-                    if (eSDKType.CBE6000SDK == m_isensor.GetSDKType())
+                    if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType())
                     {
                         m_lstFingerTemplates = new List<FingerTemplate>();
                     }
@@ -591,22 +591,22 @@ namespace SyraRia.AUTH
                 //based on the event update the GUI accordingly
                 switch (objSensorEvent.EventType)
                 {
-                    case eOAEEventType.DetectError:
+                    case eOAEEventType.OAE_Event_SensorRemoved:
                         // Marking the sensor as lost lets the next SensorInitialized event show
                         // the replace-finger message once and set the flag back.
                         m_bIsSensorConnected = false;
                         error = 429;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp, true);
                         break;
-                    case eOAEEventType.SensorInitialized:
+                    case eOAEEventType.OAE_Event_SensorDetected:
                         if (!m_bIsSensorConnected)
                         {
-                            error = MessageInterpreter.ReplaceFingerOnSensor;
+                            error = StringId.TSVerifyUCDialog_Swipe;
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
                             m_bIsSensorConnected = true;
                         }
                         break;
-                    case eOAEEventType.ShutdownSensor:
+                    case eOAEEventType.OAE_Event_OperationCompleted:
                         // ShutdownSensor restarts the sensor transaction only when none is
                         // running, so a running one is not replaced.
                         if (!m_isensor.IsTransactionInProgress())
@@ -614,18 +614,18 @@ namespace SyraRia.AUTH
                             ReStartOperation();
                         }
                         break;
-                    case eOAEEventType.Capturing:
+                    case eOAEEventType.OAE_Event_BeginSample:
                         m_GUIContainer.ShowVerifyCircle();
                         break;
-                    case eOAEEventType.FpcSensor:
+                    case eOAEEventType.OAE_Event_OperationFailed:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Duplicate Swipe");
                         }
-                        error = MessageInterpreter.SwipeAgain;
+                        error = StringId.Feedback_SwipeAgain;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
                         break;
-                    case eOAEEventType.BadSwipe:
+                    case eOAEEventType.OAE_Event_BadSwipe:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : BadSwipe");
@@ -636,41 +636,33 @@ namespace SyraRia.AUTH
                         // failure below.
                         switch (objSensorEvent.UsageFeedback)
                         {
-                            case eUsageFeedback.StorageCorruptData:
+                            case eUsageFeedback.UsageFeedback_SwipeTooFast:
                                 error = 415;
                                 break;
-                            case eUsageFeedback.TemplateEmpty:
-                                error = MessageInterpreter.ErrEmpty;
+                            case eUsageFeedback.UsageFeedback_SwipeTooShort:
+                                error = StringId.EnrlPanel_swipeTooShort;
                                 break;
-                            case eUsageFeedback.ErrorMalformedData:
-                                error = MessageInterpreter.ErrBadDataFormat;
+                            case eUsageFeedback.UsageFeedback_SwipeTooSlow:
+                                error = StringId.EnrlPanel_swipeTooSlow;
                                 break;
-                            case eUsageFeedback.NoDataForSensor:
+                            case eUsageFeedback.UsageFeedback_TooSoft:
                                 error = 403;
                                 break;
 
-                            case eUsageFeedback.NoDataExists:
-                                error = MessageInterpreter.NoEnrolDataAvailable;
+                            case eUsageFeedback.UsageFeedback_SensorDirty:
+                                error = StringId.m_TSAUTH_OAEUpdate_SD;
                                 break;
 
-                            case eUsageFeedback.ErrorNoDPFJDriver:
-                                error = MessageInterpreter.ErrNoSensorDetect2;
+                            case eUsageFeedback.UsageFeedback_TooFarRight:
+                                error = StringId.m_TSAUTH_AEUpdate_SFR;
                                 break;
-                            case eUsageFeedback.ErrorNoBssInstalled:
+                            case eUsageFeedback.UsageFeedback_TooFarLeft:
                                 error = 203;
                                 break;
 
 
-                            case eUsageFeedback.PartialTooShort:
-                                break;
-                            case eUsageFeedback.PartialTooFast:
-                                break;
 
-                            case eUsageFeedback.PlaceFingerProperly:
-                                break;
 
-                            case eUsageFeedback.PlaceFingerCorrectly:
-                                break;
                         }
 
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
@@ -686,43 +678,43 @@ namespace SyraRia.AUTH
                         break;
                     //Not Haneled Events
                     //There are only intended to be used on the servers                    
-                    case eOAEEventType.OperationQueued:
+                    case eOAEEventType.OAE_Event_OperationQueued:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Operation Queued");
                         }
                         break;
-                    case eOAEEventType.OperationDelayed:
+                    case eOAEEventType.OAE_Event_OperationDelayed:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Operation Delayed");
                         }
                         break;
-                    case eOAEEventType.RequestPreemption:
+                    case eOAEEventType.OAE_Event_RequestPreemption:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Request Preemption");
                         }
                         break;
-                    case eOAEEventType.OperationPreempted:
+                    case eOAEEventType.OAE_Event_OperationPreempted:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Operation Preempted");
                         }
                         break;
-                    case eOAEEventType.PreemptionRejected:
+                    case eOAEEventType.OAE_Event_PreemptionRejected:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Preemption Rejected");
                         }
                         break;
-                    case eOAEEventType.FlashOperationCompleted:
+                    case eOAEEventType.OAE_Event_FlashOperationCompleted:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : FlashOperation Completed");
                         }
                         break;
-                    case eOAEEventType.WBFInvalidBioUnitID:
+                    case eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("WBF Event : Invalid BioUnitID");
@@ -730,7 +722,7 @@ namespace SyraRia.AUTH
                         break;
 
                     //authentication successful
-                    case eOAEEventType.UpdatedTemplate:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Authentication Successful");
@@ -789,9 +781,9 @@ namespace SyraRia.AUTH
                             {
                                 m_Logger.Trace("Not Current User");
                             }
-                            error = MessageInterpreter.NotCurrentUser;
+                            error = StringId.m_TSAUTH_OAEUpdate_NOMATCH;
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
-                            m_eTransactionEvent = eOAEEventType.DNA;
+                            m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                             m_NotAuthenticateNum++;
                             if (m_NotAuthenticateNum == 3)
                             {
@@ -806,7 +798,7 @@ namespace SyraRia.AUTH
                             // For CBE6000SDK, for a secured initialized sensor and for the product
                             // and custom ID case, the password comes from the decrypted event.
                             // Otherwise it is read from the data store.
-                            if (eSDKType.CBE6000SDK == m_isensor.GetSDKType())
+                            if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType())
                             {
                                 m_objTransactionDataForFPR.Password = passwordBytes;
                             }
@@ -884,7 +876,7 @@ namespace SyraRia.AUTH
                             // With CBE6000SDK the password is returned without asking the password
                             // manager. Sensor events are detached before StopTransaction so no
                             // further event is handled while the dialog closes.
-                            if (eSDKType.CBE6000SDK == m_isensor.GetSDKType())
+                            if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType())
                             {
                                 // Unattach from sensor events.
                                 m_isensor.OAEUpdates -= EventsHandlerSensor;
@@ -911,7 +903,7 @@ namespace SyraRia.AUTH
 
                                 else
                                 {
-                                    m_eTransactionEvent = eOAEEventType.DNA;
+                                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                                     CheckUserAndUpdatedPassword(GetStringSafe(m_objTransactionDataForFPR.UserName), GetStringSafe(m_objTransactionDataForFPR.Domain), GetStringSafe(m_objTransactionDataForFPR.Password));
 
                                     ReStartOperation();
@@ -929,11 +921,11 @@ namespace SyraRia.AUTH
 
                                 if (IsPasswrdCorrect == 1)
                                 {
-                                    error = MessageInterpreter.SwipeSuccessfulDueAuthcode;
+                                    error = StringId.m_TSAUTH_OAEUpdate_REVEALPWDSUCCESS;
                                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
                                     m_GUIContainer.VerifyUC.DisplayRevealPWDMessage(GetStringSafe(m_objTransactionDataForFPR.Password), true);
                                     m_GUIContainer.VerifyUC.bRevealPWDSuccessStatus = true;
-                                    Mui.SetString(m_GUIContainer.VerifyUC.btnRevealPWD, MessageInterpreter.SubmitPassword);
+                                    Mui.SetString(m_GUIContainer.VerifyUC.btnRevealPWD, StringId.WebSiteLogonPanelHidePassword);
                                     m_GUIContainer.VerifyUC.strPassword = GetStringSafe(m_objTransactionDataForFPR.Password);
                                 }
                                 else
@@ -942,7 +934,7 @@ namespace SyraRia.AUTH
                                     m_GUIContainer.VerifyUC.DisplayRevealPWDMessage(error);
                                 }
 
-                                m_eTransactionEvent = eOAEEventType.DNA;
+                                m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
 
                                 ReStartOperation();
                             }
@@ -950,7 +942,7 @@ namespace SyraRia.AUTH
                         }
                         break;
 
-                    case eOAEEventType.Stop:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         // A Stop from the sensor detaches sensor events and marks the dialog
                         // cancelled but keeps it open. The user can restart through
                         // EventHandler_GUI case 2 or through the end message.
@@ -965,7 +957,7 @@ namespace SyraRia.AUTH
                         }
 
                         //for Abort event message.
-                        error = MessageInterpreter.TransCanceled;
+                        error = StringId.m_TSAUTH_OAEUpdate_PREEMPTION;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
 
                         // After a cancel this handler waits for MSG_AUTHEND_SYSTEM_MESSAGE to
@@ -974,9 +966,9 @@ namespace SyraRia.AUTH
                         m_objmessageHandler.WindowMessageRecieved += new AUTHWindowMessageDelegate(m_messageHandler_WindowMessageRecieved);
                         break;
 
-                    case eOAEEventType.DNA:
+                    case eOAEEventType.OAE_Event_OperationNoMatch:
                         //for authentication failed message.
-                        error = MessageInterpreter.NotCurrentUser;
+                        error = StringId.m_TSAUTH_OAEUpdate_NOMATCH;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
                         m_NotAuthenticateNum++;
                         if (m_NotAuthenticateNum == 3)
@@ -1004,7 +996,7 @@ namespace SyraRia.AUTH
                                 AutoLock.RestartSwipTimer();
 
                                 // Update the VerifyUC to show notification
-                                error = MessageInterpreter.AutoLockMessage;
+                                error = StringId.m_TSAUTH_OAEUpdate_LOCK;
                                 m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
                             }
                         }
@@ -1012,21 +1004,7 @@ namespace SyraRia.AUTH
 
                     //plug-in model events handled at X-tier
 
-                    case eOAEEventType.OperationAborted:
-                        break;
-                    case eOAEEventType.UnmatchingPartialSwipes:
-                        break;
-                    case eOAEEventType.PaddingNeeded:
-                        break;
-                    case eOAEEventType.RPartial:
-                        break;
-                    case eOAEEventType.PartialReleaseNeeded:
-                        break;
-                    case eOAEEventType.StoredTemplateTimeout:
-                        break;
-                    case eOAEEventType.CaptureTimeout:
-                        break;
-                    case eOAEEventType.SensorError:
+                    case eOAEEventType.OAE_Event_Exception:
                         break;
 
                 }
@@ -1216,10 +1194,10 @@ namespace SyraRia.AUTH
                 // stays in place.
                 switch (m_eTransactionEvent)
                 {
-                    case eOAEEventType.Stop:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         OnAbortEvent();
                         break;
-                    case eOAEEventType.UpdatedTemplate:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         OnSuccessEvent();
                         break;
 
@@ -1295,7 +1273,7 @@ namespace SyraRia.AUTH
                         // other value is a wrong or empty password.
                         if (isPasswordCorrect == 1)
                         {
-                            m_eTransactionEvent = eOAEEventType.UpdatedTemplate;
+                            m_eTransactionEvent = eOAEEventType.OAE_Event_AuthenticationSuccessful;
                             if (m_Logger != null)
                             {
                                 m_Logger.Trace("m_bIsNeedOverridePWD = " + m_bIsNeedOverridePWD);
@@ -1317,9 +1295,9 @@ namespace SyraRia.AUTH
                                     //and the current authentication process needs to be terminated.
                                     if (m_isensor.IsTransactionInProgress())
                                     {
-                                        if (m_eTransactionEvent != eOAEEventType.UpdatedTemplate)
+                                        if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                                         {
-                                            m_eTransactionEvent = eOAEEventType.Stop;
+                                            m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                                         }
                                         m_isensor.AbortTransaction();
                                     }
@@ -1338,18 +1316,18 @@ namespace SyraRia.AUTH
                         }
                         else if (isPasswordCorrect == 2)
                         {
-                            m_GUIContainer.VerifyUC.ShowMessage(MessageInterpreter.ErrUserNotExisted);
+                            m_GUIContainer.VerifyUC.ShowMessage(StringId.PasswordDialog_AccountLockedOut);
                         }
                         else
                         {
                             if (strData == "")
                             {
                                 //empty password
-                                m_GUIContainer.VerifyUC.ShowMessage(MessageInterpreter.ErrBadData);
+                                m_GUIContainer.VerifyUC.ShowMessage(StringId.TSVerifyUCDialog_EmptyPassword);
                             }
                             else
                             {
-                                m_GUIContainer.VerifyUC.ShowMessage(MessageInterpreter.ErrWrongPrint);
+                                m_GUIContainer.VerifyUC.ShowMessage(StringId.PasswordDialog_PwdInCorrect);
                             }
                         }
                         break;
@@ -1360,7 +1338,7 @@ namespace SyraRia.AUTH
                         // Restart after a cancel. Sensor events are attached again, the
                         // window-message subscription added by the Stop event is removed, and the
                         // cancelled flag is cleared only after the restart.
-                        int error1 = MessageInterpreter.ReplaceFingerOnSensor;
+                        int error1 = StringId.TSVerifyUCDialog_Swipe;
 
                         // Show swipe over sensor message.
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error1, AuthManager.AuthApp);
@@ -1376,7 +1354,7 @@ namespace SyraRia.AUTH
                     case 0:
                         // Stop is set before StopTransaction so that OnAuthenticationEvent reports
                         // an abort.
-                        m_eTransactionEvent = eOAEEventType.Stop;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                         StopTransaction();
                         break;
                 }
@@ -1677,7 +1655,7 @@ namespace SyraRia.AUTH
         public void UnLockApp()
         {
             // Show swipe over sensor message.
-            int error = MessageInterpreter.ReplaceFingerOnSensor;
+            int error = StringId.TSVerifyUCDialog_Swipe;
             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);
 
             //Restart API's sensor timer.
@@ -1759,7 +1737,7 @@ namespace SyraRia.AUTH
                     }
                     //this message only shown to user if they were identifying (swiping print)
 
-                    int error = MessageInterpreter.ReplaceFingerOnSensor;
+                    int error = StringId.TSVerifyUCDialog_Swipe;
 
                     // Show swipe over sensor message.
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, error, AuthManager.AuthApp);

@@ -323,8 +323,8 @@ namespace SyraRia.AUTH
                 // success is recorded as an abort before the sensor transaction is cancelled.
                 if(m_isensor.IsTransactionInProgress())
                 {
-                    if( m_eTransactionEvent != eOAEEventType.OAE_EVENT_SUCCESS)
-                        m_eTransactionEvent = eOAEEventType.OAE_EVENT_ABORT;
+                    if( m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
 
                     m_isensor.AbortTransaction();
                     
@@ -449,64 +449,64 @@ namespace SyraRia.AUTH
 
                 switch (objSensorEvent.EventType)
                 {
-                    case eOAEEventType.OAE_EVENT_RE_START:
+                    case eOAEEventType.OAE_Event_OperationCompleted:
                         // A restart request is honoured only when the sensor has no transaction of
                         // its own still running.
                         if(!m_isensor.IsTransactionInProgress())
                             ReStartOperation();
                         break;
 
-                    case eOAEEventType.OAE_EVENT_GOOD_SWIPE:
+                    case eOAEEventType.OAE_Event_GoodSwipe:
                         if (m_Logger != null)
                             m_Logger.Trace("Event Type : OAE_Event_GoodSwipe");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_DUPLICATE_SWIPE:
+                    case eOAEEventType.OAE_Event_Duplicate_Enrollment:
                         if(m_Logger != null)
                             m_Logger.Trace("Event : Duplicate Swipe");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_BAD_SWIPE:
+                    case eOAEEventType.OAE_Event_BadSwipe:
                         if (m_Logger != null)
                             m_Logger.Trace("Event Type : OAE_Event_BadSwipe");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_OPERATION_QUEUED:
+                    case eOAEEventType.OAE_Event_OperationQueued:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Operation Queued");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_OPERATION_DELAYED:
+                    case eOAEEventType.OAE_Event_OperationDelayed:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Operation Delayed");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_PRE_EMPTION_REQUSET:
+                    case eOAEEventType.OAE_Event_RequestPreemption:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Request Preemption");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_PRE_EMPTED:
+                    case eOAEEventType.OAE_Event_OperationPreempted:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Operation Preempted");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_PRE_EMPTION_REJECTED:
+                    case eOAEEventType.OAE_Event_PreemptionRejected:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Preemption Rejected");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_FLASH_OPERATION_COMPLETED:
+                    case eOAEEventType.OAE_Event_FlashOperationCompleted:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : FlashOperation Completed");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_INVALID_DEVICE_ID:
+                    case eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (m_Logger != null)
                             m_Logger.Trace("WBF Event : Invalid BioUnitID");
                         break;
 
-                    case eOAEEventType.OAE_EVENT_SUCCESS:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Authentication Successful");
 
@@ -601,7 +601,7 @@ namespace SyraRia.AUTH
                         StopTransaction();
                         break;
 
-                    case eOAEEventType.OAE_EVENT_ABORT:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         if (m_Logger != null)
                             m_Logger.Trace("Authentication Operation Cancelled");
                         m_isensor.OAEUpdates -= new OAEEventHandler(EventsHandlerSensor);
@@ -611,7 +611,7 @@ namespace SyraRia.AUTH
                         StopTransaction();
                         break;
 
-                    case eOAEEventType.OAE_EVENT_NO_MATCH:
+                    case eOAEEventType.OAE_Event_OperationNoMatch:
                         if (m_Logger != null)
                             m_Logger.Trace("Event Type : Operation No Match");
                         break;
@@ -764,11 +764,11 @@ namespace SyraRia.AUTH
                 // Events other than success and abort leave the transaction data untouched.
                 switch (m_eTransactionEvent)
                 {
-                    case eOAEEventType.OAE_EVENT_ABORT:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         OnAbortEvent();
                         break;
 
-                    case eOAEEventType.OAE_EVENT_SUCCESS:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         OnSuccessEvent();
                         break;
                 }

@@ -266,7 +266,7 @@ namespace SyraRia.AUTH
                         m_Logger.Trace("m_isensor.GetSensorProperty() SecuritySensorInitialized: " + m_bIsSecuritySensorInitialized.ToString());
                     }
 
-                    if (eSDKType.ProxCardSDK == m_isensor.GetSDKType())
+                    if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType())
                     {
                         m_lstFingerTemplates = new List<FingerTemplate>();
                     }
@@ -314,7 +314,7 @@ namespace SyraRia.AUTH
 
                     m_isensor.StartNullTransaction();
 
-                    lintMessageID = (int)MessageType.SensorNotConnected;
+                    lintMessageID = (int)StringId.IDS_GINA_SNESOR_NOT_FOUND;
 
                     m_GUIContainer.ShowAuthenticationDialogs((int)AuthDialogs.VerifyLockDialog);
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock, true);
@@ -324,9 +324,9 @@ namespace SyraRia.AUTH
 
                 if (m_isensor.IsTransactionInProgress())
                 {
-                    if (m_eTransactionEvent != eOAEEventType.AuthenticationSuccessful)
+                    if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                     {
-                        m_eTransactionEvent = eOAEEventType.OperationCancelled;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     }
 
                     if (m_Logger != null)
@@ -389,7 +389,7 @@ namespace SyraRia.AUTH
 
                 if (m_isensor.IsSensorConnected())
                 {
-                    if (eSDKType.ProxCardSDK == m_isensor.GetSDKType())
+                    if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType())
                     {
                         m_lstFingerTemplates = new List<FingerTemplate>();
                     }
@@ -477,11 +477,11 @@ namespace SyraRia.AUTH
                 {
                     #region Sensor NOT Connected
 
-                    case eOAEEventType.SensorNotConnected:
+                    case eOAEEventType.OAE_Event_SensorRemoved:
 
                         m_bIsSensorConnected = false;
 
-                        lintMessageID = (int)MessageType.UnableToVerifyNoSensor; //Unable to verify: No sensor connected
+                        lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_SUP; //Unable to verify: No sensor connected
 
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock, true);
 
@@ -491,11 +491,11 @@ namespace SyraRia.AUTH
 
                     #region Sensor Connected
 
-                    case eOAEEventType.SensorConnected:
+                    case eOAEEventType.OAE_Event_SensorDetected:
 
                         if (!m_bIsSensorConnected)
                         {
-                            lintMessageID = (int)MessageType.ScanYourFinger;
+                            lintMessageID = (int)StringId.TSVerifyUCDialog_Swipe;
 
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
 
@@ -508,7 +508,7 @@ namespace SyraRia.AUTH
 
                     #region Transaction Complete
 
-                    case eOAEEventType.TransactionComplete:
+                    case eOAEEventType.OAE_Event_OperationCompleted:
 
                         if (!m_isensor.IsTransactionInProgress())
                         {
@@ -522,7 +522,7 @@ namespace SyraRia.AUTH
 
                     #region Finger Lifted
 
-                    case eOAEEventType.FingerLifted:
+                    case eOAEEventType.OAE_Event_BeginSample:
 
                         m_GUIContainer.ShowVerifyLockCircle();
 
@@ -531,14 +531,14 @@ namespace SyraRia.AUTH
                     #endregion
                     #region Duplicate Swipe
 
-                    case eOAEEventType.DuplicateSwipe:
+                    case eOAEEventType.OAE_Event_Duplicate_Enrollment:
 
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Duplicate Swipe");
                         }
 
-                        lintMessageID = (int)MessageType.DuplicateSwipe;
+                        lintMessageID = (int)StringId.EnrlPanel_swipeDuplicate;
 
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
 
@@ -548,7 +548,7 @@ namespace SyraRia.AUTH
 
                     #region Bad Swipe
 
-                    case eOAEEventType.BadSwipe:
+                    case eOAEEventType.OAE_Event_BadSwipe:
 
                         if (m_Logger != null)
                         {
@@ -557,26 +557,11 @@ namespace SyraRia.AUTH
 
                         switch (objSensorEvent.UsageFeedback)
                         {
-                            case eUsageFeedback.TooFast:
-                                lintMessageID = (int)MessageType.SwipedTooFast;
+                            case eUsageFeedback.UsageFeedback_SwipeTooFast:
+                                lintMessageID = (int)StringId.EnrlPanel_swipeTooFast;
                                 break;
-                            case eUsageFeedback.TooIrregular:
-                                lintMessageID = (int)MessageType.SwipesTooIrregular;
-                                break;
-                            case eUsageFeedback.TooShort:
-                                lintMessageID = (int)MessageType.SwipedTooShort;
-                                break;
-                            case eUsageFeedback.VerifyDataNotFound:
-                                lintMessageID = (int)MessageType.NoEnrolledFinger;
-                                break;
-                            case eUsageFeedback.APICorruption:
-                                lintMessageID = (int)MessageType.NOMessage;
-                                break;
-                            case eUsageFeedback.Wrongfinger:
-                                lintMessageID = (int)MessageType.WrongFinger;
-                                break;
-                            case eUsageFeedback.Wrongplacement:
-                                lintMessageID = (int)MessageType.PlcaeCorrectly;
+                            case eUsageFeedback.UsageFeedback_SwipeTooShort:
+                                lintMessageID = (int)StringId.EnrlPanel_swipeTooShort;
                                 break;
                         }
 
@@ -588,7 +573,7 @@ namespace SyraRia.AUTH
 
                     #region OAE Messages
 
-                    case eOAEEventType.OperationQueued:
+                    case eOAEEventType.OAE_Event_OperationQueued:
 
                         if (m_Logger != null)
                         {
@@ -596,7 +581,7 @@ namespace SyraRia.AUTH
                         }
 
                         break;
-                    case eOAEEventType.OperationDelayed:
+                    case eOAEEventType.OAE_Event_OperationDelayed:
 
                         if (m_Logger != null)
                         {
@@ -604,7 +589,7 @@ namespace SyraRia.AUTH
                         }
 
                         break;
-                    case eOAEEventType.RequestPreemption:
+                    case eOAEEventType.OAE_Event_RequestPreemption:
 
                         if (m_Logger != null)
                         {
@@ -612,7 +597,7 @@ namespace SyraRia.AUTH
                         }
 
                         break;
-                    case eOAEEventType.OperationPreempted:
+                    case eOAEEventType.OAE_Event_OperationPreempted:
 
                         if (m_Logger != null)
                         {
@@ -620,7 +605,7 @@ namespace SyraRia.AUTH
                         }
 
                         break;
-                    case eOAEEventType.PreemptionRejected:
+                    case eOAEEventType.OAE_Event_PreemptionRejected:
 
                         if (m_Logger != null)
                         {
@@ -628,7 +613,7 @@ namespace SyraRia.AUTH
                         }
 
                         break;
-                    case eOAEEventType.FlashOperationCompleted:
+                    case eOAEEventType.OAE_Event_FlashOperationCompleted:
 
                         if (m_Logger != null)
                         {
@@ -641,7 +626,7 @@ namespace SyraRia.AUTH
 
                     #region WBF Message ID
 
-                    case eOAEEventType.WBF_WBF_RP_INVALID_BUUID:
+                    case eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("WBF Event : Invalid BioUnitID");
@@ -652,7 +637,7 @@ namespace SyraRia.AUTH
 
                     #region Authentication Successful (Match Found)
 
-                    case eOAEEventType.AuthenticationSuccessful:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
 
                         if (m_Logger != null)
                         {
@@ -700,18 +685,18 @@ namespace SyraRia.AUTH
                                 m_Logger.Trace("Not Current User");
                             }
 
-                            lintMessageID = (int)MessageType.NotCurrentUser;
+                            lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_NOMATCH;
 
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
 
-                            m_eTransactionEvent = eOAEEventType.DataVerificationFail;
+                            m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
 
                             ReStartOperation();
 
                             break;
                         }
 
-                        if (eSDKType.ProxCardSDK == m_isensor.GetSDKType())
+                        if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType())
                         {
                             m_objTransactionDataForLock.Password = lbytPassword;
                         }
@@ -778,7 +763,7 @@ namespace SyraRia.AUTH
                             m_intMaxTrials = 0;
                         }
 
-                        if (eSDKType.ProxCardSDK == m_isensor.GetSDKType())
+                        if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType())
                         {
                             m_isensor.OAEUpdates -= new OAEEventHandler(EventsHandlerSensor);
                             StopTransaction();
@@ -803,7 +788,7 @@ namespace SyraRia.AUTH
                             else
                             {                               
                                 //means get the match but pwd is incorrect. So windows pwd may has been changed.
-                                m_eTransactionEvent = eOAEEventType.DataVerificationFail;
+                                m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
 
                                 CheckUserAndUpdatedPassword(GetStringSafe(m_objTransactionDataForLock.UserName),
                                     GetStringSafe(m_objTransactionDataForLock.Domain),
@@ -822,24 +807,24 @@ namespace SyraRia.AUTH
 
                             if (intPresult == 1)
                             {
-                                lintMessageID = (int)MessageType.RevealPWDVerifyMessage;
+                                lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_REVEALPWDSUCCESS;
 
                                 m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
 
                                 m_GUIContainer.VerifyLockUC.DisplayRevealPWDMessage(GetStringSafe(m_objTransactionDataForLock.Password), true);
                                 m_GUIContainer.VerifyLockUC.bRevealPWDSuccessStatus = true;
 
-                                Mui.SetString(m_GUIContainer.VerifyLockUC.btnRevealPWD, (int)SyraRia.OAE.MessageType.RevealPWDHide);
+                                Mui.SetString(m_GUIContainer.VerifyLockUC.btnRevealPWD, (int)StringId.WebSiteLogonPanelHidePassword);
                                 m_GUIContainer.VerifyLockUC.strPassword = GetStringSafe(m_objTransactionDataForLock.Password);
                             }
                             else
                             {
-                                lintMessageID = (int)MessageType.RevealPWDNotCorrectMessage;
+                                lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_REVEALPWD_Hint3;
 
                                 m_GUIContainer.VerifyLockUC.DisplayRevealPWDMessage(lintMessageID);
                             }
 
-                            m_eTransactionEvent = eOAEEventType.DataVerificationFail;
+                            m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                             ReStartOperation();
                         }
 
@@ -849,7 +834,7 @@ namespace SyraRia.AUTH
 
                     #region Scan Cancelled
 
-                    case eOAEEventType.OperationCancelled:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
 
                         if (!m_bIsNeedOverrideOAECancelEvent)
                         {
@@ -864,7 +849,7 @@ namespace SyraRia.AUTH
                                 m_Logger.Trace("bTransactionDForLockCancelled:" + m_GUIContainer.VerifyLockUC.bTransactionDForLockCancelled.ToString());
                             }
 
-                            lintMessageID = (int)MessageType.ScanCancelled;
+                            lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_PREEMPTION;
                             
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);               
 
@@ -877,7 +862,7 @@ namespace SyraRia.AUTH
 
                     #region Transaction Started
 
-                    case eOAEEventType.TransactionStarted:
+                    case eOAEEventType.OAE_Event_OperationStarted:
                         if (m_bIsNeedOverrideOAECancelEvent)
                         {
                             m_bIsNeedOverrideOAECancelEvent = false;
@@ -889,9 +874,9 @@ namespace SyraRia.AUTH
 
                     #region if verification failed then count will get increased
 
-                    case eOAEEventType.DataVerificationFail:
+                    case eOAEEventType.OAE_Event_OperationNoMatch:
 
-                        lintMessageID = (int)MessageType.NotCurrentUser;
+                        lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_NOMATCH;
 
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
 
@@ -910,7 +895,7 @@ namespace SyraRia.AUTH
                                 AutoLock.EnableSwipLock();
                                 AutoLock.RestartSwipTimer();
 
-                                lintMessageID = (int)MessageType.SwipeLock;
+                                lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_LOCK;
                                 m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
                             }
                         }
@@ -1081,10 +1066,10 @@ namespace SyraRia.AUTH
 
                 switch (m_eTransactionEvent)
                 {
-                    case eOAEEventType.OperationCancelled:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         OnAbortEvent();
                         break;
-                    case eOAEEventType.AuthenticationSuccessful:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         OnSuccessEvent();
                         break;
                 }
@@ -1135,7 +1120,7 @@ namespace SyraRia.AUTH
 
                     if (intPresult == 1)
                     {
-                        m_eTransactionEvent = eOAEEventType.AuthenticationSuccessful;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_AuthenticationSuccessful;
 
                         //if m_bIsNeedOverridePWD is true, will override the pwd we have got from the GUI.
                         if (m_bIsNeedOverridePWD)
@@ -1152,9 +1137,9 @@ namespace SyraRia.AUTH
                                 {
                                     if (m_isensor.IsTransactionInProgress())
                                     {
-                                        if (m_eTransactionEvent != eOAEEventType.AuthenticationSuccessful)
+                                        if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                                         {
-                                            m_eTransactionEvent = eOAEEventType.OperationCancelled;
+                                            m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                                         }
 
                                         m_isensor.AbortTransaction();
@@ -1179,23 +1164,23 @@ namespace SyraRia.AUTH
                     }
                     else if (intPresult == 2)
                     {
-                        m_GUIContainer.VerifyLockUC.ShowMessage((int)SyraRia.OAE.MessageType.EnterpriseUserNotOnDomain);
+                        m_GUIContainer.VerifyLockUC.ShowMessage((int)StringId.PasswordDialog_AccountLockedOut);
                     }
                     else
                     {
                         if (strData == "")
                         {
-                            m_GUIContainer.VerifyLockUC.ShowMessage((int)SyraRia.OAE.MessageType.Invalid_Password);
+                            m_GUIContainer.VerifyLockUC.ShowMessage((int)StringId.TSVerifyUCDialog_EmptyPassword);
                         }
                         else
                         {
-                            m_GUIContainer.VerifyLockUC.ShowMessage((int)SyraRia.OAE.MessageType.NotCurrentUser);
+                            m_GUIContainer.VerifyLockUC.ShowMessage((int)StringId.m_TSAUTH_OAEUpdate_NOMATCH);
                         }
                     }
                 }
                 else if (intEventCode == 2)
                 {
-                    int lintMessageID = (int)MessageType.ScanYourFinger;
+                    int lintMessageID = (int)StringId.TSVerifyUCDialog_Swipe;
 
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog,
                         lintMessageID, AuthManager.AuthLock);
@@ -1210,7 +1195,7 @@ namespace SyraRia.AUTH
                 }
                 else if (intEventCode == 0)
                 {
-                    m_eTransactionEvent = SyraRia.OAE.Domain.eOAEEventType.OperationCancelled;
+                    m_eTransactionEvent = SyraRia.OAE.Domain.eOAEEventType.OAE_Event_OperationCancelled;
                     StopTransaction();
                 }
             }
@@ -1366,14 +1351,14 @@ namespace SyraRia.AUTH
 
                                 if (iResult == 2)
                                 {
-                                    int lintMessageID = (int)MessageType.EnterpriseUserNotOnDomain;
+                                    int lintMessageID = (int)StringId.PasswordDialog_AccountLockedOut;
                                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
                                 }
                                 else
                                 {
                                     m_bIsNeedOverridePWD = true;
 
-                                    int lintMessageID = (int)MessageType.PasswordChanged;
+                                    int lintMessageID = (int)StringId.m_TSAUTH_OAEUpdate_CHANGEPWD;
                                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog, lintMessageID, AuthManager.AuthLock);
                                 }
                             }
@@ -1492,7 +1477,7 @@ namespace SyraRia.AUTH
 
         public void UnLockApp()
         {
-            int lintMessageID = (int)MessageType.ScanYourFinger;
+            int lintMessageID = (int)StringId.TSVerifyUCDialog_Swipe;
 
             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog,
                     lintMessageID, AuthManager.AuthLock);
@@ -1560,7 +1545,7 @@ namespace SyraRia.AUTH
                 {
                     m_Logger.Trace("AUTHWindowsMessages.MSG_AUTHEND_SYSTEM_MESSAGE");
 
-                    int lintMessageID = (int)MessageType.ScanYourFinger;
+                    int lintMessageID = (int)StringId.TSVerifyUCDialog_Swipe;
 
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyLockDialog,
                         lintMessageID, AuthManager.AuthLock);

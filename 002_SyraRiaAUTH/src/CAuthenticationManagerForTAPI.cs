@@ -267,7 +267,7 @@ namespace SyraRia.AUTH
 					// With the Vcsec SDK, or with an initialized secure sensor, an empty list is
 					// passed. Otherwise the user's stored templates are loaded by user name and
 					// domain.
-					if (eSDKType.Vcsec == m_isensor.GetSDKType()) 
+					if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType()) 
 					{
 						m_lstFingerTemplates = new List<FingerTemplate>();
 					}
@@ -300,12 +300,12 @@ namespace SyraRia.AUTH
                     m_strIV = objRandomStr.GetRndStrOnlyFor(8, true, true);
                     m_isensor.StartAuthenticationTransaction(m_lstFingerTemplates, m_ucPriority, false, m_strKey, m_strIV);
 
-                    nTemplateIndex = (int)eAuthDialogs.CapturingDialog;
+                    nTemplateIndex = (int)StringId.TSVerifyUCDialog_Swipe;
 	
 					// An empty list shows the not-enrolled page instead of the capture page.
 					if( 0 == m_lstFingerTemplates.Count ) 
 					{
-						nTemplateIndex = (int)eAuthDialogs.NoEnrolledDialog;
+						nTemplateIndex = (int)StringId.m_TSAUTH_OAEUpdate_UNE;
 					}
 					CAbstractAuthenticationManager.m_Logger.Fatal("m_lstFingerTemplates.Count = " + m_lstFingerTemplates.Count);
                     m_GUIContainer.ShowAuthenticationDialogs(2);
@@ -322,7 +322,7 @@ namespace SyraRia.AUTH
                     }
 					m_bIsSensorConnected = false;
 					m_isensor.StartNullTransaction();
-                    nTemplateIndex = (int)eAuthDialogs.NoEnrolledDialog;
+                    nTemplateIndex = (int)StringId.m_TSAUTH_OAEUpdate_UNE;
                     m_GUIContainer.ShowAuthenticationDialogs(2);
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, nTemplateIndex, AuthManager.AuthWebLogon, true);
                     m_GUIContainer.ShowDialog(); 
@@ -333,9 +333,9 @@ namespace SyraRia.AUTH
 				// cancel.
 				if (m_isensor.IsTransactionInProgress() == true)
 				{
-					if (this.m_eTransactionEvent != eOAEEventType.Authentication_Successful)
+					if (this.m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
 					{
-						this.m_eTransactionEvent = eOAEEventType.User_Cancel;
+						this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
 					}
 					if (m_Logger != null)
 						m_Logger.Trace("Abort Current Transaction");
@@ -414,7 +414,7 @@ namespace SyraRia.AUTH
                 // sensor property flags read in StartOperation are reused, not read again.
                 if (m_isensor.IsSensorConnected() == true) 
                 {
-					if (eSDKType.Vcsec == m_isensor.GetSDKType()) 
+					if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType()) 
 					{
 						m_lstFingerTemplates = new List<FingerTemplate>();
 					}
@@ -496,43 +496,43 @@ namespace SyraRia.AUTH
                 // dialog open.
                 switch (objSensorEvent.EventType)
                 {
-                    case eOAEEventType.UsbDisconnected:
+                    case eOAEEventType.OAE_Event_SensorRemoved:
 						m_bIsSensorConnected = false;
-						nFingerIndex = (int)eAuthDialogs.NoSensorDialog;
+						nFingerIndex = (int)StringId.m_TSAUTH_OAEUpdate_SUP;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, nFingerIndex, AuthManager.AuthWebLogon, true);
                         break;
-                    case eOAEEventType.UsbConnected:
+                    case eOAEEventType.OAE_Event_SensorDetected:
                         // The capture page comes back only after a disconnect has been seen, so a
                         // repeated connect event changes nothing.
                         if (m_bIsSensorConnected == false)
                         {
-							nFingerIndex = (int)eAuthDialogs.CapturingDialog;
+							nFingerIndex = (int)StringId.TSVerifyUCDialog_Swipe;
 							m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, nFingerIndex, AuthManager.AuthWebLogon);
                             m_bIsSensorConnected = true;	
                         }
                         break;
-                    case eOAEEventType.SensorBusy:
+                    case eOAEEventType.OAE_Event_OperationCompleted:
                         // A busy report is retried only when the sensor has no transaction of its
                         // own running.
                         if (!m_isensor.IsTransactionInProgress())
                         {
-                            nFingerIndex = (int)eAuthDialogs.RetryDialog;
+                            nFingerIndex = (int)StringId.Feedback_SwipeAgain;
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, nFingerIndex, AuthManager.AuthWebLogon); 
 
                             this.ReStartOperation();
                         }
                         break;
-                    case eOAEEventType.FreeFingerDown:
+                    case eOAEEventType.OAE_Event_BeginSample:
                         m_GUIContainer.ShowVerifyCircle();
                         break;
-                    case eOAEEventType.SameSwipe:
+                    case eOAEEventType.OAE_Event_Duplicate_Enrollment:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Duplicate Swipe");
 
-                        nFingerIndex = (int)eAuthDialogs.SameSwipeDialog;
+                        nFingerIndex = (int)StringId.EnrlPanel_swipeDuplicate;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, (int)nFingerIndex, AuthManager.AuthWebLogon);
                         break;
-                    case eOAEEventType.BadSwipe:
+                    case eOAEEventType.OAE_Event_BadSwipe:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : BadSwipe");
 
@@ -540,37 +540,17 @@ namespace SyraRia.AUTH
                         // and page index 0 is shown.
                         switch (objSensorEvent.UsageFeedback)
                         {
-                            case eUsageFeedback.SwipeTooShort:
-                                nFingerIndex = (int)eAuthDialogs.SwipeTooShortDialog;
+                            case eUsageFeedback.UsageFeedback_SwipeTooShort:
+                                nFingerIndex = (int)StringId.EnrlPanel_swipeTooShort;
                                 break;
-                            case eUsageFeedback.SwipeTooFast:
-                                nFingerIndex = (int)eAuthDialogs.SwipeTooFastDialog;
-                                break;
-                            case eUsageFeedback.WrongDirection:
-                                nFingerIndex = (int)eAuthDialogs.WrongDirectionDialog;
-                                break;
-                            case eUsageFeedback.Move2CloseToGround:
-                                nFingerIndex = (int)eAuthDialogs.MoveTooClose2GroundDialog;
-                                break;
-                            case eUsageFeedback.FeedbackSwipeFasterThanSensorCanProcess:
-                                nFingerIndex = (int)eAuthDialogs.NotProcessToFastDialog;
-                                break;
-                            case eUsageFeedback.FeedbackTimedOutAtIndexPulse:
-                                nFingerIndex = (int)eAuthDialogs.PulseTimedOutDialog;
+                            case eUsageFeedback.UsageFeedback_SwipeTooFast:
+                                nFingerIndex = (int)StringId.EnrlPanel_swipeTooFast;
                                 break;
 
                             //VCMW internal CBM mode. Not used in public SDK.
-                            case eUsageFeedback.DIGITIZER_INTERNAL_USE:
-                                break;
-                            case eUsageFeedback.ESD_INTERNAL_USE:
-                                break;
 
                                 // ESD Events.
                                 //
-                            case eUsageFeedback.ESD_FAILED:
-                                break;
-                            case eUsageFeedback.ESD_RETRIES_EXCEEDED:
-                                break;
 
                             default:
                                 break;
@@ -594,46 +574,46 @@ namespace SyraRia.AUTH
                         break;
 
                     // Set Onsensor
-                    case eOAEEventType.OperationQueued:
+                    case eOAEEventType.OAE_Event_OperationQueued:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Operation Queued");
 
                         break;
-                    case eOAEEventType.OperationDelayed:
+                    case eOAEEventType.OAE_Event_OperationDelayed:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Operation Delayed");
 
                         break;
-                    case eOAEEventType.RequestPreemption:
+                    case eOAEEventType.OAE_Event_RequestPreemption:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Request Preemption");
 
                         break;
-                    case eOAEEventType.OperationPreempted:
+                    case eOAEEventType.OAE_Event_OperationPreempted:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Operation Preempted");
 
                         break;
-                    case eOAEEventType.PreemptionRejected:
+                    case eOAEEventType.OAE_Event_PreemptionRejected:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Preemption Rejected");
 
                         break;
-                    case eOAEEventType.FlashOperationCompleted:
+                    case eOAEEventType.OAE_Event_FlashOperationCompleted:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : FlashOperation Completed");
 
                         break;
 
                     // WBF Event
-                    case eOAEEventType.WbfInvalidBioUnitId:
+                    case eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (m_Logger != null)
                             m_Logger.Trace("WBF Event : Invalid BioUnitID");
 
                         break;
 
                     // Public Event
-                    case eOAEEventType.Authentication_Successful:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         if (m_Logger != null)
                             m_Logger.Trace("Event : Authentication Successful");
 
@@ -682,10 +662,10 @@ namespace SyraRia.AUTH
 
                             // User name and domain must both match the request, compared in lower
                             // case. A match on another account restarts capture.
-                            nFingerIndex = (int)eAuthDialogs.NotCurrentUserDialog;
+                            nFingerIndex = (int)StringId.m_TSAUTH_OAEUpdate_NOMATCH;
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, (int)nFingerIndex, AuthManager.AuthWebLogon);
 
-                            this.m_eTransactionEvent = eOAEEventType.Identification_Unsuccessful;
+                            this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
 							this.m_NotAuthenticateNum ++;
 							if (m_NotAuthenticateNum == 3)
 							{
@@ -701,7 +681,7 @@ namespace SyraRia.AUTH
 							// secure sensor, and for product IDs 9552 or 5632 with custom ID 1.
 							// Otherwise the password is read from the local data store and kept as
 							// UTF-16 bytes.
-							if (eSDKType.Vcsec == m_isensor.GetSDKType()) 
+							if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType()) 
 							{
 								this.m_objTransactionDataForTAPI.Password = PasswordFromSensor;
 							}
@@ -763,7 +743,7 @@ namespace SyraRia.AUTH
 							this.m_NotAuthenticateNum = 0;
 							// With Vcsec no password check is made. The handler detaches itself
 							// before stopping, so it receives no further sensor events.
-							if (eSDKType.Vcsec == m_isensor.GetSDKType()) 
+							if (eSDKType.ST_PAMSDK == m_isensor.GetSDKType()) 
 							{
                                 //tapi
                                 this.m_nAuthenticationCode = 1;
@@ -787,7 +767,7 @@ namespace SyraRia.AUTH
 									}
 									else
 									{
-                                        this.m_eTransactionEvent = eOAEEventType.Identification_Unsuccessful;
+                                        this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
 
 										CheckUserAndUpdatedPassword((string)GetStringSafe(m_objTransactionDataForTAPI.UserName), (string)GetStringSafe(m_objTransactionDataForTAPI.Domain), (string)GetStringSafe(m_objTransactionDataForTAPI.Password));
 										this.ReStartOperation();
@@ -801,28 +781,28 @@ namespace SyraRia.AUTH
                                     int nUserAndPassword = objPasswordManager.IsPasswordCorrect((string)GetStringSafe(m_objTransactionDataForTAPI.UserName), (string)GetStringSafe(m_objTransactionDataForTAPI.Password), (string)GetStringSafe(m_objTransactionDataForTAPI.Domain));
 									if (nUserAndPassword == 1)
 									{
-                                        nFingerIndex = (int)TBAUtilities.eAuthDialogs.RevealPWDDialog;
+                                        nFingerIndex = (int)StringId.m_TSAUTH_OAEUpdate_REVEALPWDSUCCESS;
 										m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, (int)nFingerIndex, AuthManager.AuthWebLogon);
 
 										m_GUIContainer.VerifyUC.DisplayRevealPWDMessage((string)GetStringSafe(m_objTransactionDataForTAPI.Password), true);
 										m_GUIContainer.VerifyUC.bRevealPWDSuccessStatus = true;
-										Mui.SetString(m_GUIContainer.VerifyUC.btnRevealPWD, (uint)(eLangID.mssetting_name));
+										Mui.SetString(m_GUIContainer.VerifyUC.btnRevealPWD, StringId.WebSiteLogonPanelHidePassword);
 										m_GUIContainer.VerifyUC.strPassword = (string)GetStringSafe(m_objTransactionDataForTAPI.Password);
 									}
 									else
 									{
-                                        nFingerIndex = (int)TBAUtilities.eMsgID.ReEnterRevealPWD;
+                                        nFingerIndex = (int)StringId.m_TSAUTH_OAEUpdate_REVEALPWD_Hint3;
 										m_GUIContainer.VerifyUC.DisplayRevealPWDMessage(nFingerIndex);
 									}
 
-                                    this.m_eTransactionEvent = eOAEEventType.Identification_Unsuccessful;
+                                    this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
 									this.ReStartOperation();
 								}
 							}
 							
                         }
                         break;
-                    case eOAEEventType.User_Cancel:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
 						// Cancelling detaches this handler. Event_BackToFPR attaches it again
 						// before restarting.
 						this.m_NotAuthenticateNum = 0;
@@ -836,39 +816,25 @@ namespace SyraRia.AUTH
 
                         this.StopTransaction();
                         break;
-                    case eOAEEventType.Dropdown_Timeout:
+                    case eOAEEventType.OAE_Event_AuthenticationFailure:
 						// A timeout is recorded but OnAuthenticationEvent does not act on it. If
 						// the sensor transaction is still running when the dialog closes,
 						// StartOperation turns it into a cancel.
 						this.m_NotAuthenticateNum = 0;
 						this.m_eTransactionEvent = objSensorEvent.EventType;
                         break;
-                    case eOAEEventType.Identification_Unsuccessful:
+                    case eOAEEventType.OAE_Event_OperationNoMatch:
 						this.m_NotAuthenticateNum ++;
 						if (m_NotAuthenticateNum == 3)
 						{
 							this.m_NotAuthenticateNum = 0;
 							m_GUIContainer.PlaySwipeVedio(AuthDialogs.VerifyDialog);
 						}
-						nFingerIndex = (int)TBAUtilities.eAuthDialogs.NotCurrentUserDialog;
+						nFingerIndex = (int)StringId.m_TSAUTH_OAEUpdate_NOMATCH;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, nFingerIndex, AuthManager.AuthWebLogon);
                         break;
 
-					case eOAEEventType.Duplicate_Touch:
-                        break;
-					case eOAEEventType.Duplicate_Upek:
-                        break;
-                    case eOAEEventType.Duplicate_Excluded:
-                        break;
 
-					case eOAEEventType.Failover_Mode:
-                        break;
-                    case eOAEEventType.Recovery_Mode:
-                        break;
-                    case eOAEEventType.Incompatible:
-                        break;
-                    case eOAEEventType.Outdated_Firmware:
-                        break;
 
                 }
             }
@@ -1043,7 +1009,7 @@ namespace SyraRia.AUTH
                     int nRetCode = objPasswordManager.IsPasswordCorrect((string)GetStringSafe(m_objTransactionDataForTAPI.UserName), (string)GetStringSafe(m_objTransactionDataForTAPI.Password), (string)GetStringSafe(m_objTransactionDataForTAPI.Domain));
                     if (nRetCode == 1)//The user and password are all correct
                     {
-                        this.m_eTransactionEvent = eOAEEventType.Authentication_Successful;
+                        this.m_eTransactionEvent = eOAEEventType.OAE_Event_AuthenticationSuccessful;
 						this.m_nAuthenticationCode = 1;
 						// This flag is set by CheckUserAndUpdatedPassword when the stored password
 						// was reported out of date. The verified typed password then replaces it
@@ -1063,9 +1029,9 @@ namespace SyraRia.AUTH
 									// updated.
 									if (m_isensor.IsTransactionInProgress() == true)
 									{
-										if (this.m_eTransactionEvent != eOAEEventType.Authentication_Successful)
+										if (this.m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
 										{
-											this.m_eTransactionEvent = eOAEEventType.User_Cancel;
+											this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
 										}
 										
 										m_isensor.AbortTransaction();
@@ -1085,15 +1051,15 @@ namespace SyraRia.AUTH
                     }
                     else if (nRetCode == 2)
                     {
-                        m_GUIContainer.VerifyUC.ShowMessage((int)eMsgID.NoAccount);
+                        m_GUIContainer.VerifyUC.ShowMessage((int)StringId.PasswordDialog_AccountLockedOut);
                     }
                     else if (strData == "")
                     {
-                        m_GUIContainer.VerifyUC.ShowMessage((int)eMsgID.IncompletedLoginForm);
+                        m_GUIContainer.VerifyUC.ShowMessage((int)StringId.TSVerifyUCDialog_EmptyPassword);
                     }
                     else
                     {
-                        m_GUIContainer.VerifyUC.ShowMessage((int)eMsgID.WrongUserNameOrPasswordMsg);
+                        m_GUIContainer.VerifyUC.ShowMessage((int)StringId.PasswordDialog_PwdInCorrect);
                     }
                     
                 }
@@ -1111,16 +1077,16 @@ namespace SyraRia.AUTH
                 {
                     // Only marks a cancel. The dialog stays open until something stops the
                     // transaction.
-                    if (this.m_eTransactionEvent != eOAEEventType.Authentication_Successful)
+                    if (this.m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                     {
-                        this.m_eTransactionEvent = eOAEEventType.User_Cancel;
+                        this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     }
                 }
                 else if (intEventCode == (int)GUIEvent.GUI_CLOSED)
                 {
                     
                     // Unlike the case above, this cancels unconditionally and closes the dialog.
-                    this.m_eTransactionEvent = eOAEEventType.User_Cancel;
+                    this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     this.StopTransaction();
                 }
             }
@@ -1153,11 +1119,11 @@ namespace SyraRia.AUTH
                 // leaves it untouched.
                 switch (m_eTransactionEvent)
                 {
-                    case eOAEEventType.User_Cancel:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
 
                         this.OnAbortEvent();
                         break;
-                    case eOAEEventType.Authentication_Successful: 
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful: 
 
                         this.OnSuccessEvent();
                         break;
@@ -1339,12 +1305,12 @@ namespace SyraRia.AUTH
                                     // Result 2 shows the no-account message. Any other result
                                     // marks the password for override and asks for the current
                                     // one, which EventHandler_GUI then stores.
-                                    this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, (int)TBAUtilities.eMsgID.NoAccount, AuthManager.AuthWebLogon);
+                                    this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, (int)StringId.PasswordDialog_AccountLockedOut, AuthManager.AuthWebLogon);
                                 }
                                 else
                                 {
                                     m_bIsNeedOverridePWD = true;
-                                    this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, (int)TBAUtilities.eMsgID.PasswordOutofDate, AuthManager.AuthWebLogon);
+                                    this.m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, (int)StringId.m_TSAUTH_OAEUpdate_CHANGEPWD, AuthManager.AuthWebLogon);
                                 }
                             }
                             else

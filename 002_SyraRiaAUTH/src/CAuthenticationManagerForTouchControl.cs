@@ -283,7 +283,7 @@ namespace SyraRia.AUTH
                 // reported as StopTransactionInProgress. So OnAuthenticationEvent routes every
                 // non-success to OnAbortEvent.
                 if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
-                    m_eTransactionEvent = eOAEEventType.OAE_Event_StopTransactionInProgress;
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                 // This must come after the encryption block. On abort, OnAbortEvent then sets
                 // Password to null, which overwrites the encrypted password, while UserName and
                 // Domain stay encrypted.
@@ -378,7 +378,7 @@ namespace SyraRia.AUTH
 
                 switch (objSensorEvent.EventType)
                 {
-                    case eOAEEventType.OAE_Event_CheckSensor:
+                    case eOAEEventType.OAE_Event_SensorStatus:
                         // A sensor check restarts authentication only when the sensor has no
                         // transaction running, so a live transaction is never started twice.
                         if (!m_isensor.IsTransactionInProgress())
@@ -387,36 +387,22 @@ namespace SyraRia.AUTH
                     case eOAEEventType.OAE_Event_GoodSwipe:
                         if (m_Logger != null) m_Logger.Trace("Event Type : OAE_Event_GoodSwipe");
                         break;
-                    case eOAEEventType.OAE_Event_DuplicateSwipe:
+                    case eOAEEventType.OAE_Event_Duplicate_Enrollment:
                         if (m_Logger != null) m_Logger.Trace("Event : Duplicate Swipe");
                         break;
                     case eOAEEventType.OAE_Event_BadSwipe:
                         if (m_Logger != null) m_Logger.Trace("Event Type : OAE_Event_BadSwipe");
                         switch(objSensorEvent.UsageFeedback)
                         {
-                            case eUsageFeedback.FP_Feedback_SmellPoor:
+                            case eUsageFeedback.UsageFeedback_SwipeTooFast:
                                 break;
-                            case eUsageFeedback.FP_Feedback_TooFast:
+                            case eUsageFeedback.UsageFeedback_SensorDirty:
                                 break;
-                            case eUsageFeedback.FP_Feedback_TooNoisy:
+                            case eUsageFeedback.UsageFeedback_SwipeTooShort:
                                 break;
-                            case eUsageFeedback.FP_Feedback_TooWhiteOrDamaged:
+                            case eUsageFeedback.UsageFeedback_SwipeTooSkewed:
                                 break;
-                            case eUsageFeedback.FP_Feedback_SmearDetected:
-                                break;
-                            case eUsageFeedback.FP_Feedback_SlideTooFast:
-                                break;
-                            case eUsageFeedback.FP_Feedback_SlideTooShort:
-                                break;
-                            case eUsageFeedback.FP_Feedback_SlideTooLong:
-                                break;
-                            case eUsageFeedback.FP_Feedback_SlideTooSkewed:
-                                break;
-                            case eUsageFeedback.SD_Fake:
-                                break;
-                            case eUsageFeedback.FP_Feedback_LookOrTapNoseForOil:
-                                break;
-                            case eUsageFeedback.FP_Feedback_OilOnFinger:
+                            case eUsageFeedback.UsageFeedback_SensorWet:
                                 break;
                         }
                         break;
@@ -427,7 +413,7 @@ namespace SyraRia.AUTH
                     case eOAEEventType.OAE_Event_OperationDelayed:
                         if (m_Logger != null) m_Logger.Trace("Event : Operation Delayed");
                         break;
-                    case eOAEEventType.OAE_Event_PreemptionRequired:
+                    case eOAEEventType.OAE_Event_RequestPreemption:
                         if (m_Logger != null) m_Logger.Trace("Event : Request Preemption");
                         break;
                     case eOAEEventType.OAE_Event_OperationPreempted:
@@ -436,10 +422,10 @@ namespace SyraRia.AUTH
                     case eOAEEventType.OAE_Event_PreemptionRejected:
                         if (m_Logger != null) m_Logger.Trace("Event : Preemption Rejected");
                         break;
-                    case eOAEEventType.OAE_Event_FlashComplete:
+                    case eOAEEventType.OAE_Event_FlashOperationCompleted:
                         if (m_Logger != null) m_Logger.Trace("Event : FlashOperation Completed");
                         break;
-                    case eOAEEventType.WBF_Event_InvalidBioUnitID:
+                    case eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (m_Logger != null) m_Logger.Trace("WBF Event : Invalid BioUnitID");
                         break;
                     case eOAEEventType.OAE_Event_AuthenticationSuccessful:
@@ -546,19 +532,12 @@ namespace SyraRia.AUTH
                         // reports it as an abort.
                         StopTransaction();
                         break;
-                    case eOAEEventType.OAE_Event_StopTransactionInProgress:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                           if (m_Logger != null) m_Logger.Trace("Authentication Operation Cancelled");
                         break;
                     case eOAEEventType.OAE_Event_OperationNoMatch:
                         if (m_Logger != null) m_Logger.Trace("Event Type : Operation No Match");
                         break;    
-                    case eOAEEventType.OAE_Event_CulaBreach:
-                    case eOAEEventType.OAE_Event_ScrSave:
-                    case eOAEEventType.OAE_Event_WBFAttachFailed:
-                    case eOAEEventType.OAE_Event_WinBioHardwareCancel:
-                    case eOAEEventType.OAE_Event_WinBioRetry:
-                    case eOAEEventType.OAE_Event_WinBioFrameworkCancel:
-                    case eOAEEventType.OAE_Event_PreemptionAccepted:
                     case eOAEEventType.OAE_Event_OperationStarted:
                     case eOAEEventType.OAE_Event_OperationCompleted:
                         break;
@@ -689,7 +668,7 @@ namespace SyraRia.AUTH
                 if (m_Logger != null) m_Logger.Trace("Entering OnAuthenticationEvent()");
                     switch (m_eTransactionEvent)
                     {
-                        case eOAEEventType.OAE_Event_StopTransactionInProgress:
+                        case eOAEEventType.OAE_Event_OperationCancelled:
                             OnAbortEvent();
                             break;
                         case eOAEEventType.OAE_Event_AuthenticationSuccessful:

@@ -5,6 +5,7 @@ using System.Text;
 using SyraRia.OAE;
 using SyraRia.OAE.Domain;
 using System.Windows.Threading;
+using SyraRia.AUTH.CardSwipeDll;
 using SyraRia.TBAUtilities;
 using System.Diagnostics;
 
@@ -265,7 +266,7 @@ namespace SyraRia.AUTH
 
                     //get the fingerprint templates of user for whom the transactin has to be generated
                     // FPC SDK version
-                    if (m_isensor.GetSDKType() == eSDKType.FPC_V1_6)
+                    if (m_isensor.GetSDKType() == eSDKType.ST_PAMSDK)
                     {
                         // With the FPC_V1_6 SDK, or with a security sensor that is initialized, an
                         // empty template list goes to the sensor. Every other path loads the
@@ -323,25 +324,25 @@ namespace SyraRia.AUTH
 
                     if (m_objTransactionDataForWebLogon.IsLoginVerification == false)
                     {
-                        ncdMod = (int)MsgCode.WBF_INITIAL;
+                        ncdMod = (int)StringId.TSAUTHUC_SWLC_lblWLOSwipeFingerMessage;
                     }
                     else
                     {
-                        ncdMod = (int)MsgCode.WBF_INSERTCARD_OR_USEFINGER;
+                        ncdMod = (int)StringId.TSVerifyUCDialog_Swipe;
                     }
                     // AuthMessageType overrides the IsLoginVerification choice above only for
                     // these three types; any other value keeps that choice.
                     if (m_objTransactionDataForWebLogon.AuthMessageType == (int)AuthMsgType.HYBRID_LOGON)
                     {
-                        ncdMod = (int)MsgCode.WBF_HYBRID_LOGON;
+                        ncdMod = (int)StringId.m_TSAUTH_OAEUpdate_WLOREVEALPWD;
                     }
                     else if (m_objTransactionDataForWebLogon.AuthMessageType == (int)AuthMsgType.PCLOCK)
                     {
-                        ncdMod = (int)MsgCode.WBF_INSERTCARD_OR_USEFINGER_PCLOCK;
+                        ncdMod = (int)StringId.WLOPrintPassword;
                     }
                     else if (m_objTransactionDataForWebLogon.AuthMessageType == (int)AuthMsgType.VISTA_AND_WIN7)
                     {
-                        ncdMod = (int)MsgCode.WBF_INSERTCARD_OR_USEFINGER_BUTTONMODE;
+                        ncdMod = (int)StringId.TSVerifyUCDialog_Swipe;
                     }
                     m_GUIContainer.ShowAuthenticationDialogs(2);
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
@@ -361,7 +362,7 @@ namespace SyraRia.AUTH
                     //'login wibdows' button in swipe panel, only will show the swipe panel and can not
                     //show the password .
                     m_isensor.StartNullTransaction();
-                    ncdMod = (int)MsgCode.CARD_TIMEOUT;
+                    ncdMod = (int)StringId.IDS_GINA_SNESOR_NOT_FOUND;
                     m_GUIContainer.ShowAuthenticationDialogs(2);
                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon, true);
                     m_GUIContainer.ShowDialog();
@@ -375,9 +376,9 @@ namespace SyraRia.AUTH
                     // already accepted, the outcome is forced to AUTHENTICATION_STOPPED before the
                     // abort. OnAuthenticationEvent below then reports an abort instead of leaving
                     // the transaction data as it was.
-                    if (m_eTransactionEvent != eOAEEventType.AUTHENTICATION_SUCCESSFUL)
+                    if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                     {
-                        m_eTransactionEvent = eOAEEventType.AUTHENTICATION_STOPPED;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     }
                     if (NLogger.LOGGING_ENABLED == 1)
                     {
@@ -460,7 +461,7 @@ namespace SyraRia.AUTH
                     //get the fingerprint templates of user for whom the transactin has to be generated
                     //for context WebLogOn
 
-                    if (m_isensor.GetSDKType() == eSDKType.FPC_V1_6)
+                    if (m_isensor.GetSDKType() == eSDKType.ST_PAMSDK)
                     {
                         // Repeats the template choice of StartOperation, using the security flags
                         // read there; they are not read again.
@@ -554,12 +555,12 @@ namespace SyraRia.AUTH
                 }
                 switch (objSensorEvent.EventType)
                 {
-                    case OAE.Domain.eOAEEventType.SENSOR_UNAVAILABLE:
+                    case OAE.Domain.eOAEEventType.OAE_Event_SensorRemoved:
                         m_bIsSensorConnected = false;
-                        ncdMod = (int)MsgCode.CARD_UNAVAILABLE;
+                        ncdMod = (int)StringId.m_TSAUTH_OAEUpdate_SUP;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon, true);
                         break;
-                    case OAE.Domain.eOAEEventType.SENSOR_AVAILABLE:
+                    case OAE.Domain.eOAEEventType.OAE_Event_SensorDetected:
                         // Acts only after the flag was cleared by SENSOR_UNAVAILABLE or by a start
                         // without a sensor, so a repeated availability event does not reset the
                         // prompt.
@@ -570,84 +571,69 @@ namespace SyraRia.AUTH
                             // IsLoginVerification.
                             if (m_objTransactionDataForWebLogon.IsLoginVerification == false)
                             {
-                                ncdMod = (int)MsgCode.WBF_INITIAL;
+                                ncdMod = (int)StringId.TSAUTHUC_SWLC_lblWLOSwipeFingerMessage;
                             }
                             else
                             {
-                                ncdMod = (int)MsgCode.WBF_INSERTCARD_OR_USEFINGER;
+                                ncdMod = (int)StringId.TSVerifyUCDialog_Swipe;
                             }
                             if (m_objTransactionDataForWebLogon.AuthMessageType == (int)AuthMsgType.HYBRID_LOGON)
                             {
-                                ncdMod = (int)MsgCode.WBF_HYBRID_LOGON;
+                                ncdMod = (int)StringId.m_TSAUTH_OAEUpdate_WLOREVEALPWD;
                             }
                             else if (m_objTransactionDataForWebLogon.AuthMessageType == (int)AuthMsgType.PCLOCK)
                             {
-                                ncdMod = (int)MsgCode.WBF_INSERTCARD_OR_USEFINGER_PCLOCK;
+                                ncdMod = (int)StringId.WLOPrintPassword;
                             }
                             else if (m_objTransactionDataForWebLogon.AuthMessageType == (int)AuthMsgType.VISTA_AND_WIN7)
                             {
-                                ncdMod = (int)MsgCode.WBF_INSERTCARD_OR_USEFINGER_BUTTONMODE;
+                                ncdMod = (int)StringId.TSVerifyUCDialog_Swipe;
                             }
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                             m_bIsSensorConnected = true;
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.TIMEOUT:
+                    case OAE.Domain.eOAEEventType.OAE_Event_OperationCompleted:
                         // A timeout leads to a restart only when the sensor reports no transaction
                         // running. In that case the prompt returns to the initial message and a
                         // new transaction starts with a fresh key and IV.
                         if (!m_isensor.IsTransactionInProgress())
                         {
-                            ncdMod = (int)MsgCode.WBF_INITIAL;
+                            ncdMod = (int)StringId.TSAUTHUC_SWLC_lblWLOSwipeFingerMessage;
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                             ReStartOperation();
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.STILL_IN_POWER_SAVINGS_MODE:
+                    case OAE.Domain.eOAEEventType.OAE_Event_BeginSample:
                         m_GUIContainer.ShowVerifyCircle();
                         break;
-                    case OAE.Domain.eOAEEventType.DUPLICATE_SWIPE:
+                    case OAE.Domain.eOAEEventType.OAE_Event_Duplicate_Enrollment:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : Duplicate Swipe");
                         }
-                        ncdMod = (int)MsgCode.CARD_DUPLICATED;
+                        ncdMod = (int)StringId.EnrlPanel_swipeDuplicate;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                         break;
-                    case OAE.Domain.eOAEEventType.BAD_SWIPE:
+                    case OAE.Domain.eOAEEventType.OAE_Event_BadSwipe:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : BadSwipe");
                         }
                         switch (objSensorEvent.UsageFeedback)
                         {
-                            case eUsageFeedback.TOO_FAST:
-                                ncdMod = (int)MsgCode.CARD_TOO_FAST;
+                            case eUsageFeedback.UsageFeedback_SwipeTooFast:
+                                ncdMod = (int)StringId.EnrlPanel_swipeTooFast;
                                 break;
-                            case eUsageFeedback.TOO_SHORT:
-                                ncdMod = (int)MsgCode.CARD_TOO_SHORT;
+                            case eUsageFeedback.UsageFeedback_SwipeTooShort:
+                                ncdMod = (int)StringId.EnrlPanel_swipeTooShort;
                                 break;
-                            case eUsageFeedback.TOO_LONG:
-                                ncdMod = (int)MsgCode.CARD_TOO_LONG;
+                            case eUsageFeedback.UsageFeedback_SwipeTooSlow:
+                                ncdMod = (int)StringId.EnrlPanel_swipeTooSlow;
                                 break;
-                            case eUsageFeedback.TOO_IRREGULAR:
-                                ncdMod = (int)MsgCode.CARD_TOO_IRREGULAR;
+                            case eUsageFeedback.UsageFeedback_None:
                                 break;
-                            case eUsageFeedback.READ_ERROR:
-                                ncdMod = (int)MsgCode.CARD_READ_ERROR;
-                                break;
-                            case eUsageFeedback.NO_CARD:
-                                ncdMod = (int)MsgCode.CARD_NOT_SWIPED;
-                                break;
-                            case eUsageFeedback.NO_FEEDBACK:
-                                break;
-                            case eUsageFeedback.BAD_ANGLE:
-                                break;
-                            case eUsageFeedback.DIRTY_SENSOR:
-                                break;
-                            case eUsageFeedback.SENSOR_TEMPERARY_UNAVAILABLE:
-                                break;
-                            case eUsageFeedback.TOO_DARK:
+                            case eUsageFeedback.UsageFeedback_SensorDirty:
                                 break;
                         }
                         // Feedback values without a message code, such as NO_FEEDBACK or TOO_DARK,
@@ -664,49 +650,49 @@ namespace SyraRia.AUTH
                             m_GUIContainer.PlaySwipeVedio(AuthDialogs.VerifyDialog);
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.OPERATION_QUEUED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_OperationQueued:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : Operation Queued");
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.OPERATION_DELAYED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_OperationDelayed:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : Operation Delayed");
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.REQUEST_PREEMPTION:
+                    case OAE.Domain.eOAEEventType.OAE_Event_RequestPreemption:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : Request Preemption");
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.OPERATION_PREEMPTED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_OperationPreempted:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : Operation Preempted");
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.PREEMPTION_REJECTED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_PreemptionRejected:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : Preemption Rejected");
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.FLASH_OPERATION_COMPLETED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_FlashOperationCompleted:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : FlashOperation Completed");
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.INVALID_BIO_UNIT_ID:
+                    case OAE.Domain.eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("WBF Event : Invalid BioUnitID");
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.AUTHENTICATION_SUCCESSFUL:
+                    case OAE.Domain.eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         if (NLogger.LOGGING_ENABLED == 1)
                         {
                             if (m_Logger != null) m_Logger.Trace("Event : Authentication Successful");
@@ -765,11 +751,11 @@ namespace SyraRia.AUTH
                             {
                                 if (m_Logger != null) m_Logger.Trace("Not Current User");
                             }
-                            ncdMod = (int)MsgCode.BS_NOT_MATCHED;
+                            ncdMod = (int)StringId.TSAUTHUC_SWLC_lblWLOSwipeFingerToLogon;
                             m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                             // Replaces the AUTHENTICATION_SUCCESSFUL value stored above, so a
                             // later close of the dialog is not reported as success.
-                            m_eTransactionEvent = eOAEEventType.MATCH_FAILED;
+                            m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                             m_NotAuthenticateNum++;
                             if (m_NotAuthenticateNum == 3)
                             {
@@ -781,7 +767,7 @@ namespace SyraRia.AUTH
                         else
                         {
                             //Get the password
-                            if (m_isensor.GetSDKType() == eSDKType.FPC_V1_6)
+                            if (m_isensor.GetSDKType() == eSDKType.ST_PAMSDK)
                             {
                                 // The password decrypted from the sensor event is used in three
                                 // cases: with the FPC_V1_6 SDK, with an initialized security
@@ -870,7 +856,7 @@ namespace SyraRia.AUTH
                             // FPC_V1_6 SDK the Windows password is not checked.
                             // m_eTransactionEvent already holds AUTHENTICATION_SUCCESSFUL from
                             // above, so stopping here reports success.
-                            if (m_isensor.GetSDKType() == eSDKType.FPC_V1_6)
+                            if (m_isensor.GetSDKType() == eSDKType.ST_PAMSDK)
                             {
                                 // The sensor handler is detached before StopTransaction so no
                                 // further sensor event is handled while the dialog closes, which
@@ -895,7 +881,7 @@ namespace SyraRia.AUTH
                                     // CheckUserAndUpdatedPassword may set m_bIsNeedOverridePWD,
                                     // which makes the next correct password typed in the dialog
                                     // overwrite the stored one.
-                                    m_eTransactionEvent = eOAEEventType.MATCH_FAILED;
+                                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                                     CheckUserAndUpdatedPassword(GetStringSafe(m_objTransactionDataForWebLogon.UserName),
                                         GetStringSafe(m_objTransactionDataForWebLogon.Domain),
                                         GetStringSafe(m_objTransactionDataForWebLogon.Password));
@@ -913,28 +899,28 @@ namespace SyraRia.AUTH
                                 // card-verified-but-password-not-updated message.
                                 if (nIsPasswordCorrect == 1)
                                 {
-                                    ncdMod = (int)MsgCode.BS_DISPLAY_PASSWORD;
+                                    ncdMod = (int)StringId.m_TSAUTH_OAEUpdate_REVEALPWDSUCCESS;
                                     m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                                     m_GUIContainer.VerifyUC.DisplayRevealPWDMessage(GetStringSafe(m_objTransactionDataForWebLogon.Password), true);
                                     m_GUIContainer.VerifyUC.bRevealPWDSuccessStatus = true;
-                                    Mui.SetString(m_GUIContainer.VerifyUC.btnRevealPWD, (int)LANG_MUI.LANG_TXT_HIDE_PWD);
+                                    Mui.SetString(m_GUIContainer.VerifyUC.btnRevealPWD, (int)StringId.WebSiteLogonPanelHidePassword);
                                     m_GUIContainer.VerifyUC.strPassword = GetStringSafe(m_objTransactionDataForWebLogon.Password);
                                 }
                                 else
                                 {
-                                    ncdMod = (int)MsgCode.CARD_VERIFIED_PASSWORD_NOT_UPDATED;
+                                    ncdMod = (int)StringId.m_TSAUTH_OAEUpdate_REVEALPWD_Hint3;
                                     m_GUIContainer.VerifyUC.DisplayRevealPWDMessage(ncdMod);
                                 }
                                 // In reveal mode the transaction never completes. Whether or not
                                 // the password could be shown, the outcome becomes MATCH_FAILED
                                 // and a new sensor transaction starts, so the dialog stays open
                                 // until the user closes it.
-                                m_eTransactionEvent = eOAEEventType.MATCH_FAILED;
+                                m_eTransactionEvent = eOAEEventType.OAE_Event_OperationNoMatch;
                                 ReStartOperation();
                             }
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.AUTHENTICATION_STOPPED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_OperationCancelled:
                         #region Authentication Stopped
                         m_NotAuthenticateNum = 0;
                         m_isensor.OAEUpdates -= new OAEEventHandler(EventsHandlerSensor);
@@ -951,7 +937,7 @@ namespace SyraRia.AUTH
                         StopTransaction(); 
                         break;
                     #endregion
-                    case OAE.Domain.eOAEEventType.MATCH_NOT_PERFORMED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_AuthenticationFailure:
                         #region Match Not Performed
                         m_NotAuthenticateNum = 0;
                         // Records the outcome only; no message is shown and no new transaction
@@ -959,7 +945,7 @@ namespace SyraRia.AUTH
                         m_eTransactionEvent = objSensorEvent.EventType;
                         break;
                     #endregion
-                    case OAE.Domain.eOAEEventType.MATCH_FAILED:
+                    case OAE.Domain.eOAEEventType.OAE_Event_OperationNoMatch:
                         #region Match Failed
                         m_NotAuthenticateNum++;
                         if (m_NotAuthenticateNum == 3)
@@ -967,33 +953,12 @@ namespace SyraRia.AUTH
                             m_NotAuthenticateNum = 0;
                             m_GUIContainer.PlaySwipeVedio(AuthDialogs.VerifyDialog);
                         }
-                        ncdMod = (int)MsgCode.BS_NOT_MATCHED;
+                        ncdMod = (int)StringId.TSAUTHUC_SWLC_lblWLOSwipeFingerToLogon;
                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                         break;
                     #endregion
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_SUCCESSFUL:
+                    case OAE.Domain.eOAEEventType.OAE_Event_EnrollmentSuccessful:
                         
-                        break;
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_STOPPED:
-
-                        break;
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_PREEMPTED:
-
-                        break;
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_ABORTED:
-
-                        break;
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_PROGRESS:
-
-                        break;
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_STARTED:
-
-                        break;
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_TIMEOUT:
-
-                        break;
-                    case OAE.Domain.eOAEEventType.ENROLLMENT_MAX_RETRIES:
-
                         break;
                 }
                 #endregion
@@ -1190,7 +1155,7 @@ namespace SyraRia.AUTH
                     {
                         // A typed password that passes the Windows check makes the outcome a
                         // success, even if the sensor never matched.
-                        m_eTransactionEvent = eOAEEventType.AUTHENTICATION_SUCCESSFUL;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_AuthenticationSuccessful;
                         if (m_bIsNeedOverridePWD)
                         {
                             // Others using OMNIKEY SDK version
@@ -1212,9 +1177,9 @@ namespace SyraRia.AUTH
                                     // through COAE.
                                     if (m_isensor.IsTransactionInProgress())
                                     {
-                                        if (m_eTransactionEvent != eOAEEventType.AUTHENTICATION_SUCCESSFUL)
+                                        if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                                         {
-                                            m_eTransactionEvent = eOAEEventType.AUTHENTICATION_STOPPED;
+                                            m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                                         }
                                         m_isensor.AbortTransaction();
                                     }
@@ -1244,18 +1209,18 @@ namespace SyraRia.AUTH
                     }
                     else if (nIsPasswordCorrect == (int)IsWindowsPasswordCorrectRet.PasswordsWrong)
                     {
-                        m_GUIContainer.VerifyUC.ShowMessage((int)MsgCode.WBF_PASSWORD_WRONG);
+                        m_GUIContainer.VerifyUC.ShowMessage((int)StringId.PasswordDialog_AccountLockedOut);
                     }
                     else if (strData == "")
                     {
                         // Reached only when the check returned neither PasswordsCorrect nor
                         // PasswordsWrong. An empty entry then gets the blank-password message, and
                         // any other entry gets the incorrect-password message.
-                        m_GUIContainer.VerifyUC.ShowMessage((int)MsgCode.CARD_PASSWORD_BLANK);
+                        m_GUIContainer.VerifyUC.ShowMessage((int)StringId.TSVerifyUCDialog_EmptyPassword);
                     }
                     else
                     {
-                        m_GUIContainer.VerifyUC.ShowMessage((int)MsgCode.CARD_PASSWORD_FOR_USER_INCORRECT);
+                        m_GUIContainer.VerifyUC.ShowMessage((int)StringId.PasswordDialog_PwdInCorrect);
                     }
                 }
                 else if (intEventCode == (int)GUIEvent.GUI_GETFOCUS)
@@ -1274,16 +1239,16 @@ namespace SyraRia.AUTH
                     // Nothing is stopped here. Unless a match was already accepted, an abort is
                     // recorded, and StartOperation turns it into the reported result after
                     // ShowDialog returns.
-                    if (m_eTransactionEvent != eOAEEventType.AUTHENTICATION_SUCCESSFUL)
+                    if (m_eTransactionEvent != eOAEEventType.OAE_Event_AuthenticationSuccessful)
                     {
-                        m_eTransactionEvent = eOAEEventType.AUTHENTICATION_STOPPED;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     }
                 }
                 else if (intEventCode == (int)GUIEvent.GUI_CLOSED) // Corporate Button click in GUI, switch to Swipe
                 {
                     // Unlike the cross, this records an abort even after a successful match, and
                     // then closes the dialog.
-                    m_eTransactionEvent = eOAEEventType.AUTHENTICATION_STOPPED;
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
                     StopTransaction();
                 }
 
@@ -1330,10 +1295,10 @@ namespace SyraRia.AUTH
                 // leaves the transaction data as it was.
                 switch (m_eTransactionEvent)
                 {
-                    case eOAEEventType.AUTHENTICATION_STOPPED:
+                    case eOAEEventType.OAE_Event_OperationCancelled:
                         OnAbortEvent();
                         break;
-                    case eOAEEventType.AUTHENTICATION_SUCCESSFUL:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         OnSuccessEvent();
                         break;
                 }
@@ -1492,13 +1457,13 @@ namespace SyraRia.AUTH
                                     // overwrite and shows the mismatch message.
                                     if (nIsPasswordCorrect == (int)IsWindowsPasswordCorrectRet.PasswordsWrong)
                                     {
-                                        int ncdMod = (int)MsgCode.WBF_PASSWORD_WRONG;
+                                        int ncdMod = (int)StringId.PasswordDialog_AccountLockedOut;
                                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                                     }
                                     else
                                     {
                                         m_bIsNeedOverridePWD = true;
-                                        int ncdMod = (int)MsgCode.VERIFIED_CARD_MISMATCH;
+                                        int ncdMod = (int)StringId.m_TSAUTH_OAEUpdate_CHANGEPWD;
                                         m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
                                     }
                                 }

@@ -374,7 +374,7 @@ namespace SyraRia.AUTH
                 /// <summary>
                 /// This is blocking call all work will be done as desired
                 /// </summary>
-                if (m_eTransactionEvent == eOAEEventType.OAE_Event_AuthSuccessful)
+                if (m_eTransactionEvent == eOAEEventType.OAE_Event_AuthenticationSuccessful)
                 {
                     CheckUserAndUpdatedPassword();
                 }
@@ -628,7 +628,7 @@ namespace SyraRia.AUTH
                 ReadRegistry("IsLockedNow", ref LockedNow);
                 if (LockedNow == 1)
                 {
-                    if (objSensorEvent.EventType != eOAEEventType.OAE_Event_DeviceReady)
+                    if (objSensorEvent.EventType != eOAEEventType.OAE_Event_BeginSample)
                     {
                         OnSensorEvents(UserAuthenticationCodes.LockedNow);
                         NotifyUpdateToController();
@@ -638,14 +638,14 @@ namespace SyraRia.AUTH
 
                 switch (objSensorEvent.EventType)
                 {
-                    case eOAEEventType.OAE_Event_SensorUnplugged:
+                    case eOAEEventType.OAE_Event_SensorRemoved:
 
                         OnSensorEvents(UserAuthenticationCodes.SensorUnplugged);
                         NotifyUpdateToController();
 
                         break;
 
-                    case eOAEEventType.OAE_Event_SensorPluggedIn:
+                    case eOAEEventType.OAE_Event_SensorDetected:
                         OnSensorEvents(UserAuthenticationCodes.SensorPluggedIn);
                         NotifyUpdateToController();
                         // Restarts matching on the attached sensor. The original modal loop keeps
@@ -653,7 +653,7 @@ namespace SyraRia.AUTH
                         ReStartOperation();
                         break;
 
-                    case eOAEEventType.OAE_Event_DeviceReady:
+                    case eOAEEventType.OAE_Event_BeginSample:
                         OnSensorEvents(UserAuthenticationCodes.SensorReady);
                         NotifyUpdateToController();
                         break;
@@ -665,7 +665,7 @@ namespace SyraRia.AUTH
                         }
                         break;
 
-                    case eOAEEventType.OAE_Event_DuplicateSwipe:
+                    case eOAEEventType.OAE_Event_Duplicate_Enrollment:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Duplicate Swipe");
@@ -684,32 +684,28 @@ namespace SyraRia.AUTH
                         string bioStr = "";
                         switch (objSensorEvent.UsageFeedback)
                         {
-                            case eUsageFeedback.BioFeedback_Bad_Aspect_Ratio:
+                            case eUsageFeedback.UsageFeedback_SwipeTooFast:
                                 bioStr = Mui.GetString(548);
                                 break;
-                            case eUsageFeedback.BioFeedback_Bad_Orientation:
+                            case eUsageFeedback.UsageFeedback_SwipeTooShort:
                                 bioStr = Mui.GetString(416);
                                 break;
-                            case eUsageFeedback.BioFeedback_Bad_Position:
+                            case eUsageFeedback.UsageFeedback_SwipeTooSlow:
                                 bioStr = Mui.GetString(549);
                                 break;
-                            case eUsageFeedback.BioFeedback_Duplicate_Swipe:
+                            case eUsageFeedback.UsageFeedback_TooSoft:
                                 bioStr = Mui.GetString(550);
                                 break;
-                            case eUsageFeedback.BioFeedback_Finger_Lifted:
+                            case eUsageFeedback.UsageFeedback_SensorDirty:
                                 bioStr = Mui.GetString(374);
                                 break;
-                            case eUsageFeedback.BioFeedback_No_Device:
+                            case eUsageFeedback.UsageFeedback_TooFarRight:
                                 bioStr = Mui.GetString(551);
                                 break;
-                            case eUsageFeedback.BioFeedback_Too_Fast:
+                            case eUsageFeedback.UsageFeedback_TooFarLeft:
                                 bioStr = Mui.GetString(552);
                                 break;
-                            case eUsageFeedback.BioFeedback_Too_Noisy:
-                                break;
-                            case eUsageFeedback.BioFeedback_Too_Short:
-                                break;
-                            case eUsageFeedback.BioFeedback_Too_Skewed:
+                            case eUsageFeedback.UsageFeedback_SwipeTooSkewed:
                                 break;
 
                             default:
@@ -750,7 +746,7 @@ namespace SyraRia.AUTH
                         }
                         break;
 
-                    case eOAEEventType.OAE_Event_OperationPreemted:
+                    case eOAEEventType.OAE_Event_OperationPreempted:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Operation Preempted");
@@ -771,14 +767,14 @@ namespace SyraRia.AUTH
                         }
                         break;
 
-                    case eOAEEventType.WBF_Event_InvalidBioUnitID:
+                    case eOAEEventType.OAE_Event_WBFEvent_InvalidBioUnitID:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("WBF Event : Invalid BioUnitID");
                         }
                         break;
 
-                    case eOAEEventType.OAE_Event_AuthSuccessful:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         if (m_Logger != null)
                         {
                             m_Logger.Trace("Event : Authentication Successful");
@@ -951,7 +947,7 @@ namespace SyraRia.AUTH
                         StopTransaction();
 
                         break;
-                    case eOAEEventType.OAE_Event_AuthFailed:
+                    case eOAEEventType.OAE_Event_OperationNoMatch:
                         if (1 == m_nEnableLockAuth)
                         {
                             // The counter is re-read from the registry on each failure, so it
@@ -995,12 +991,8 @@ namespace SyraRia.AUTH
                     //
                     // Enrollment events
                     //
-                    case eOAEEventType.OAE_Event_EnrollCompleted:
-                    case eOAEEventType.OAE_Event_SwipeTooShort:
-                    case eOAEEventType.OAE_Event_SwipeTooSkewed:
-                    case eOAEEventType.OAE_Event_SwipeTooNoisy:
-                    case eOAEEventType.OAE_Event_NotEnoughMinutia:
-                    case eOAEEventType.OAE_Event_TooFewMinutiaeInCommon:
+                    case eOAEEventType.OAE_Event_EnrollmentSuccessful:
+                    case eOAEEventType.OAE_Event_OperationFailed:
                     
                         break;
                 }   // End of switch
@@ -1213,7 +1205,7 @@ namespace SyraRia.AUTH
                         {
                             m_Logger.Trace("Password got from Enrolment Datastore is correct");
                         }
-                        m_eTransactionEvent = eOAEEventType.OAE_Event_AuthSuccessful;
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_AuthenticationSuccessful;
                         break;
                     default:
                         if (m_Logger != null)
@@ -1237,7 +1229,7 @@ namespace SyraRia.AUTH
                                 // NotEnoughMinutia here only steers OnAuthenticationEvent to
                                 // OnTransactionNeeded, where m_bIsUserRemoved becomes UserRemoved.
                                 CEnrollmentDatastore.GetInstance().CleanUpUser(user, domain);
-                                m_eTransactionEvent = eOAEEventType.OAE_Event_NotEnoughMinutia;
+                                m_eTransactionEvent = eOAEEventType.OAE_Event_OperationFailed;
                                 m_bIsUserRemoved = true;
                                 return; //Dont show the Dialog.
                             }
@@ -1309,7 +1301,7 @@ namespace SyraRia.AUTH
 
                 // Default outcome. Anything but an accepted password ends as NotEnoughMinutia,
                 // which OnAuthenticationEvent routes to OnTransactionNeeded.
-                m_eTransactionEvent = eOAEEventType.OAE_Event_NotEnoughMinutia;
+                m_eTransactionEvent = eOAEEventType.OAE_Event_OperationFailed;
                 if (intEventCode == 1) //Password Entered
                 {
                     if (m_Logger != null)
@@ -1328,7 +1320,7 @@ namespace SyraRia.AUTH
                     // return of 2 and 313 otherwise.
                     if (iRet == 1)
                     {
-                        m_eTransactionEvent = eOAEEventType.OAE_Event_AuthSuccessful;                           
+                        m_eTransactionEvent = eOAEEventType.OAE_Event_AuthenticationSuccessful;                           
                         m_objTransactionDataForWinLogon.Password = Encoding.Unicode.GetBytes(strData);
                         if (m_Logger != null)
                         {
@@ -1387,7 +1379,7 @@ namespace SyraRia.AUTH
                     {
                         m_Logger.Trace("Not Entering Password");
                     }
-                    m_eTransactionEvent = eOAEEventType.OAE_Event_NotEnoughMinutia;
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationFailed;
                     m_GUIContainer.Close();
                     // Sets the code before OnAuthenticationEvent runs. OnTransactionNeeded leaves
                     // it in place unless the user was removed.
@@ -1427,10 +1419,10 @@ namespace SyraRia.AUTH
                     case eOAEEventType.OAE_Event_OperationCancelled:
                         OnAbortEvent();
                         break;
-                    case eOAEEventType.OAE_Event_AuthSuccessful:
+                    case eOAEEventType.OAE_Event_AuthenticationSuccessful:
                         OnSuccessEvent();
                         break;
-                    case eOAEEventType.OAE_Event_NotEnoughMinutia:
+                    case eOAEEventType.OAE_Event_OperationFailed:
                         OnTransactionNeeded();
                         break;
                 }

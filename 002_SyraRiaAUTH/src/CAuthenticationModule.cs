@@ -1183,11 +1183,11 @@ namespace SyraRia.AUTH
         {
             switch (objSensorEvent.EventType)
             {
-                case SyraRia.OAE.Domain.eOAEEventType.DeviceUnplugged:
+                case SyraRia.OAE.Domain.eOAEEventType.OAE_Event_SensorRemoved:
                     if (CheckSensorForFPR != null)
                         CheckSensorForFPR(false);
                     break;
-                case SyraRia.OAE.Domain.eOAEEventType.DevicePlugged:
+                case SyraRia.OAE.Domain.eOAEEventType.OAE_Event_SensorDetected:
                     if (CheckSensorForFPR != null)
                         CheckSensorForFPR(true);
                     break;

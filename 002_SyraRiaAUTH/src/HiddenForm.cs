@@ -22,9 +22,12 @@ namespace SyraRia.AUTH
 
         /// <summary>
         /// Runs what is queued on this thread's dispatcher above background priority, then returns.
+        /// A nested dialog that ends by hiding can leave this form disabled, and a disabled form
+        /// ignores Close, so it is enabled again first.
         /// </summary>
         private void OnDispatcherTick(object sender, EventArgs e)
         {
+            Enabled = true;
             DispatcherFrame objFrame = new DispatcherFrame();
             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new DispatcherOperationCallback(delegate(object f) { ((DispatcherFrame)f).Continue = false; return null; }), objFrame);
             Dispatcher.PushFrame(objFrame);

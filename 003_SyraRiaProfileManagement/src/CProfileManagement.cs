@@ -136,14 +136,14 @@ namespace SyraRia.ProfileManagement
                     if (((COAE.m_SensorProductID == 9552) || (COAE.m_SensorProductID == 5632)) && (InstallationUtilities.GetCustomID() == 1)) {
                         bresult = CEnrollmentDatastore.GetInstance().GetEnrolledUserInfo(m_strusername, m_strdomainname, ref objEDSUser, bissensorsupportonboardmatching);
 
-                        if (COAE.GetInstance().GetEnrolledUserTemplateList(m_strusername, m_strdomainname, ref lstFingerTemplate) && lstFingerTemplate.Count > 0) {
+                        if (COAE.GetInstance().GetEnrolledUserTemplateList(m_strusername, m_strdomainname, out lstFingerTemplate) && lstFingerTemplate.Count > 0) {
                             if (m_objLogger != null) {
                                 m_objLogger.Trace("add finger list");
                             }
 
                             objEDSUser.AddFingerList(lstFingerTemplate);
                             string strpassword = null;
-                            COAE.GetInstance().GetPasswordFromBlobData(m_strusername, m_strdomainname, ref strpassword);
+                            COAE.GetInstance().GetPasswordFromBlobData(m_strusername, m_strdomainname, out strpassword);
                             objEDSUser.Password = strpassword;
                         }
                     }
@@ -262,7 +262,7 @@ namespace SyraRia.ProfileManagement
                         bool bissensorsupportonboardmatching = false;
                         bool bissensorsupportensc = false;
                         COAE objOAE = COAE.GetInstance();
-                        bool bResult = objOAE.GetSensorProperty(ref bissensorsupportonboardmatching, ref bissensorsupportensc);
+                        bool bResult = objOAE.GetSensorProperty(out bissensorsupportonboardmatching, out bissensorsupportensc);
 
                         if (eSDKType.SDK_WBF == COAE.GetInstance().GetSDKType()) {
                             iresult = CWebsiteLogOnDatastore.GetInstance().ImportProfile(objCTSUserProfile.WDSUser);
@@ -427,7 +427,7 @@ namespace SyraRia.ProfileManagement
                             List<FingerTemplate> lstFingerTemplate = null;
                             foreach (EDSUser objEDSUser in lstEDSUser)
                             {
-                                if (COAE.GetInstance().GetEnrolledUserTemplateList(objEDSUser.Name, objEDSUser.Domain, ref lstFingerTemplate) && lstFingerTemplate.Count > 0)
+                                if (COAE.GetInstance().GetEnrolledUserTemplateList(objEDSUser.Name, objEDSUser.Domain, out lstFingerTemplate) && lstFingerTemplate.Count > 0)
                                 {
                                     if (m_objLogger != null) {
                                         m_objLogger.Trace("add finger list");
@@ -435,7 +435,7 @@ namespace SyraRia.ProfileManagement
 
                                     objEDSUser.AddFingerList(lstFingerTemplate);
                                     string strpassword = null;
-                                    COAE.GetInstance().GetPasswordFromBlobData(objEDSUser.Name, objEDSUser.Domain, ref strpassword);
+                                    COAE.GetInstance().GetPasswordFromBlobData(objEDSUser.Name, objEDSUser.Domain, out strpassword);
                                     objEDSUser.Password = strpassword;
                                 }
                             }
@@ -611,7 +611,7 @@ namespace SyraRia.ProfileManagement
                     ArrayList lstEdsUser = null;
                     bool isRejectMatch = false;
 
-                    if (1 == objEDSUserCollection.GetAllEDSUser(ref lstEdsUser, ref isRejectMatch))
+                    if (1 == objEDSUserCollection.GetAllEDSUser(out lstEdsUser, out isRejectMatch))
                     {
                         foreach (EDSUser objEDSUser in lstEdsUser)
                         {
@@ -623,10 +623,10 @@ namespace SyraRia.ProfileManagement
                             {
                                 if (InstallationUtilities.GetCustomID() == 1) {
                                     List<FingerTemplate> lstFingerTemplate = null;
-                                    COAE.GetInstance().GetEnrolledUserTemplateList(objEDSUser.Name, objEDSUser.Domain, ref lstFingerTemplate);
+                                    COAE.GetInstance().GetEnrolledUserTemplateList(objEDSUser.Name, objEDSUser.Domain, out lstFingerTemplate);
                                     objEDSUser.AddFingerList(lstFingerTemplate);
                                     string strpassword = null;
-                                    COAE.GetInstance().GetPasswordFromBlobData(objEDSUser.Name, objEDSUser.Domain, ref strpassword);
+                                    COAE.GetInstance().GetPasswordFromBlobData(objEDSUser.Name, objEDSUser.Domain, out strpassword);
                                     objEDSUser.Password = strpassword;
                                 }
                             }
@@ -778,7 +778,7 @@ namespace SyraRia.ProfileManagement
                         bool bissensorsupportonboardmatching = false;
                         bool bissensorsupportensc = false;
                         COAE objOAE = COAE.GetInstance();
-                        bool bResult = objOAE.GetSensorProperty(ref bissensorsupportonboardmatching, ref bissensorsupportensc);
+                        bool bResult = objOAE.GetSensorProperty(out bissensorsupportonboardmatching, out bissensorsupportensc);
                         if (bResult)
                         {
                             if (bissensorsupportonboardmatching)

@@ -215,7 +215,7 @@ namespace SyraRia.EDS
 			m_objRandomGen.NextBytes(btFingerData);
 			FingerTemplate objFinger = new FingerTemplate(btFingerData,
 														  @"ez\bravo",
-														  eFingerType.PRIMARY_THUMB,
+														  eFingerType.FINGER_RIGHT_THUMB,
 														  1);
 
 			// commit user with finger
@@ -251,7 +251,7 @@ namespace SyraRia.EDS
 			objEDSUserAlpha.WinLogOnStatus = 0;
 			FingerTemplate objFinger = new FingerTemplate(btFingerData,
 														  @"ez\alpha",
-														  eFingerType.PRIMARY_THUMB,
+														  eFingerType.FINGER_RIGHT_THUMB,
 														  1);
 
             // add finger
@@ -269,7 +269,7 @@ namespace SyraRia.EDS
 			objBravo.WinLogOnStatus = 1;
             FingerTemplate bravoFinger = new FingerTemplate(btFingerData,
                                                           @"SERVER\bravo",
-                                                          eFingerType.PRIMARY_THUMB,
+                                                          eFingerType.FINGER_RIGHT_THUMB,
                                                           1);
             // add finger
             objBravo.AddFinger(bravoFinger);
@@ -286,7 +286,7 @@ namespace SyraRia.EDS
 			objEDSUserEcho.WinLogOnStatus = 0;
 			FingerTemplate echoFinger = new FingerTemplate(btFingerData,
 														  @"testserver\echo",
-														  eFingerType.PRIMARY_THUMB,
+														  eFingerType.FINGER_RIGHT_THUMB,
 														  1);
 
 			// add finger

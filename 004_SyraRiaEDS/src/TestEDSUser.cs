@@ -43,7 +43,7 @@ namespace SyraRia.EDS
 			FingerTemplate objAlphaFinger = new FingerTemplate(
 														btFingerData, 
 														@"ez\alpha", 
-														eFingerType.SECOND_INDEX,
+														eFingerType.FINGER_LEFT_INDEX,
 														1
 														);
             
@@ -55,7 +55,7 @@ namespace SyraRia.EDS
 			FingerTemplate objBravoFinger = new FingerTemplate(
 														new byte[1000], 
 														@"ez\bravo", 
-														eFingerType.SECOND_INDEX,
+														eFingerType.FINGER_LEFT_INDEX,
 														1
 														);
 
@@ -68,7 +68,7 @@ namespace SyraRia.EDS
 			FingerTemplate objCharlieFinger = new FingerTemplate(
 														new byte[1000], 
 														@"ez\charlie", 
-														eFingerType.INVALID,
+														eFingerType.FINGER_ALL_FINGERS,
 														2
 														);
 
@@ -87,7 +87,7 @@ namespace SyraRia.EDS
             int nRetVal;
             FingerTemplate objFinger;
 
-            nRetVal = m_objTestUser.GetFinger(eFingerType.PRIMARY_THUMB, out objFinger);
+            nRetVal = m_objTestUser.GetFinger(eFingerType.FINGER_RIGHT_THUMB, out objFinger);
 
             // Before any finger is added, a lookup fails with 0 and a null template.
             Assert.AreEqual(0, nRetVal); // function should fail
@@ -99,12 +99,12 @@ namespace SyraRia.EDS
 			FingerTemplate objUserFinger = new FingerTemplate(
 														fingerData,
 														@"ez\testuser",
-														eFingerType.PRIMARY_THUMB,
+														eFingerType.FINGER_RIGHT_THUMB,
 														1
 														);
 			m_objTestUser.AddFinger(objUserFinger);
 
-            nRetVal = m_objTestUser.GetFinger(eFingerType.PRIMARY_THUMB, out objFinger);
+            nRetVal = m_objTestUser.GetFinger(eFingerType.FINGER_RIGHT_THUMB, out objFinger);
 
             Assert.AreEqual(1, nRetVal); // function should return success
             Assert.AreNotEqual(null, objFinger);
@@ -127,7 +127,7 @@ namespace SyraRia.EDS
 			FingerTemplate objUserFinger = new FingerTemplate(
 														btDummyData,
 														@"ez\myuser",
-														eFingerType.PRIMARY_THUMB,
+														eFingerType.FINGER_RIGHT_THUMB,
 														1
 														);
 			m_objTestUser.AddFinger(objUserFinger);
@@ -137,7 +137,7 @@ namespace SyraRia.EDS
 			FingerTemplate objCompFinger = new FingerTemplate(
 														objCompFingerData,
 														@"ez\computer",
-														eFingerType.SECONDARY_THUMB,
+														eFingerType.FINGER_LEFT_THUMB,
 														1
 														);
 			m_objTestUser.AddFinger(objCompFinger);
@@ -147,18 +147,18 @@ namespace SyraRia.EDS
 			FingerTemplate objTestFinger = new FingerTemplate(
 														objTestFingerData,
 														@"ez\test",
-														eFingerType.FIRST_INDEX,
+														eFingerType.FINGER_RIGHT_INDEX,
 														1
 														);
 			m_objTestUser.AddFinger(objTestFinger);
 		
 			// Deleting a finger type that is present returns 1.
-			nRetVal = m_objTestUser.DeleteFinger(eFingerType.FIRST_INDEX);
+			nRetVal = m_objTestUser.DeleteFinger(eFingerType.FINGER_RIGHT_INDEX);
 
 			Assert.AreEqual(1, nRetVal);
 
 			// Deleting a type that was never added returns 0.
-			nRetVal = m_objTestUser.DeleteFinger(eFingerType.INVALID);
+			nRetVal = m_objTestUser.DeleteFinger(eFingerType.FINGER_ALL_FINGERS);
 
 			Assert.AreEqual(0, nRetVal); 
 		}
@@ -181,7 +181,7 @@ namespace SyraRia.EDS
 			m_objRandomGen.NextBytes(btFingerData);
 			FingerTemplate objFinger = new FingerTemplate(btFingerData,
 														  @"ez\bravo",
-														  eFingerType.PRIMARY_THUMB,
+														  eFingerType.FINGER_RIGHT_THUMB,
 														  1);
 
 			

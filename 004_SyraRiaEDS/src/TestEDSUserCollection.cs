@@ -152,7 +152,7 @@ namespace SyraRia.EDS
             objEDSUser1.Domain = "ez";
             objEDSUser1.Password = "best";
             objEDSUser1.WinLogOnStatus = 1;
-            FingerTemplate templRightRingFinger1 = new FingerTemplate(tmpArray, "ez\\tobias", eFingerType.RIGHT_INDEX, 1);
+            FingerTemplate templRightRingFinger1 = new FingerTemplate(tmpArray, "ez\\tobias", eFingerType.FINGER_RIGHT_INDEX, 1);
             objEDSUser1.AddFinger(templRightRingFinger1);
             this.m_objTestUsrCollection.AddUser(objEDSUser1);
 
@@ -161,7 +161,7 @@ namespace SyraRia.EDS
             objEDSUser2.Domain = "test";
             objEDSUser2.Password = "hit";
             objEDSUser2.WinLogOnStatus = 0;
-            FingerTemplate templRightIndexFinger2 = new FingerTemplate(tmpArray, "test\\lennart", eFingerType.LEFT_SMALL, 1);
+            FingerTemplate templRightIndexFinger2 = new FingerTemplate(tmpArray, "test\\lennart", eFingerType.FINGER_LEFT_PINKIE, 1);
             objEDSUser2.AddFinger(templRightIndexFinger2);
             this.m_objTestUsrCollection.AddUser(objEDSUser2);
 
@@ -172,7 +172,7 @@ namespace SyraRia.EDS
             objEDSUser3.WinLogOnStatus = 0;
             // The owner string does not match the user name; the test does not depend on them
             // matching.
-            FingerTemplate templRightSmallFinger3 = new FingerTemplate(tmpArray, "test\\gustaaf", eFingerType.RIGHT_RING, 1);
+            FingerTemplate templRightSmallFinger3 = new FingerTemplate(tmpArray, "test\\gustaaf", eFingerType.FINGER_RIGHT_RING, 1);
             objEDSUser3.AddFinger(templRightSmallFinger3);
             this.m_objTestUsrCollection.AddUser(objEDSUser3);
 
@@ -196,7 +196,7 @@ namespace SyraRia.EDS
             objEDSUser1.Domain = "av";
             objEDSUser1.Password = "best";
             objEDSUser1.WinLogOnStatus = 1;
-            FingerTemplate templRightRingFinger1 = new FingerTemplate(tmpArray, "av\\emil", eFingerType.RIGHT_INDEX, 1);
+            FingerTemplate templRightRingFinger1 = new FingerTemplate(tmpArray, "av\\emil", eFingerType.FINGER_RIGHT_INDEX, 1);
             objEDSUser1.AddFinger(templRightRingFinger1);
             this.m_objTestUsrCollection.AddUser(objEDSUser1);
 
@@ -205,7 +205,7 @@ namespace SyraRia.EDS
             objEDSUser2.Domain = "ez";
             objEDSUser2.Password = "hit";
             objEDSUser2.WinLogOnStatus = 1;
-            FingerTemplate templRightIndexFinger2 = new FingerTemplate(tmpArray, "ez\\marek", eFingerType.LEFT_SMALL, 1);
+            FingerTemplate templRightIndexFinger2 = new FingerTemplate(tmpArray, "ez\\marek", eFingerType.FINGER_LEFT_PINKIE, 1);
             objEDSUser2.AddFinger(templRightIndexFinger2);
             this.m_objTestUsrCollection.AddUser(objEDSUser2);
 
@@ -214,7 +214,7 @@ namespace SyraRia.EDS
             objEDSUser3.Domain = "test";
             objEDSUser3.Password = "hit";
             objEDSUser3.WinLogOnStatus = 0;
-            FingerTemplate templRightSmallFinger3 = new FingerTemplate(tmpArray, "test\\oskar", eFingerType.RIGHT_RING, 1);
+            FingerTemplate templRightSmallFinger3 = new FingerTemplate(tmpArray, "test\\oskar", eFingerType.FINGER_RIGHT_RING, 1);
             objEDSUser3.AddFinger(templRightSmallFinger3);
             this.m_objTestUsrCollection.AddUser(objEDSUser3);
 
@@ -258,7 +258,7 @@ namespace SyraRia.EDS
             objEDSUser1.Domain = "av";
             objEDSUser1.Password = "best";
             objEDSUser1.WinLogOnStatus = 1;
-            FingerTemplate templRightRingFinger1 = new FingerTemplate(tmpArray, "av\\emil", eFingerType.RIGHT_INDEX, 1);
+            FingerTemplate templRightRingFinger1 = new FingerTemplate(tmpArray, "av\\emil", eFingerType.FINGER_RIGHT_INDEX, 1);
             objEDSUser1.AddFinger(templRightRingFinger1);
             this.m_objTestUsrCollection.AddUser(objEDSUser1);
 
@@ -267,7 +267,7 @@ namespace SyraRia.EDS
             objEDSUser2.Domain = "ez";
             objEDSUser2.Password = "hit";
             objEDSUser2.WinLogOnStatus = 1;
-            FingerTemplate templRightIndexFinger2 = new FingerTemplate(tmpArray, "ez\\marek", eFingerType.LEFT_SMALL, 1);
+            FingerTemplate templRightIndexFinger2 = new FingerTemplate(tmpArray, "ez\\marek", eFingerType.FINGER_LEFT_PINKIE, 1);
             objEDSUser2.AddFinger(templRightIndexFinger2);
             this.m_objTestUsrCollection.AddUser(objEDSUser2);
 
@@ -276,7 +276,7 @@ namespace SyraRia.EDS
             objEDSUser3.Domain = "test";
             objEDSUser3.Password = "hit";
             objEDSUser3.WinLogOnStatus = 0;
-            FingerTemplate templRightSmallFinger3 = new FingerTemplate(tmpArray, "test\\oskar", eFingerType.RIGHT_RING, 1);
+            FingerTemplate templRightSmallFinger3 = new FingerTemplate(tmpArray, "test\\oskar", eFingerType.FINGER_RIGHT_RING, 1);
             objEDSUser3.AddFinger(templRightSmallFinger3);
             this.m_objTestUsrCollection.AddUser(objEDSUser3);
 

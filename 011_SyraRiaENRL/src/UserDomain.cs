@@ -5,7 +5,7 @@ namespace SyraRia.ENRL
     /// <summary>
     /// Holds a user name paired with its domain name.
     /// </summary>
-    public class UserDomain
+    public struct UserDomain
     {
         public String UserName;
         public String DomainName;

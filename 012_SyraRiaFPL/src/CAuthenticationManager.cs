@@ -92,7 +92,7 @@ namespace SyraRia.FPL
                 CAuthenticationModule.GetInstance().VerificationUpdateForFPL -= new VerificationForFPLDelegate(
                                                                 OnFPLUserAuthenticationHandler);
 
-                if (intAuthenticationCode == (int)enumAUTHVerificationResult.AUTH_VALIDUSER)
+                if (intAuthenticationCode == (int)UserAuthenticationCodes.Success)
                 {
                     m_bIsUserAuthenticated = true;
                 }

@@ -8,6 +8,7 @@ using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using System.Collections.Generic;
 using SyraRia.FPLGUI;
+using SyraRia.TBAUtilities;
 using TSLogAdapter;
 
 namespace SyraRia.FPL
@@ -94,7 +95,7 @@ namespace SyraRia.FPL
                     if (CheckAuthorizedUser(md.UserProfileGuids, out strUserGuid))
                     {
                         FileInfo objInfo = new FileInfo(strItem);
-                        ShowHideProgressDialog((int)enumProgressDialogActions.Show, objInfo.Name);
+                        ShowHideProgressDialog((int)enumProgressDialogStatus.Show, objInfo.Name);
 
                         strDestinationFileName = CItemManager.GetOriginalFilePath(strItem);
                         enUnlockingResult = enumLockingResult.LOCKINGRESULT_FAILED;
@@ -150,7 +151,7 @@ namespace SyraRia.FPL
                         System.Windows.Forms.MessageBox.Show(strErrorMessage);
                     }
                 }
-                ShowHideProgressDialog((int)enumProgressDialogActions.Hide, string.Empty);
+                ShowHideProgressDialog((int)enumProgressDialogStatus.Hide, string.Empty);
             }
             catch (Exception ex)
             {
@@ -208,7 +209,7 @@ namespace SyraRia.FPL
                 {
                     if (m_dlgLockingProgressbar != null)
                     {
-                        if (intDialogStatus == (int)enumProgressDialogActions.Show)
+                        if (intDialogStatus == (int)enumProgressDialogStatus.Show)
                         {
                             ShowProcessDialog(strFileName);
                         }

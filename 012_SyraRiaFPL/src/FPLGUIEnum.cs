@@ -65,4 +65,18 @@ namespace SyraRia.FPL
     /// This delegate takes no arguments, for marshalling a call onto another thread.
     /// </summary>
     public delegate void ThreadSwitchDelegate();
+
+    /// <summary>
+    /// Progress of a locking or unlocking: the bytes just processed (CItemLocker, CItemUnLocker),
+    /// or a percentage (LockingProgressDisplayDialog).
+    /// </summary>
+    public delegate void LockingProgressDelegate(long lProgress);
+
+    /// <summary>
+    /// Codes the dialogs send to the core (CodeSenderDelegate).
+    /// </summary>
+    public enum enumGUItoCoreCode
+    {
+        CancelOperation = 2
+    }
 }

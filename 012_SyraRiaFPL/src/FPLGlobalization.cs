@@ -36,11 +36,11 @@ namespace SyraRia.FPL
 
             switch (localeID)
             {
-                case (int)Mui.LocaleID.enumDE:
+                case 1031:
                     cultString = "de-DE"; break;
-                case (int)Mui.LocaleID.enumES:
+                case 1034:
                     cultString = "es-ES"; break;
-                case (int)Mui.LocaleID.enumFR:
+                case 1036:
                     cultString = "fr-FR"; break;
                 default:
                     cultString = "en-US"; break;

@@ -10,6 +10,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using SyraRia.FPLGUI;
+using SyraRia.TBAUtilities;
 namespace SyraRia.FPL
 {
     /// <summary>

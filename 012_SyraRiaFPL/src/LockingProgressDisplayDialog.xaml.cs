@@ -6,6 +6,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Runtime.Hosting;
 using SyraRia.FPLGUI;
+using SyraRia.TBAUtilities;
 namespace SyraRia.FPL
 {
     /// <summary>

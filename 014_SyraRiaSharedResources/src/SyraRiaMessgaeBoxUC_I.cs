@@ -6,15 +6,12 @@ using System.Windows.Controls;
 using SyraRia.TBAUtilities;
 using System.Resources;
 
-using ControlLib.WebBrowser;
 using StringTable = System.Collections.Generic.Dictionary<string, string>;
 
 using Status = System.Windows.Controls.Button;
 using SyraRia.EDS;
-using SyraRia.EDS.Logging;
 using System.Runtime.CompilerServices;
 using SyraRia.ENRL;
-using SensorDatastore = SyraRia.EDS.CSensorDatastore;
 
 
 namespace SyraRia.SharedResources

@@ -32,6 +32,8 @@ namespace SyraRia.SharedResources
             {
                 this.Title = Mui.GetString(458);
                 Mui.SetString(m_Notification, 722);
+                Mui.SetString(m_TextEnterSerialNumber, 723);
+                Mui.SetString(m_ButtonNext, 732);
                 // Theme Support
                 string _user = System.Environment.UserName;
                 string _domain = System.Environment.UserDomainName;

@@ -14,7 +14,6 @@ using NLog;
 using SyraRia.SysInfo;
 using SyraRia.EDS;
 using SyraRia.ENRL;
-using SyraRia.Windows;
 using SyraRia.TBAUtilities;
 
 namespace SyraRia.SharedResources

@@ -25,6 +25,7 @@ namespace SyraRia.Tests.OAE
         [SetUp]
         public void SetUp()
         {
+            m_events.Clear();
             m_oae = COAE.GetInstance();
             m_oae.Initialize();
             m_oae.OAEUpdates += m_events.Add;
@@ -121,7 +122,6 @@ namespace SyraRia.Tests.OAE
             m_events.Clear();
             IAFSSClient.PlaceFinger("alice", eFingerIndex.FINGER_INDEX_RIGHT_INDEX);
             m_oae.StartEnrollTransaction(eFingerType.FINGER_LEFT_INDEX, User, Domain, "secret", new List<FingerTemplate> { first });
-            Pump(() => false); Console.WriteLine("EVENTS " + string.Join(",", m_events.Select(e => e.EventType + ":" + e.EventDescription)));
             WaitFor(eOAEEventType.OAE_Event_Duplicate_Enrollment);
             Assert.IsTrue(m_oae.IsEnrollmentInProgress());
 
@@ -173,7 +173,8 @@ namespace SyraRia.Tests.OAE
         public void AbortStopsARunningEnrollment()
         {
             m_oae.StartEnrollTransaction(eFingerType.FINGER_RIGHT_THUMB, User, Domain, "secret", new List<FingerTemplate>());
-            Assert.IsTrue(Pump(() => m_oae.IsEnrollmentInProgress()));
+            WaitFor(eOAEEventType.OAE_Event_BeginSample);
+            Assert.IsTrue(m_oae.IsEnrollmentInProgress());
             m_oae.AbortTransaction();
             WaitFor(eOAEEventType.OAE_Event_EnrollmentFailure);
             Assert.IsTrue(Pump(() => !m_oae.IsTransactionInProgress()));
