@@ -15,6 +15,11 @@ namespace IEWebSiteLogon
         public IHTMLDocument Doc { get { return IE == null ? null : IE.Document as IHTMLDocument; } }
         public IHTMLDocument2 Doc2 { get { return IE == null ? null : IE.Document as IHTMLDocument2; } }
         public IHTMLDocument3 Doc3 { get { return IE == null ? null : IE.Document as IHTMLDocument3; } }
+
+        public IEAdapter(InternetExplorer ie)
+        {
+            IE = ie;
+        }
         
         /// <summary>
         /// Starts at READYSTATE_UNINITIALIZED, so the first Tick on an already loaded page still

@@ -58,6 +58,17 @@ namespace IEWebSiteLogon
         OTPExtMgr _otpExtMgr;
         OTPPageElements _otpPageElements;
 
+        public IEExplorerStack(InternetExplorer ie)
+        {
+            _ieWindow = ie;
+            _otpMgr = new OTPMgr();
+            _otpExtMgr = new OTPExtMgr();
+            _ieWindow.DownloadComplete += _ieWindow_DownloadComplete;
+            _ieWindow.DocumentComplete += _ieWindow_DocumentComplete;
+            _ieWindow.WindowStateChanged += _ieWindow_WindowStateChanged;
+            _ieWindow.OnQuit += ie_OnQuit;
+        }
+
         /// <summary>
         /// Only states other than complete are recorded. A later move to complete can then be seen
         /// by CheckReadyState as a new load.

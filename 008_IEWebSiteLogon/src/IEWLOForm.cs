@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using SyraRia.Util;
+using ProfileManagement;
 
 namespace IEWebSiteLogon
 {

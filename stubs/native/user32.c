@@ -1,8 +1,17 @@
 /* Stand-in for Windows' user32.dll: only the calls that a job run here passes through. There is no
  * window manager behind it. */
+static void *g_foreground;
+
+/* The window brought to the front stays the foreground window until another one is. */
 int SetForegroundWindow(void *hWnd)
 {
+    if (hWnd) g_foreground = hWnd;
     return hWnd != 0;
+}
+
+void *GetForegroundWindow(void)
+{
+    return g_foreground;
 }
 
 /* Registered window messages: the same name (case-insensitive) gives the same id in every process,

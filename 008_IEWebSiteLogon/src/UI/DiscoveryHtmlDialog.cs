@@ -1,7 +1,6 @@
 using System;
 using mshtml;
 using System.Text;
-using RenviNiaSensor;
 namespace IEWebSiteLogon.UI
 {
     /// <summary>

@@ -236,7 +236,7 @@ namespace IEWebSiteLogon.UI
                     }
                     catch (Exception ex)
                     {
-                        IEWLOForm.Trace(ex.Message, SyraRia.Util.LogFile.LogLevel.LogLevel_Warn);
+                        IEWLOForm.Trace(ex.Message, ProfileManagement.LogFile.LogLevel.LogLevel_Warn);
 
                         //remove placehold node
                         try
@@ -266,7 +266,7 @@ namespace IEWebSiteLogon.UI
                 }
                 catch (Exception ex)
                 {
-                    IEWLOForm.Trace(ex.Message, SyraRia.Util.LogFile.LogLevel.LogLevel_Warn);
+                    IEWLOForm.Trace(ex.Message, ProfileManagement.LogFile.LogLevel.LogLevel_Warn);
 
                     //remove placehold node
                     try
@@ -340,7 +340,7 @@ namespace IEWebSiteLogon.UI
                     }
                     catch (Exception ex)
                     {
-                        IEWLOForm.Trace(ex.Message, SyraRia.Util.LogFile.LogLevel.LogLevel_Warn);
+                        IEWLOForm.Trace(ex.Message, ProfileManagement.LogFile.LogLevel.LogLevel_Warn);
                         //remove placehold node
                         try
                         {
@@ -367,7 +367,7 @@ namespace IEWebSiteLogon.UI
                 }
                 catch (Exception ex)
                 {
-                    IEWLOForm.Trace(ex.Message, SyraRia.Util.LogFile.LogLevel.LogLevel_Warn);
+                    IEWLOForm.Trace(ex.Message, ProfileManagement.LogFile.LogLevel.LogLevel_Warn);
                 }
             }));
         }

@@ -11,8 +11,6 @@ using mshtml;
 
 using BioLayerAdapter;
 
-using IEWebSiteLogon.Capture;
-using IEWebSiteLogon.Biometric;
 using IEWebSiteLogon.UserAction;
 
 namespace IEWebSiteLogon.UI

@@ -6,7 +6,6 @@ using System.Runtime.Serialization.Json;
 using System.Security.Principal;
 using System.Text;
 using Microsoft.Win32;
-using SyraRia.Util;
 using System.Resources;
 
 namespace IEWebSiteLogon.UI

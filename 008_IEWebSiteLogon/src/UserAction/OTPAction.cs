@@ -4,7 +4,7 @@ using System.Threading;
 using SHDocVw;
 using BioLayerAdapter;
 using IEWebSiteLogon.UI;
-using SyraRia.Util;
+using ProfileManagement;
 
 namespace IEWebSiteLogon.UserAction
 {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.Win32;
-using SyraRia.Util;
+using ProfileManagement;
 using System.Globalization;
 
 namespace IEWebSiteLogon.Util
@@ -74,6 +74,18 @@ namespace IEWebSiteLogon.Util
             }
             return filePath;
 
+        }
+
+        /// <summary>
+        /// Opens the help page in the browser, as a bar's help button asks; nothing when it is missing.
+        /// </summary>
+        public static void ShowHelp(SHDocVw.InternetExplorer ie)
+        {
+            object url = GetHelpPath(), flags = 2048, none = Type.Missing;
+            if (File.Exists((string)url))
+            {
+                ie.Navigate2(ref url, ref flags, ref none, ref none, ref none);
+            }
         }
 
         /// <summary>

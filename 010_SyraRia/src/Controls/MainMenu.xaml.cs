@@ -13,6 +13,8 @@ using System.Threading;
 
 using SyraRia.Dialogs;
 using SyraRia.Util;
+using ProfileManagement;
+using SyraRia.URLupdater;
 
 namespace SyraRia.Controls
 {
@@ -179,7 +181,7 @@ namespace SyraRia.Controls
             }
             catch (Win32Exception win32ex)
             {
-                LogFile.LogLine(SyraRia.Util.LogFile.LogLevel.LogLevel_Error, string.Format("{0} in launching web store", win32ex.ToString()));
+                LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, string.Format("{0} in launching web store", win32ex.ToString()));
                 MessageBoxEx msgBoxEx = new MessageBoxEx();
 
                 msgBoxEx.SetTextAndIcon(SyraRia.Properties.Resources.txtSetDefaultBrowserWarning, Application.Current.MainWindow.Title, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
@@ -270,7 +272,7 @@ namespace SyraRia.Controls
                     // are needed before building paths from the install folder.
                     if (((home != null) && (home != "")))
                     {
-                        SyraRia.Util.LogFile.LogLine(SyraRia.Util.LogFile.LogLevel.LogLevel_Trace, "Software\\RenviNia\\SyraRia\\TBA_HOME found");
+                        LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, "Software\\RenviNia\\SyraRia\\TBA_HOME found");
 
                         string helphtmlfile;
                         if (MainWindow._sensorConnected)
@@ -330,7 +332,7 @@ namespace SyraRia.Controls
             }
             catch (Win32Exception win32ex)
             {
-                LogFile.LogLine(SyraRia.Util.LogFile.LogLevel.LogLevel_Error, "MainMenu.MoreHelp_Click", "threw", win32ex);
+                LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, "MainMenu.MoreHelp_Click", "threw", win32ex);
 
                 MessageBoxEx msgBoxEx = new MessageBoxEx();
 

@@ -5,6 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SyraRia.Util;
+using ProfileManagement;
+using SyraRia.URLupdater;
 using SyraRia.Properties;
 
 namespace SyraRia.Dialogs

@@ -11,6 +11,7 @@ using SyraRia.Data;
 using SyraRia.Properties;
 using SyraRia.Controls;
 using SyraRia.Util;
+using ProfileManagement;
 
 using Application = System.Windows.Application;
 

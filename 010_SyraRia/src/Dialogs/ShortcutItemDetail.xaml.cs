@@ -9,12 +9,12 @@ using System.Linq;
 
 using SyraRia.Data;
 using SyraRia.Util;
+using ProfileManagement;
 using SyraRia.Controls;
 using SyraRia.Controls.Hand;
 
 using System.Windows.Controls.Primitives;
 using SyraRia.Properties;
-using BioLayerAdapter;
 using SyraRia.Controls.QuickLaunch;
 
 namespace SyraRia.Dialogs

@@ -7,6 +7,7 @@ using System.Windows.Media.Animation;
 using System.Xml.Serialization;
 using SyraRia.Dialogs;
 using SyraRia.Util;
+using SyraRia.URLupdater;
 using SyraRia.Properties;
 
 using Microsoft.Win32;

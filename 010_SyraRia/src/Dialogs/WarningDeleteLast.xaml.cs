@@ -16,7 +16,7 @@ namespace SyraRia.Dialogs
 
             // In SimpleFAST only _Msg2 stays visible, because _WarningMsg3 holds _Msg2 while _Msg1
             // is hidden on its own.
-            if (_MainWindow.ProductType == MainWindow.ProductTypes.SimpleFAST)
+            if (_MainWindow.ProductType == Util.BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_NONE)
             {
                 _WarningMsg3.Visibility = System.Windows.Visibility.Collapsed;
                 _Msg1.Visibility = System.Windows.Visibility.Collapsed;

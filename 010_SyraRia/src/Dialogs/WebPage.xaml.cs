@@ -5,6 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
 
 using SyraRia.Util;
+using SyraRia.URLupdater;
 
 
 

@@ -170,6 +170,125 @@ namespace SyraRia.Properties {
                 return ((string)(this["AppPEName"]));
             }
         }
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string FirstName
+        {
+            get
+            {
+                return ((string)(this["FirstName"]));
+            }
+            set
+            {
+                this["FirstName"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string LastName
+        {
+            get
+            {
+                return ((string)(this["LastName"]));
+            }
+            set
+            {
+                this["LastName"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string FullName
+        {
+            get
+            {
+                return ((string)(this["FullName"]));
+            }
+            set
+            {
+                this["FullName"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string Email
+        {
+            get
+            {
+                return ((string)(this["Email"]));
+            }
+            set
+            {
+                this["Email"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string Country
+        {
+            get
+            {
+                return ((string)(this["Country"]));
+            }
+            set
+            {
+                this["Country"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string Zip
+        {
+            get
+            {
+                return ((string)(this["Zip"]));
+            }
+            set
+            {
+                this["Zip"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool subscribed
+        {
+            get
+            {
+                return ((bool)(this["subscribed"]));
+            }
+            set
+            {
+                this["subscribed"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string CustomerID
+        {
+            get
+            {
+                return ((string)(this["CustomerID"]));
+            }
+            set
+            {
+                this["CustomerID"] = value;
+            }
+        }
         #region Variables
 
         private int _FingerIconLimit = -1;

@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using SyraRia.Properties;
 using System.Windows;
 using SyraRia.Util;
+using ProfileManagement;
 using System.Windows.Controls;
 
 namespace SyraRia.Util

@@ -401,7 +401,7 @@ namespace SyraRia.Controls.QuickLaunch
 
                 // The OTP hint is considered only for entries without an identity card, when an
                 // OTP type is set and the product is premium.
-                if (!item.HasIdentityCard && TrueAPI.OTPType != SyraRia.Data.OTPType.None)
+                if (!item.HasIdentityCard && TrueAPI.OTPType != TrueAPIAdapter.TS_OTP_TYPE.TS_OTPTYPE_NONE)
                     if (_MainWindow.ProductType == BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_PREMIUM)
                     {
                         // The whitelist file next to the entry executable is read once per
