@@ -30,7 +30,6 @@ namespace SyraRia.Tests.ProfileBackup
 			Assert.IsTrue(SyraRia.ProfileManagement.CProfileManagement.GetInstance().ExportUserProfile("pass", strFile));
 
 			int iEffective;
-			File.WriteAllText("/tmp/cwd.txt", Environment.CurrentDirectory);
 			Assert.AreEqual(UserProfileStatus.ImportPasswordError, CProfileManagement.GetInstance().ImportUserProfile("wrong", strFile, 0, out iEffective));
 			Assert.AreEqual(UserProfileStatus.Success, CProfileManagement.GetInstance().ImportUserProfile("pass", strFile, (int)PM_FLAGS.PM_ImportFlags_Enrollment, out iEffective));
 			Assert.AreEqual(PM_FLAGS.PM_ImportFlags_SDS, (PM_FLAGS)iEffective);
