@@ -168,26 +168,7 @@ namespace IEWebSiteLogon.UserAction
         /// </summary>
         private void LoginBar_Help(object sender, HtmlUIEventArgs e)
         {
-            String mainUser32Path = Util.WLOHelp.GetHelpPath();
-            if (String.IsNullOrEmpty(mainUser32Path))
-            {
-                return;
-            }
-            if (!System.IO.File.Exists(mainUser32Path))
-            {
-                LogFile.LogLine(LogFile.LogLevel.LogLevel_Warn,
-                    String.Format("[Path:{0}] help file path cannot be found!", mainUser32Path));
-
-                return;
-            }
-
-            object url = mainUser32Path;
-            object flags = 2048;
-            object targetFrameName = Type.Missing;
-            object postData = Type.Missing;
-            object headers = Type.Missing;
-            IEAdapter.IE.Navigate2(ref url, ref flags, ref targetFrameName, ref postData,
-                   ref headers);
+            Util.WLOHelp.ShowHelp(IEAdapter.IE);
         }
 
         /// <summary>

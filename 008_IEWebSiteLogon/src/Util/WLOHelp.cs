@@ -77,15 +77,31 @@ namespace IEWebSiteLogon.Util
         }
 
         /// <summary>
-        /// Opens the help page in the browser, as a bar's help button asks; nothing when it is missing.
+        /// Opens local help in the browser, as a bar's help button asks; an empty path is ignored and
+        /// a missing file is only logged.
         /// </summary>
         public static void ShowHelp(SHDocVw.InternetExplorer ie)
         {
-            object url = GetHelpPath(), flags = 2048, none = Type.Missing;
-            if (File.Exists((string)url))
+            String mainUser32Path = GetHelpPath();
+            if (String.IsNullOrEmpty(mainUser32Path))
             {
-                ie.Navigate2(ref url, ref flags, ref none, ref none, ref none);
+                return;
             }
+            if (!System.IO.File.Exists(mainUser32Path))
+            {
+                LogFile.LogLine(LogFile.LogLevel.LogLevel_Warn,
+                    String.Format("[Path:{0}] help file path cannot be found!", mainUser32Path));
+
+                return;
+            }
+
+            object url = mainUser32Path;
+            object flags = 2048;
+            object targetFrameName = Type.Missing;
+            object postData = Type.Missing;
+            object headers = Type.Missing;
+            ie.Navigate2(ref url, ref flags, ref targetFrameName, ref postData,
+                   ref headers);
         }
 
         /// <summary>
