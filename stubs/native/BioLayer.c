@@ -1,8 +1,9 @@
 /* Stand-in for the native biometric service's BioLayer.dll (outside this tree): the calls that
    a job run here makes. 009 flags a version-2 backup load in progress (1) and done (0). 010 reads
    the product type and the trial days, computed from the trial start the service keeps (seconds
-   since 1970 in $SYRARIA_BIOLAYER_DIR/trial, default $HOME/.syraria.biolayer/trial; none kept: the
-   trial has not started; SetStartTrialTime starts it once); no licensed product type is ever reported and no serial is accepted. */
+   since 1970 in /var/lib/syraria.biolayer/trial, a fixed place; SetStartTrialTime starts it once).
+   Before the trial starts the product is unactivated with no days left; a start later than now
+   counts as expired. No licensed product type is ever reported and no serial is accepted. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -10,6 +11,8 @@
 #include <time.h>
 
 #define TRIAL_DAYS 30
+#define TRIAL_DIR "/var/lib/syraria.biolayer"
+#define TS_PRODUCT_UNACTIVATED 2
 #define TS_PRODUCT_TRIAL 3
 #define TS_PRODUCT_TRIAL_EXPIRED 4
 
@@ -21,23 +24,11 @@ int SetProfileVersion2State(int loadState)
 	return 1;
 }
 
-static void TrialPath(char *path, size_t size, int makeDir)
-{
-	const char *dir = getenv("SYRARIA_BIOLAYER_DIR");
-	if (dir) snprintf(path, size, "%s", dir);
-	else snprintf(path, size, "%s/.syraria.biolayer", getenv("HOME") ? getenv("HOME") : "/tmp");
-	if (makeDir) mkdir(path, 0700);
-	strncat(path, "/trial", size - strlen(path) - 1);
-}
-
 static long long TrialStart(void)
 {
-	char path[1100];
 	long long start = 0;
-	FILE *f;
+	FILE *f = fopen(TRIAL_DIR "/trial", "r");
 
-	TrialPath(path, sizeof path, 0);
-	f = fopen(path, "r");
 	if (f) {
 		if (fscanf(f, "%lld", &start) != 1) start = 0;
 		fclose(f);
@@ -48,12 +39,11 @@ static long long TrialStart(void)
 /* 010 calls this on each completed enrollment: the trial starts then, once. */
 int SetStartTrialTime(void)
 {
-	char path[1100];
 	FILE *f;
 
 	if (TrialStart()) return 0;
-	TrialPath(path, sizeof path, 1);
-	f = fopen(path, "w");
+	mkdir(TRIAL_DIR, 0700);
+	f = fopen(TRIAL_DIR "/trial", "w");
 	if (!f) return 1;
 	fprintf(f, "%lld\n", (long long)time(NULL));
 	fclose(f);
@@ -63,13 +53,14 @@ int SetStartTrialTime(void)
 unsigned int GetLeftTrialTime(void)
 {
 	long long start = TrialStart();
-	long long days = start ? ((long long)time(NULL) - start) / 86400 : 0;
-	return days >= TRIAL_DAYS ? 0 : (unsigned int)(TRIAL_DAYS - days);
+	long long now = (long long)time(NULL), days = (now - start) / 86400;
+	return !start || start > now || days >= TRIAL_DAYS ? 0 : (unsigned int)(TRIAL_DAYS - days);
 }
 
 int GetProductType(unsigned char *info, int *length)
 {
 	*length = 0;
+	if (!TrialStart()) return TS_PRODUCT_UNACTIVATED;
 	return GetLeftTrialTime() ? TS_PRODUCT_TRIAL : TS_PRODUCT_TRIAL_EXPIRED;
 }
 

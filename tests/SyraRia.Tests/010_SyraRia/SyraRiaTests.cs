@@ -82,14 +82,19 @@ namespace SyraRia.Tests.Main
         [Test]
         public void ProductTypeAndTrialDaysAreTheServicesAndNoSerialActivates()
         {
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("SYRARIA_BIOLAYER_DIR", dir);
+            // The service's trial record (the stand-in's fixed place); what was there is put back.
+            string trial = "/var/lib/syraria.biolayer/trial";
+            string kept = File.Exists(trial) ? File.ReadAllText(trial) : null;
+            Directory.CreateDirectory(Path.GetDirectoryName(trial));
             byte[] info = new byte[32];
             int length = info.Length;
             try
             {
-                File.WriteAllText(Path.Combine(dir, "trial"), DateTimeOffset.UtcNow.AddDays(-10).ToUnixTimeSeconds().ToString());
+                File.Delete(trial);
+                Assert.AreEqual(BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_UNACTIVATED, (BioLayConvert.TS_PRODUCT_TYPE)BioLayConvert.GetProductType(info, ref length));
+                Assert.AreEqual(0u, BioLayConvert.GetLeftTrialTime());
+
+                File.WriteAllText(trial, DateTimeOffset.UtcNow.AddDays(-10).ToUnixTimeSeconds().ToString());
                 Assert.AreEqual(BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_TRIAL, (BioLayConvert.TS_PRODUCT_TYPE)BioLayConvert.GetProductType(info, ref length));
                 Assert.AreEqual(20u, BioLayConvert.GetLeftTrialTime());
 
@@ -97,14 +102,17 @@ namespace SyraRia.Tests.Main
                 Assert.AreNotEqual(0u, BioLayConvert.UpdateSerialInfo(serial, (uint)serial.Length));
                 Assert.AreEqual(BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_TRIAL, (BioLayConvert.TS_PRODUCT_TYPE)BioLayConvert.GetProductType(info, ref length));
 
-                File.WriteAllText(Path.Combine(dir, "trial"), DateTimeOffset.UtcNow.AddDays(-40).ToUnixTimeSeconds().ToString());
-                Assert.AreEqual(BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_TRIAL_EXPIRED, (BioLayConvert.TS_PRODUCT_TYPE)BioLayConvert.GetProductType(info, ref length));
-                Assert.AreEqual(0u, BioLayConvert.GetLeftTrialTime());
+                // Expired after 30 days, and when the start lies ahead (a clock set back).
+                foreach (int days in new[] { -40, 5 })
+                {
+                    File.WriteAllText(trial, DateTimeOffset.UtcNow.AddDays(days).ToUnixTimeSeconds().ToString());
+                    Assert.AreEqual(BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_TRIAL_EXPIRED, (BioLayConvert.TS_PRODUCT_TYPE)BioLayConvert.GetProductType(info, ref length));
+                    Assert.AreEqual(0u, BioLayConvert.GetLeftTrialTime());
+                }
             }
             finally
             {
-                Environment.SetEnvironmentVariable("SYRARIA_BIOLAYER_DIR", null);
-                Directory.Delete(dir, true);
+                if (kept == null) File.Delete(trial); else File.WriteAllText(trial, kept);
             }
         }
     }
