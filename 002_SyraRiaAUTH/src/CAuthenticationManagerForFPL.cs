@@ -482,14 +482,6 @@ namespace SyraRia.AUTH
                             this.m_bIsSensorConnected = true;
                         }
                         break;
-                    case eOAEEventType.OAE_Event_OperationCompleted:
-                        // A swipe with no transaction running starts a new one. A swipe during a
-                        // transaction is left to the sensor.
-                        if (!this.m_isensor.IsTransactionInProgress())
-                        {
-                            this.ReStartOperation();
-                        }
-                        break;
                     case eOAEEventType.OAE_Event_BeginSample:
                         this.m_GUIContainer.ShowVerifyCircle();
                         break;

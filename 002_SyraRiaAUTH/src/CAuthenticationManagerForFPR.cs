@@ -606,14 +606,6 @@ namespace SyraRia.AUTH
                             m_bIsSensorConnected = true;
                         }
                         break;
-                    case eOAEEventType.OAE_Event_OperationCompleted:
-                        // ShutdownSensor restarts the sensor transaction only when none is
-                        // running, so a running one is not replaced.
-                        if (!m_isensor.IsTransactionInProgress())
-                        {
-                            ReStartOperation();
-                        }
-                        break;
                     case eOAEEventType.OAE_Event_BeginSample:
                         m_GUIContainer.ShowVerifyCircle();
                         break;

@@ -449,12 +449,6 @@ namespace SyraRia.AUTH
 
                 switch (objSensorEvent.EventType)
                 {
-                    case eOAEEventType.OAE_Event_OperationCompleted:
-                        // A restart request is honoured only when the sensor has no transaction of
-                        // its own still running.
-                        if(!m_isensor.IsTransactionInProgress())
-                            ReStartOperation();
-                        break;
 
                     case eOAEEventType.OAE_Event_GoodSwipe:
                         if (m_Logger != null)

@@ -506,19 +506,6 @@ namespace SyraRia.AUTH
 
                     #endregion
 
-                    #region Transaction Complete
-
-                    case eOAEEventType.OAE_Event_OperationCompleted:
-
-                        if (!m_isensor.IsTransactionInProgress())
-                        {
-                            ReStartOperation();
-                        }
-
-                        break;
-
-                    #endregion
-
 
                     #region Finger Lifted
 

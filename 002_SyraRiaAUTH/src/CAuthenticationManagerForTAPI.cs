@@ -511,17 +511,6 @@ namespace SyraRia.AUTH
                             m_bIsSensorConnected = true;	
                         }
                         break;
-                    case eOAEEventType.OAE_Event_OperationCompleted:
-                        // A busy report is retried only when the sensor has no transaction of its
-                        // own running.
-                        if (!m_isensor.IsTransactionInProgress())
-                        {
-                            nFingerIndex = (int)StringId.Feedback_SwipeAgain;
-                            m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, nFingerIndex, AuthManager.AuthWebLogon); 
-
-                            this.ReStartOperation();
-                        }
-                        break;
                     case eOAEEventType.OAE_Event_BeginSample:
                         m_GUIContainer.ShowVerifyCircle();
                         break;

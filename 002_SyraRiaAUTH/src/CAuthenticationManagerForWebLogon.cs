@@ -593,17 +593,6 @@ namespace SyraRia.AUTH
                             m_bIsSensorConnected = true;
                         }
                         break;
-                    case OAE.Domain.eOAEEventType.OAE_Event_OperationCompleted:
-                        // A timeout leads to a restart only when the sensor reports no transaction
-                        // running. In that case the prompt returns to the initial message and a
-                        // new transaction starts with a fresh key and IV.
-                        if (!m_isensor.IsTransactionInProgress())
-                        {
-                            ncdMod = (int)StringId.TSAUTHUC_SWLC_lblWLOSwipeFingerMessage;
-                            m_GUIContainer.ShowAuthenticationDialogs(AuthDialogs.VerifyDialog, ncdMod, AuthManager.AuthWebLogon);
-                            ReStartOperation();
-                        }
-                        break;
                     case OAE.Domain.eOAEEventType.OAE_Event_BeginSample:
                         m_GUIContainer.ShowVerifyCircle();
                         break;

@@ -210,7 +210,7 @@ namespace SyraRia.Data
 
         public new string Password { get { return DefaultPassword; } }
 
-        /// <summary>The picture in the file, or a program's icon; null when there is none.</summary>
+        /// <summary>The picture in the file, or a program's icon; a blank image when there is none.</summary>
         public ImageSource GetThumbSource(string path, string fileName)
         {
             try
@@ -223,7 +223,7 @@ namespace SyraRia.Data
             }
             catch (Exception)
             {
-                return null;
+                return BitmapSource.Create(1, 1, 96, 96, PixelFormats.Bgra32, null, new byte[4], 4);
             }
         }
 

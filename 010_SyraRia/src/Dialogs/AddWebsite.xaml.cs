@@ -90,12 +90,10 @@ namespace SyraRia.Dialogs
         /// <summary>
         /// Fills the category combo with every ShortcutKind except Folder, Application and Action.
         /// VeriSignVIP is added only when an OTP type is present and the product is Premium.
-        /// Selecting index 0 happens before any item is added, so it has no effect on this first
-        /// fill.
+        /// The first category is selected once the combo is filled.
         /// </summary>
         public void LoadFilterCombo()
         {
-            _FilterCombo.SelectedIndex = 0;
             ShortcutKind [] shortcutArray = (ShortcutKind [])Enum.GetValues(typeof(ShortcutKind));
 
             foreach (ShortcutKind item in shortcutArray)
@@ -138,10 +136,12 @@ namespace SyraRia.Dialogs
                     }
                 }
             }                        
+            _FilterCombo.SelectedIndex = 0;
         }
 
         private void Cancel_Clicked(object sender, RoutedEventArgs e)
         {            
+            Close();
         }
 
         private void Save_Clicked(object sender, RoutedEventArgs e)
@@ -175,7 +175,6 @@ namespace SyraRia.Dialogs
             }
 
             MainWindow window = Application.Current.MainWindow as MainWindow;
-            // This throws when nothing is selected in the combo, because SelectedItem is null.
             ShortcutKind kind = (ShortcutKind)((_FilterCombo.SelectedItem as ComboBoxItem).Tag);
 
             // The name has already been checked as non-empty after trimming, so this branch does

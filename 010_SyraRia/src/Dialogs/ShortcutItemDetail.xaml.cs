@@ -180,6 +180,7 @@ namespace SyraRia.Dialogs
                 _DeleteCard.Visibility = Visibility.Hidden;
                 _CheckDefaultAccount.Visibility = Visibility.Hidden;
                 _UserNameTextBox.Visibility = Visibility.Visible;
+                _UserNameTextBox.Text = _selectedItem.DefaultUsername;
                 _UserNameCombo.Visibility = Visibility.Hidden;
                 // With several cards, the combo replaces the text box and lists each card with its
                 // id in Tag. The default card is preselected and recorded in _defaultCardId.
