@@ -56,7 +56,6 @@ namespace Host
                 Thread.Sleep(20);
             }
             oae.OAEUpdates -= handler;
-            oae.ImportFingerprintDataToFlash(new List<FingerTemplate> { template }, Environment.UserName, Environment.UserDomainName, password);
             IAFSSClient.PlaceFinger(placed, (eFingerIndex)finger);
         }
 

@@ -1,6 +1,8 @@
 // Stand-in for the fingerprint sensor SDK AuthenTec.DotNetClientLib (outside code; the sensor is a
 // device and is not rebuilt). One plain sensor per process, with the members that SyraRia.OAE calls:
-// it keeps the templates stored on it (with their PBA credential blobs and payloads) in memory, makes a
+// it keeps its internal data store (the templates stored on it, with their PBA credential blobs, and the
+// payloads) in a file, $SYRARIA_SENSOR_DIR/store (default $HOME/.syraria.sensor/store), read on first
+// use and written on each change, as a sensor keeps it in its flash across programs; it makes a
 // template from the finger that its caller says lies on it (PlaceFinger, set by a test or the example,
 // never chosen here), raises the biometric and prompt events through the Startup callback, and matches
 // an identify against the templates it is handed (or, for a payload request, against those it holds).
@@ -96,6 +98,7 @@ namespace AuthenTec.DotNetClientLib
 
     public class AFSSUserInfoList : List<AFSSUserInfo> { }
 
+    [Serializable]
     public class AFSSPayload
     {
         public AFSSPayload(ePayloadType payloadType, byte[] payloadData, byte payloadSize) { PayloadType = payloadType; PayloadData = payloadData; }
@@ -103,6 +106,7 @@ namespace AuthenTec.DotNetClientLib
         public byte[] PayloadData { get; private set; }
     }
 
+    [Serializable]
     public class AFSSPayloadList : List<AFSSPayload> { }
 
     public class AFSSVersion { public int MajorVersion { get; set; } }
@@ -144,6 +148,7 @@ namespace AuthenTec.DotNetClientLib
         private const string SensorName = "Sensor0";
         private const int EnrollSamples = 3;
 
+        [Serializable]
         internal class Slot
         {
             public AFSSTemplate Template;
@@ -161,7 +166,32 @@ namespace AuthenTec.DotNetClientLib
         private static eFingerIndex s_finger;
         private static int s_placement;
 
+        private static readonly string s_storeFile = Path.Combine(Environment.GetEnvironmentVariable("SYRARIA_SENSOR_DIR")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".syraria.sensor"), "store");
+
         private AFSSEventCallback m_callback;
+
+        /// <summary>Reads the internal data store that an earlier program left on the sensor.</summary>
+        static IAFSSClient()
+        {
+            if (!File.Exists(s_storeFile))
+                return;
+            using (FileStream stream = File.OpenRead(s_storeFile))
+            {
+                object[] store = (object[])new BinaryFormatter().Deserialize(stream);
+                s_slots.AddRange((List<Slot>)store[0]);
+                foreach (KeyValuePair<string, AFSSPayloadList> payloads in (Dictionary<string, AFSSPayloadList>)store[1])
+                    s_payloads.Add(payloads.Key, payloads.Value);
+            }
+        }
+
+        /// <summary>Writes the internal data store after a change; called under s_lock.</summary>
+        internal static void SaveStore()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(s_storeFile));
+            using (FileStream stream = File.Create(s_storeFile))
+                new BinaryFormatter().Serialize(stream, new object[] { s_slots, s_payloads });
+        }
         private readonly ManualResetEvent m_cancel = new ManualResetEvent(false);
         private int m_captured = -1, m_rejected = -1;
 
@@ -309,14 +339,14 @@ namespace AuthenTec.DotNetClientLib
 
         public AT_RESULT ReqTemplateInsertWithPassPhrase(string passPhrase, ref AFSSTemplateList templates)
         {
-            lock (s_lock) s_slots.AddRange(templates.Select(t => new Slot { Template = t }));
+            lock (s_lock) { s_slots.AddRange(templates.Select(t => new Slot { Template = t })); SaveStore(); }
             return AT_RESULT.OK;
         }
 
         /// <summary>Deletes the user's template of that finger, or all the user's templates for EFI_NONE.</summary>
         public AT_RESULT DeleteTemplateWithPassPhrase(string passPhrase, byte[] userID, eFingerIndex fingerIndex)
         {
-            lock (s_lock) s_slots.RemoveAll(s => s.Template.UserID.SequenceEqual(userID) && (fingerIndex == eFingerIndex.EFI_NONE || s.Template.FingerIndex == fingerIndex));
+            lock (s_lock) { s_slots.RemoveAll(s => s.Template.UserID.SequenceEqual(userID) && (fingerIndex == eFingerIndex.EFI_NONE || s.Template.FingerIndex == fingerIndex)); SaveStore(); }
             return AT_RESULT.OK;
         }
 
@@ -354,7 +384,7 @@ namespace AuthenTec.DotNetClientLib
         {
             AFSSPayloadList stored = new AFSSPayloadList();
             stored.AddRange(payloads);
-            lock (s_lock) s_payloads[Convert.ToBase64String(userID)] = stored;
+            lock (s_lock) { s_payloads[Convert.ToBase64String(userID)] = stored; SaveStore(); }
             return AT_RESULT.OK;
         }
 
@@ -461,6 +491,7 @@ namespace AuthenTec.DotNetClientLib
             {
                 IAFSSClient.s_slots.Add(new IAFSSClient.Slot { Template = template, Blob = credentialBlob });
                 index = IAFSSClient.s_slots.Count - 1;
+                IAFSSClient.SaveStore();
             }
             return AT_RESULT.OK;
         }
@@ -473,13 +504,13 @@ namespace AuthenTec.DotNetClientLib
 
         public AT_RESULT UpdatePBATemplate(string sensorName, AFSSTemplate template, int index)
         {
-            lock (IAFSSClient.s_lock) IAFSSClient.s_slots[index].Template = template;
+            lock (IAFSSClient.s_lock) { IAFSSClient.s_slots[index].Template = template; IAFSSClient.SaveStore(); }
             return AT_RESULT.OK;
         }
 
         public AT_RESULT DeletePBATemplate(string sensorName, int index)
         {
-            lock (IAFSSClient.s_lock) IAFSSClient.s_slots.RemoveAt(index);
+            lock (IAFSSClient.s_lock) { IAFSSClient.s_slots.RemoveAt(index); IAFSSClient.SaveStore(); }
             return AT_RESULT.OK;
         }
 
@@ -491,7 +522,7 @@ namespace AuthenTec.DotNetClientLib
 
         public AT_RESULT UpdatePBACredentialBlob(string sensorName, byte[] credentialBlob, int index)
         {
-            lock (IAFSSClient.s_lock) IAFSSClient.s_slots[index].Blob = credentialBlob;
+            lock (IAFSSClient.s_lock) { IAFSSClient.s_slots[index].Blob = credentialBlob; IAFSSClient.SaveStore(); }
             return AT_RESULT.OK;
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 using System.Threading;
 using System.Windows.Threading;
 using AuthenTec.DotNetClientLib;
@@ -121,6 +122,13 @@ namespace SyraRia.OAE.Transactions
             AFSSTemplate enrolledTemplate;
             m_objTransactionData.ResultCode = m_objTransactionData.ClientInterface.ReqEnroll(m_objTransactionData.UserID, m_objTransactionData.FingerIndex, m_templatesToCheck, out enrolledTemplate);
             m_objTransactionData.EnrolledTemplate = enrolledTemplate;
+            // These sensors with custom id 1 keep the template with the user's credentials in their
+            // flash (the authentication transaction reads them back from there; 011 leaves its
+            // datastore alone).
+            if (m_objTransactionData.ResultCode == AT_RESULT.OK && (COAE.m_SensorProductID == 9552 || COAE.m_SensorProductID == 5632)
+                && TBAUtilities.InstallationUtilities.GetCustomID() == 1)
+                COAE.GetInstance().ImportFingerprintDataToFlash(new List<FingerTemplate> { FingerTemplate.GetFingerTemplate(enrolledTemplate) }, Encoding.Unicode.GetString(m_objTransactionData.UserName),
+                    Encoding.Unicode.GetString(m_objTransactionData.DomainName), Encoding.Unicode.GetString(m_objTransactionData.Password));
             return m_objTransactionData.ResultCode;
         }
 

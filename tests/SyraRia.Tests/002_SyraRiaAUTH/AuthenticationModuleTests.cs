@@ -86,7 +86,7 @@ namespace SyraRia.Tests.AUTH
             return data != null && new CAesEncrypt().DecryptByteFromByte(data, Key, IV, out plain) ? Encoding.Unicode.GetString(plain) : "-";
         }
 
-        /// <summary>Enrolls PERSON's finger into the sensor's store with the user's password.</summary>
+        /// <summary>Enrolls PERSON's finger; with custom id 1 the engine keeps it in the sensor's store with the user's password.</summary>
         private static void Enroll(string person, eFingerType finger)
         {
             COAE oae = COAE.GetInstance();
@@ -104,7 +104,7 @@ namespace SyraRia.Tests.AUTH
                 Thread.Sleep(20);
             }
             oae.OAEUpdates -= handler;
-            Assert.AreEqual(1, oae.ImportFingerprintDataToFlash(new List<FingerTemplate> { template }, User, Domain, "secret"));
+            Assert.IsNotNull(template);
         }
 
         /// <summary>

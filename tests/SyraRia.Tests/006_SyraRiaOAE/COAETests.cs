@@ -71,7 +71,7 @@ namespace SyraRia.Tests.OAE
             return template;
         }
 
-        /// <summary>Enrolls the finger and keeps it, with the password, in the sensor's store, as the suite does for this sensor.</summary>
+        /// <summary>Enrolls the finger and keeps it, with the password, in the sensor's store, as 004's import does for this sensor.</summary>
         private FingerTemplate EnrollIntoSensor(string person, eFingerType finger)
         {
             FingerTemplate template = Enroll(person, finger, new List<FingerTemplate>());
@@ -138,7 +138,9 @@ namespace SyraRia.Tests.OAE
                 key.SetValue("CustomId", 1, RegistryValueKind.DWord);
             try
             {
-                FingerTemplate template = EnrollIntoSensor("alice", eFingerType.FINGER_RIGHT_INDEX);
+                // With custom id 1 the enrollment itself keeps the finger, with the password, in the sensor's store.
+                FingerTemplate template = Enroll("alice", eFingerType.FINGER_RIGHT_INDEX, new List<FingerTemplate>());
+                m_events.Clear();
                 string strKey = "0123456789abcdef", strIV = "01234567";
                 m_oae.StartAuthenticationTransaction(new List<FingerTemplate> { template }, 50, false, strKey, strIV);
 
