@@ -1,5 +1,5 @@
 // Stand-in for the fingerprint sensor SDK AuthenTec.DotNetClientLib (outside code; the sensor is a
-// device and is not rebuilt). One plain sensor per process, with the members that SyraRia.OAE calls:
+// device and is not rebuilt). One plain sensor, with the members that SyraRia.OAE calls:
 // it keeps its internal data store (the templates stored on it, with their PBA credential blobs, and the
 // payloads) in a file, $SYRARIA_SENSOR_DIR/store (default $HOME/.syraria.sensor/store), read on first
 // use and written on each change, as a sensor keeps it in its flash across programs; it makes a
