@@ -170,6 +170,8 @@ namespace AuthenTec.DotNetClientLib
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".syraria.sensor"), "store");
 
         private AFSSEventCallback m_callback;
+        private readonly ManualResetEvent m_cancel = new ManualResetEvent(false);
+        private int m_captured = -1, m_rejected = -1;
 
         /// <summary>Reads the internal data store that an earlier program left on the sensor.</summary>
         static IAFSSClient()
@@ -192,8 +194,6 @@ namespace AuthenTec.DotNetClientLib
             using (FileStream stream = File.Create(s_storeFile))
                 new BinaryFormatter().Serialize(stream, new object[] { s_slots, s_payloads });
         }
-        private readonly ManualResetEvent m_cancel = new ManualResetEvent(false);
-        private int m_captured = -1, m_rejected = -1;
 
         /// <summary>
         /// Lays the given finger of a person on the sensor (null lifts it). Each call is a new placement;
