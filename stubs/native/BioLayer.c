@@ -5,8 +5,6 @@
    Before the trial starts the product is unactivated with no days left; a start later than now
    counts as expired. No licensed product type is ever reported and no serial is accepted. */
 #include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
 #include <sys/stat.h>
 #include <time.h>
 
