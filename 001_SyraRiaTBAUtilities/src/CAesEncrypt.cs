@@ -96,7 +96,7 @@ namespace SyraRia.TBAUtilities
                             {
                                 m_objlogger.Error(e.ToString() + "in EncryptObjectToFile()");
                             }
-                            continue;
+                            return false;
                         }
 
                         objFileStream.Write(byteEncrypted, 0, byteEncrypted.Length);
@@ -154,7 +154,7 @@ namespace SyraRia.TBAUtilities
                             {
                                 m_objlogger.Error(e.ToString() + "in DecryptObjectFromFile()");
                             }
-                            continue;
+                            return false;
                         }
 
                     }
