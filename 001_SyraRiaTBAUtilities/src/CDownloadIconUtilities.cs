@@ -272,6 +272,10 @@ namespace SyraRia.TBAUtilities
                 {
                     m_objlogger.Trace("Exiting GetFavIconAddressFromWebContent() With bRet = " + bRet);
                 }
+                if (m_objHttpWebResponse != null)
+                {
+                    m_objHttpWebResponse.Close();
+                }
             }
             return bRet;
         }
@@ -376,6 +380,10 @@ namespace SyraRia.TBAUtilities
                 if (m_objlogger != null)
                 {
                     m_objlogger.Trace("Exiting DownloadFavIcon() With bRet = " + bRet);
+                }
+                if (m_objHttpWebResponse != null)
+                {
+                    m_objHttpWebResponse.Close();
                 }
             }
             return bRet;
