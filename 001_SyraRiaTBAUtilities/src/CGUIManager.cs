@@ -109,12 +109,16 @@ namespace SyraRia.TBAUtilities
         {
             if (m_objlogger != null) m_objlogger.Trace("Entering");
             CLoginUserUtilities objutilities = new CLoginUserUtilities();
-            m_objdialog.SetUserUI(m_stusername, m_strdomainname, objutilities.GetUserTileImagePath(m_stusername, m_strdomainname));
-            IntPtr hwnd = m_objdialog.Handle;
-            SetForegroundWindow(hwnd);
-            // Blocks only this dialog thread until the dialog closes. LaunchDialog has already
-            // returned.
-            m_objdialog.ShowDialog();
+            SetLanguage();
+            using (CIdentifyDialog objdialog = new CIdentifyDialog())
+            {
+                objdialog.SetUserUI(m_stusername, m_strdomainname, objutilities.GetUserTileImagePath(m_stusername, m_strdomainname));
+                IntPtr hwnd = objdialog.Handle;
+                SetForegroundWindow(hwnd);
+                // Blocks only this dialog thread until the dialog closes. LaunchDialog has already
+                // returned.
+                objdialog.ShowDialog();
+            }
             if (m_objlogger != null) m_objlogger.Trace("Exiting");
         }
 
