@@ -11,7 +11,7 @@ namespace SyraRia.TBAUtilities
         private Logger m_objlogger;
 
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section,
+        private static extern int WritePrivateProfileString(string section,
                 string key, string val, string filePath);
         [DllImport("kernel32")]
         private static extern int GetPrivateProfileString(string section,
