@@ -204,7 +204,7 @@ namespace SyraRia.TBAUtilities
                 strShortcutFileName = strShortcutDirPath + strSearchName + " to " + objFileInfo.Name + ".lnk";
 
                 //check if the file has been added to the shortcut directory earlier
-                lstShortcuts = Directory.GetFiles(strShortcutDirPath);
+                lstShortcuts = Directory.GetFiles(strShortcutDirPath, "*.lnk");
                 foreach (string strShortcut in lstShortcuts)
                 {
                     // WshShell.CreateShortcut on an existing file only loads it, and nothing is
@@ -302,7 +302,7 @@ namespace SyraRia.TBAUtilities
                 strSearchName = "Shortcut";
                 strShortcutFileName = "";
 
-                lstShortcuts = Directory.GetFiles(strShortcutDirPath);
+                lstShortcuts = Directory.GetFiles(strShortcutDirPath, "*.lnk");
                 foreach (string strShortcut in lstShortcuts)
                 {
                     m_objIWshShortcut = (IWshRuntimeLibrary.IWshShortcut)m_objWshShell.CreateShortcut(strShortcut);
@@ -528,6 +528,7 @@ namespace SyraRia.TBAUtilities
 
                         if (strTargetPath != null && strTargetPath != "")
                         {
+                            m_objIWshShortcut = (IWshRuntimeLibrary.IWshShortcut)m_objWshShell.CreateShortcut(strShortcutName);
                             //check whether shortcut icon has been changed
                             if (strTargetPath.ToLower().CompareTo(m_objIWshShortcut.IconLocation.ToLower()) != 0)
                             {
@@ -729,7 +730,7 @@ namespace SyraRia.TBAUtilities
                 string IE_UserChoice = objReg.GetValue((int)RegistryRootKeys.HKCU,
                     "Software\\\\Microsoft\\\\Windows\\\\Shell\\\\Associations\\\\UrlAssociations\\\\http\\\\UserChoice",
                     "Progid");
-                IE_UserChoice = IE_UserChoice.ToUpper();
+                IE_UserChoice = (IE_UserChoice ?? "").ToUpper();
 
                 //Firefox------Progid:FirefoxURL
                 if (IE_UserChoice.Contains(IE))
