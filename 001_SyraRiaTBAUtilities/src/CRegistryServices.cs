@@ -449,7 +449,7 @@ namespace SyraRia.TBAUtilities
 
                 if (subkey != null)
                 {
-                    keyvalue = (int)subkey.GetValue(valuename, RegistryValueKind.DWord);
+                    keyvalue = (int)subkey.GetValue(valuename, keyvalue);
                 }
 
             }
