@@ -43,10 +43,9 @@ namespace SyraRia.TBAUtilities
             string strPath1 = strPath;
             try
             {
-                // Acts only when the request differs from the cached state. The cache starts
-                // false, so a call to turn the saver off does nothing until the cache has been
-                // raised, either here or by GetScreenSaverActive.
-                if (m_bSSActive != bActive)
+                // Enabling acts only when the request differs from the cached state. A call to
+                // turn the saver off is always carried out.
+                if (m_bSSActive != bActive || !bActive)
                 {
                     if (bActive)
                     {
@@ -195,7 +194,7 @@ namespace SyraRia.TBAUtilities
                 }
 
                 // The saver counts as active only when ScreenSaveActive is "1" and SCRNSAVE.EXE
-                // names a file. The cache is only ever raised here, never lowered.
+                // names a file. The cache is set here to the state that was read.
                 if (strActive.ToLower().Equals("1"))
                 {
                     string strScrnSavePath = m_objregservices.GetValue((int)RegistryRootKeys.HKCU, @"Control Panel\Desktop\", "SCRNSAVE.EXE");
@@ -205,6 +204,7 @@ namespace SyraRia.TBAUtilities
                         m_bSSActive = true;
                     }
                 }
+                m_bSSActive = bActive;
             }
             catch (Exception excapModInfo)
             {
