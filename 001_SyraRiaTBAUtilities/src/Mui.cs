@@ -362,7 +362,7 @@ namespace SyraRia.TBAUtilities
                 return strString;
 
             // Names resolve only after a successful Load() has built xmalTextHash.
-            if(xmalTextHash.Contains(stringName))
+            if(xmalTextHash != null && xmalTextHash.Contains(stringName))
             {
                 int stringId = (int)xmalTextHash[stringName];
                 int copiedString =  Win32Api.SysDefLoadString(resourceDll, stringId, stringBuffer, BufferSize);       
