@@ -407,8 +407,9 @@ namespace SyraRia.TBAUtilities
                 }
 
                 // With fRemember true, fileName becomes the link's current file. Failures are
-                // logged, not rethrown, so the caller cannot tell that the save failed.
+                // logged and rethrown, so the caller can tell that the save failed.
                 hRes = this.AsPersist.Save(fileName, true);
+                Marshal.ThrowExceptionForHR(hRes);
             }
             catch (Exception ex)
             {
@@ -417,6 +418,7 @@ namespace SyraRia.TBAUtilities
                 {
                     m_objlogger.Error("Exception Occured in Save(): " + ex.Message);
                 }
+                throw;
                
 
             }
