@@ -370,7 +370,7 @@ namespace SyraRia.AUTH
                 {
                     m_thdworkerThread.Start();
                 }
-                else if (State == System.Threading.ThreadState.Running)
+                else if (m_thdworkerThread.IsAlive)
                 {
                     if (m_Logger != null)
                     {
@@ -382,10 +382,8 @@ namespace SyraRia.AUTH
                 }
                 else
                 {
-                    // Set the state to unstarted when it was in 
-                    // Aborted, Stopped, WaitSleepJoin, Suspended
-                    // SuspendingRequested, AbortRequested and 
-                    // StopRequested
+                    // Create a new worker when the earlier one is
+                    // no longer alive (Aborted or Stopped)
                     m_thdworkerThread = new Thread(m_ThreadStartDelegate);
                     // A new Thread does not inherit STA, so it is set again before Start.
                     m_thdworkerThread.SetApartmentState(ApartmentState.STA);
