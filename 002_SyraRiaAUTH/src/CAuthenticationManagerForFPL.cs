@@ -183,11 +183,13 @@ namespace SyraRia.AUTH
                 CAbstractAuthenticationManager.m_Logger.Trace("Entering StartOperation()");
             }
             int errCode = 0;
+            bool bNotified = false;
             try
             {
                 // Stays true for the whole time the dialog is open and is cleared only in the
                 // finally block below.
                 CAbstractAuthenticationManager.m_bTransactionInProgress = true;
+                this.m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
                 // Dispatcher of the thread that shows the dialog. StopOperation marshals back to
                 // it to close the dialog, whichever thread the stop request comes from.
                 // CurrentDispatcher creates a dispatcher for this thread if it has none.
@@ -335,6 +337,7 @@ namespace SyraRia.AUTH
                 // leaves the data as the caller passed it. The controller is notified in every
                 // case.
                 this.OnAuthenticationEvent();
+                bNotified = true;
                 this.NotifyUpdateToController();
             }
             catch (Exception e)
@@ -342,6 +345,12 @@ namespace SyraRia.AUTH
                 if (CAbstractAuthenticationManager.m_Logger != null)
                 {
                     CAbstractAuthenticationManager.m_Logger.Error("Exception Occured in StartOperation(): " + e.Message);
+                }
+                if (!bNotified)
+                {
+                    this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    this.OnAuthenticationEvent();
+                    this.NotifyUpdateToController();
                 }
             }
             finally
