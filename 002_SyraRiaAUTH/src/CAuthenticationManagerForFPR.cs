@@ -238,9 +238,11 @@ namespace SyraRia.AUTH
             }
 
             int error = 0;
+            bool bNotified = false;
             try
             {
                 m_bTransactionInProgress = true;
+                m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
 
                 //
                 // Use the current Dispatcher inside the thread
@@ -416,6 +418,7 @@ namespace SyraRia.AUTH
                 }
 
                 OnAuthenticationEvent();
+                bNotified = true;
                 NotifyUpdateToController();
             }
             catch (Exception ex1)
@@ -423,6 +426,12 @@ namespace SyraRia.AUTH
                 if (m_Logger != null)
                 {
                     m_Logger.Error("Exception Occured in StartOperation(): " + ex1.Message);
+                }
+                if (!bNotified)
+                {
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    OnAuthenticationEvent();
+                    NotifyUpdateToController();
                 }
             }
             finally
@@ -446,6 +455,11 @@ namespace SyraRia.AUTH
                 if (m_isensor != null)
                 {
                     m_isensor.OAEUpdates -= EventsHandlerSensor;
+                }
+
+                if (m_objmessageHandler != null)
+                {
+                    m_objmessageHandler.WindowMessageRecieved -= new AUTHWindowMessageDelegate(m_messageHandler_WindowMessageRecieved);
                 }
 
                 if (m_Logger != null)
