@@ -159,6 +159,7 @@ namespace SyraRia.AUTH
         /// </summary>
         protected override void StartOperation()
         {
+            bool bNotified = false;
             try
             {
                 if (m_Logger != null)
@@ -167,6 +168,7 @@ namespace SyraRia.AUTH
                 // This is set before anything else, so that StopTransaction called from sensor
                 // events sees a transaction in progress.
                 m_bTransactionInProgress = true;
+                m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
 
                 // This captures the dispatcher of the thread that will own the hidden form.
                 // StopOperation later marshals the close back onto this thread.
@@ -332,12 +334,19 @@ namespace SyraRia.AUTH
                 // The outcome is applied after encryption, so a success reports ciphertext. An
                 // abort then clears the password on top of that.
                 OnAuthenticationEvent();               
+                bNotified = true;
                 NotifyUpdateToController();                
             }
             catch(Exception ex)
             {
                 if (m_Logger != null)
                     m_Logger.Error("Exception Occured in StartOperation(): " + ex.Message);
+                if (!bNotified)
+                {
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    OnAuthenticationEvent();
+                    NotifyUpdateToController();
+                }
             }
             finally
             {
