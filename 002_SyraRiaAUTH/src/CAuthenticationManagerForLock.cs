@@ -195,10 +195,12 @@ namespace SyraRia.AUTH
             }
 
             int lintMessageID = 0;
+            bool bNotified = false;
 
             try
             {
                 m_bTransactionInProgress = true;
+                m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
 
                 m_secondaryDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 
@@ -338,6 +340,7 @@ namespace SyraRia.AUTH
                 }
 
                 OnAuthenticationEvent();
+                bNotified = true;
                 NotifyUpdateToController();
             }
             catch (Exception ex)
@@ -345,6 +348,12 @@ namespace SyraRia.AUTH
                 if (m_Logger != null)
                 {
                     m_Logger.Error("Exception Occured in StartOperation(): " + ex.Message.ToString());
+                }
+                if (!bNotified)
+                {
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    OnAuthenticationEvent();
+                    NotifyUpdateToController();
                 }
             }
             finally
@@ -363,6 +372,11 @@ namespace SyraRia.AUTH
                 if (m_isensor != null)
                 {
                     m_isensor.OAEUpdates -= new OAEEventHandler(EventsHandlerSensor);
+                }
+
+                if (m_objmessageHandler != null)
+                {
+                    m_objmessageHandler.WindowMessageRecieved -= new AUTHWindowMessageDelegate(m_messageHandler_WindowMessageRecieved);
                 }
 
                 if (m_Logger != null)
