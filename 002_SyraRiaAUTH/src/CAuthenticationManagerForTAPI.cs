@@ -196,12 +196,15 @@ namespace SyraRia.AUTH
             }
             
             int nTemplateIndex = 0;
+            bool bNotified = false;
             try
             {
 
 				// The code is reset on every run, so GetAuthenticationResult reports 1 only when
 				// this run reached a success path.
 				m_nAuthenticationCode = -1;
+				this.m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
+				this.m_objAuthEvent = null;
 				
 				m_bTransactionInProgress = true;
 				
@@ -346,6 +349,7 @@ namespace SyraRia.AUTH
 				// This runs after the abort above so the final event chooses between OnAbortEvent
 				// and OnSuccessEvent.
 				OnAuthenticationEvent();
+				bNotified = true;
 				NotifyUpdateToController();
 			
                 #endregion
@@ -356,6 +360,12 @@ namespace SyraRia.AUTH
                 if (m_Logger != null)
                 {
                     m_Logger.Error("Exception Occured in StartOperation(): " + ex.Message);
+                }
+                if (!bNotified)
+                {
+                    this.m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    this.OnAuthenticationEvent();
+                    this.NotifyUpdateToController();
                 }
             }
             finally
