@@ -140,10 +140,13 @@ namespace SyraRia.AUTH
 
         protected override void StartOperation()
         {
+            bool bNotified = false;
             try
             {
                 if (m_Logger != null) m_Logger.Trace("Entering StartOperation()");
                 m_bTransactionInProgress = true;
+                m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
+                m_objAuthEvent = null;
                 // This must be captured on the thread that will call ShowDialog below, because
                 // StopOperation uses it to marshal the Close call back to that thread.
                 m_secondaryDispatcher = Dispatcher.CurrentDispatcher;
@@ -288,11 +291,18 @@ namespace SyraRia.AUTH
                 // Password to null, which overwrites the encrypted password, while UserName and
                 // Domain stay encrypted.
                 OnAuthenticationEvent();
+                bNotified = true;
                 NotifyUpdateToController();                               
             }
             catch (Exception ex)
             {
                 if (m_Logger != null) m_Logger.Error("Exception Occured in StartOperation(): " + ex.Message);
+                if (!bNotified)
+                {
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    OnAuthenticationEvent();
+                    NotifyUpdateToController();
+                }
             }
             finally
             {
