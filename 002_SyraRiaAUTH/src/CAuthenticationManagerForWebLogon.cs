@@ -195,12 +195,14 @@ namespace SyraRia.AUTH
                 if (m_Logger != null) m_Logger.Trace("Entering StartOperation()");
             }
             int ncdMod = 0;
+            bool bNotified = false;
             try
             {
                 // The flag is static on the base class, so every manager derived from
                 // CAbstractAuthenticationManager shares it. The finally block clears it on every
                 // exit, including exceptions during setup.
                 CAbstractAuthenticationManager.m_bTransactionInProgress = true;
+                m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
 
                 #region Get Secondary Dispatcher Thread
                 // Dispatcher.CurrentDispatcher returns the dispatcher of the thread running this
@@ -390,6 +392,7 @@ namespace SyraRia.AUTH
                 // Runs after the abort above so the final m_eTransactionEvent is settled before
                 // the result is written into the transaction data and the controller is notified.
                 OnAuthenticationEvent();
+                bNotified = true;
                 NotifyUpdateToController();
             }
             catch (Exception ex)
@@ -397,6 +400,12 @@ namespace SyraRia.AUTH
                 if (NLogger.LOGGING_ENABLED == 1)
                 {
                     if (m_Logger != null) m_Logger.Error("Exception Occured in StartOperation(): " + ex.Message);
+                }
+                if (!bNotified)
+                {
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    OnAuthenticationEvent();
+                    NotifyUpdateToController();
                 }
             }
             finally
