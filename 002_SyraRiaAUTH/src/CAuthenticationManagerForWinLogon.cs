@@ -204,9 +204,20 @@ namespace SyraRia.AUTH
             {
                 m_Logger.Trace("Entering StartOperation()");
             }
+            bool bNotified = false;
             try
             {
                 m_bTransactionInProgress = true;
+                m_eTransactionEvent = eOAEEventType.OAE_Event_Other;
+                // A lock left in the registry by an earlier transaction gets its countdown again.
+                m_LockoutTimer.Elapsed -= LockoutEventHandler;
+                m_LockoutTimer.Elapsed += LockoutEventHandler;
+                int nLockedNow = 0;
+                ReadRegistry("IsLockedNow", ref nLockedNow);
+                if (nLockedNow == 1)
+                {
+                    m_LockoutTimer.Start();
+                }
                 // The dispatcher of the thread running the operation. StopOperation marshals
                 // window closing onto it.
                 m_secondaryDispatcher = Dispatcher.CurrentDispatcher;
@@ -438,6 +449,7 @@ namespace SyraRia.AUTH
                     m_isensor.AbortTransaction();
                 }
             
+                bNotified = true;
                 // StartLock was already reported at the failure that set it, so it is not sent a
                 // second time.
                 if (m_objTransactionDataForWinLogon.AuthenticationCodes !=
@@ -452,12 +464,18 @@ namespace SyraRia.AUTH
                 {
                     m_Logger.Error("Exception Occured in StartOperation(): " + ex.Message);
                 }
+                if (!bNotified)
+                {
+                    m_eTransactionEvent = eOAEEventType.OAE_Event_OperationCancelled;
+                    OnAuthenticationEvent();
+                    NotifyUpdateToController();
+                }
             }
             finally
             {
                 // Runs even when the modal loop or a later step throws. Stopping the timer here
                 // ends a running lock countdown; IsLockedNow then stays as last written in the
-                // registry.
+                // registry until the next StartOperation starts the countdown again.
                 m_bTransactionInProgress = false;
                 m_LockoutTimer.Stop();
                 m_LockoutTimer.Enabled = false;
