@@ -286,7 +286,13 @@ namespace SyraRia.AUTH
 
             // Each call starts a fresh timer. About 1.5 s later the label reverts through
             // OnUpdateUIDelegateThread, so this message is only transient.
+            if (m_Timer != null)
+            {
+                m_Timer.Elapsed -= new System.Timers.ElapsedEventHandler(m_Timer_Elapsed);
+                m_Timer.Close();
+            }
             m_Timer = new System.Timers.Timer();
+            m_Timer.AutoReset = false;
             m_Timer.Interval = 1500d;
             m_Timer.Elapsed += new System.Timers.ElapsedEventHandler(m_Timer_Elapsed);
             m_Timer.Start();
@@ -296,8 +302,9 @@ namespace SyraRia.AUTH
         {
             // Detaching and closing makes the timer fire once, even though Elapsed repeats by
             // default.
-            m_Timer.Elapsed -= new System.Timers.ElapsedEventHandler(m_Timer_Elapsed);
-            m_Timer.Close();
+            System.Timers.Timer objTimer = (System.Timers.Timer)obj;
+            objTimer.Elapsed -= new System.Timers.ElapsedEventHandler(m_Timer_Elapsed);
+            objTimer.Close();
 
             // Elapsed runs on a thread-pool thread, so the label update must be marshalled onto
             // the UI dispatcher.
