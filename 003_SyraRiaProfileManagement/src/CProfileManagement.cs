@@ -224,6 +224,8 @@ namespace SyraRia.ProfileManagement
                 if (m_objLogger != null) {
                     m_objLogger.Error("Exception Occured in ExportUserProfile(): " + objexc.Message);
                 }
+
+                bresult = false;
             }
             finally {
                 if (m_objLogger != null) {
@@ -719,6 +721,8 @@ namespace SyraRia.ProfileManagement
                 if (m_objLogger != null) {
                     m_objLogger.Error("Exception Occured in ExportAllUserProfile(): " + objexc.Message);
                 }
+
+                bresult = false;
             }
             finally {
                 if (m_objLogger != null) {
