@@ -1842,6 +1842,11 @@ namespace SyraRia.EDS
 			//if collection does not exist in disk, create new collection
 			if (objUserCollection == null)
 			{
+				// an existing store that cannot be read must not be replaced by a new one
+				if (System.IO.File.Exists(GetFileName()))
+				{
+					return iResult;
+				}
 				// A new collection made here does not get the user-independent setting that Load
 				// would add. Saving it writes a file without one until the next Load adds it.
 				objUserCollection = new EDSUserCollection();
@@ -1911,6 +1916,11 @@ namespace SyraRia.EDS
 			//if collection does not exist in disk, create new collection
 			if (objUserCollection == null)
 			{
+				// an existing store that cannot be read must not be replaced by a new one
+				if (System.IO.File.Exists(GetFileName()))
+				{
+					return iResult;
+				}
 				objUserCollection = new EDSUserCollection();
                 if (m_objLogger != null)
                 {
@@ -2386,6 +2396,11 @@ namespace SyraRia.EDS
                         {
                             m_objLogger.Trace("EDS Decrypt Failed");
                         }
+                        // an existing store that cannot be read must not be replaced by an empty one
+                        if (System.IO.File.Exists(strFileName))
+                        {
+                            return null;
+                        }
 			            //since the user may not be using the HW as of yet, this will keep failing
 			            pEDSUserCollection = (EDSUserCollection)resObj;
                     }
@@ -2777,6 +2792,7 @@ namespace SyraRia.EDS
                 {
 				    m_objLogger.Error("Exception Occured in DataBaseUpgrade(): " + err.Message);
                 }
+				bRet = false;
 			}
 			return bRet;
 		}
