@@ -236,9 +236,9 @@ namespace SyraRia.EDS
                 if (null != m_objLogger)
                     m_objLogger.Trace("User Exists on Disk");
             }
-            // The base copy is reset from the current session user even though this call loads the
-            // list, which discards any change not yet committed.
-            if (null != m_objSessionUser)
+            // The base copy is taken from the session user only when none exists yet, so loading
+            // the list keeps any change not yet committed.
+            if (null != m_objSessionUser && null == m_objBaseUser)
                 m_objBaseUser = (EDSUser)m_objSessionUser.Clone();
 
             return iReturn;
@@ -284,6 +284,8 @@ namespace SyraRia.EDS
 
                 iReturn = CEDSPersistenceManager.GetInstance().Commit(m_objSessionUser);
 
+                if (0 != iReturn)
+                {
                 if (null != m_objLogger)
                     m_objLogger.Trace("Firing datastore update message for other instances");
 
@@ -296,6 +298,7 @@ namespace SyraRia.EDS
                 // The base copy is refreshed only after the write and the message, so the next
                 // Commit sees no change until the user is edited again.
                 m_objBaseUser = (EDSUser)m_objSessionUser.Clone();
+                }
             }
 
             return iReturn;
@@ -317,6 +320,8 @@ namespace SyraRia.EDS
 
 				iReturn = CEDSPersistenceManager.GetInstance().CommitDelete(m_objSessionUser);
 				
+				if(0 != iReturn)
+				{
 				if(null != m_objLogger)
 					m_objLogger.Trace("Firing datastore update message for other instances");
 
@@ -327,6 +332,7 @@ namespace SyraRia.EDS
 					m_objLogger.Trace("Updating base use copy during commit");
 
 				m_objBaseUser = (EDSUser)m_objSessionUser.Clone();  
+				}
 			}
 
 
