@@ -303,9 +303,12 @@ namespace SyraRia.EDS
                         BackupFingerprintDataObj.Data,
                         userName,
                         isSecuritySensor);
-                    // This trace and the one in the catch block do not check the logger for null,
-                    // unlike the other logging calls in this class.
-                    m_objLogger.Trace("call ImportFingerprintData() result is " + iRet.ToString());
+                    // This trace and the one in the catch block check the logger for null, like
+                    // the other logging calls in this class.
+                    if (m_objLogger != null)
+                    {
+                        m_objLogger.Trace("call ImportFingerprintData() result is " + iRet.ToString());
+                    }
                     // Result 6 is remembered and the loop continues, so one entry reporting 6 does
                     // not stop the other entries from being imported. A result of 0 stops the loop
                     // at once.
@@ -328,7 +331,10 @@ namespace SyraRia.EDS
             }
             catch (Exception e)
             {
-                m_objLogger.Trace(e.Message);
+                if (m_objLogger != null)
+                {
+                    m_objLogger.Trace(e.Message);
+                }
                 return 0;
             }
             finally
@@ -1454,10 +1460,12 @@ namespace SyraRia.EDS
             AssemblyName[] arrAssemblyName = execAssembly.GetReferencedAssemblies();
             foreach (AssemblyName strAssmbName in arrAssemblyName)
             {
-                // The logger is used here without a null check. The handler is attached before the
-                // logger is assigned in the constructor, so this line relies on the logger being
-                // set before any resolve request arrives.
-                m_objLogger.Trace("strAssmbName.FullName : " + strAssmbName.FullName);
+                // The logger is checked for null here. The handler is attached before the logger
+                // is assigned in the constructor, so a resolve request may arrive before it is set.
+                if (m_objLogger != null)
+                {
+                    m_objLogger.Trace("strAssmbName.FullName : " + strAssmbName.FullName);
+                }
 
                 if (strAssmbName.FullName.Substring(0, strAssmbName.FullName.IndexOf(","))
                        == args.Name.Substring(0, args.Name.IndexOf(",")))
