@@ -720,6 +720,7 @@ namespace SyraRia.EDS
                         objUser.Password = strPassword;
                         objUser.Domain = strDomainName;
                         objUser.Name = strUserName;
+                        objUser.EnableAutoLogon = true;
                         m_lstUsers.Add(objUser);
                         bRes = true;
                     }
