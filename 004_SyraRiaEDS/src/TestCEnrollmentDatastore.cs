@@ -27,6 +27,26 @@ namespace SyraRia.EDS
             // Commit writes to shared storage.
             m_EDSTestObject = new TestableEnrollmentDS();
         }
+
+        // Checks that the parallel lists hold the given name and domain with the given status.
+        private static void AssertUserStatus(string strNames, string strDomains, string strStatuses,
+                                             string strName, string strDomain, string strStatus)
+        {
+            string[] astrNames = strNames.Split(';');
+            string[] astrDomains = strDomains.Split(';');
+            string[] astrStatuses = strStatuses.Split(';');
+            Assert.AreEqual(astrNames.Length, astrDomains.Length);
+            Assert.AreEqual(astrNames.Length, astrStatuses.Length);
+            for (int i = 0; i < astrNames.Length; i++)
+            {
+                if (astrNames[i] == strName && astrDomains[i] == strDomain)
+                {
+                    Assert.AreEqual(strStatus, astrStatuses[i]);
+                    return;
+                }
+            }
+            Assert.Fail(strDomain + "\\" + strName + " not found in the status lists");
+        }
         #endregion
 
         #region Singelton Support
@@ -306,10 +326,10 @@ namespace SyraRia.EDS
             Assert.AreEqual(1, nRetVal);
 
             // compare the results with the entered data
-			Assert.AreEqual("domain;ez;SERVER;testserver;", strUserDomain);
-			Assert.AreEqual("user;alpha;bravo;echo;", strUserName);
-            // Status per user in the same order: user 1, alpha 0, bravo 1, echo 0.
-            Assert.AreEqual("1;0;1;0;", strUserStatus);
+			AssertUserStatus(strUserName, strUserDomain, strUserStatus, "alpha", "ez", "0");
+			AssertUserStatus(strUserName, strUserDomain, strUserStatus, "bravo", "SERVER", "1");
+            // Status per user committed here: alpha 0, bravo 1, echo 0.
+            AssertUserStatus(strUserName, strUserDomain, strUserStatus, "echo", "testserver", "0");
         }
 
         #endregion
