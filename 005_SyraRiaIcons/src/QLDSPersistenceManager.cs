@@ -167,7 +167,7 @@ namespace SyraRia.Icons
 
                         // On a failed decrypt, whatever the decrypt call left in its out value is
                         // returned unchanged. Callers check for null, and on null they create a
-                        // new store rather than edit one.
+                        // new store only when no store file exists.
                         objUserCollection = (QLDSUsersCollection)objDecryptRetVal;
                     }
                 }               
@@ -242,8 +242,8 @@ namespace SyraRia.Icons
         }
 
         /// <summary>
-        /// Adds the user to the stored collection, starting a new collection when none can be
-        /// loaded. A null user is only logged. Whether a duplicate user replaces or repeats an
+        /// Adds the user to the stored collection, starting a new collection only when no store
+        /// file exists. A null user is only logged. Whether a duplicate user replaces or repeats an
         /// entry is decided by AddUser.
         /// </summary>
         public void Commit(QLDSUser objUser)
@@ -261,6 +261,8 @@ namespace SyraRia.Icons
 
                     if (objUserCollection == null)
                     {
+                        if (File.Exists(GetFileName()))
+                            return;
                         objUserCollection = new QLDSUsersCollection();
                         objUserCollection.AddUser(objUser);
                         Save(objUserCollection);
@@ -404,10 +406,10 @@ namespace SyraRia.Icons
                             blnRetVal = true;
                         }
                     }
-                    else
+                    else if (!File.Exists(GetFileName()))
                     {
-                        // With no readable store, a new collection holding only this user is
-                        // saved. This replaces any file that failed to decrypt.
+                        // With no store file, a new collection holding only this user is
+                        // saved. A file that exists but can't be read is left untouched.
                         QLDSUsersCollection objNewUserCollection = new QLDSUsersCollection();
                         QLDSUser objNewUser = new QLDSUser();
 
@@ -506,7 +508,7 @@ namespace SyraRia.Icons
                             blnRetVal = true;
                         }
                     }
-                    else
+                    else if (!File.Exists(GetFileName()))
                     {
                         QLDSUsersCollection objNewUserCollection = new QLDSUsersCollection();
                         QLDSUser objNewUser = new QLDSUser();
@@ -949,8 +951,8 @@ namespace SyraRia.Icons
                                     m_objLogger.Trace("DataBase is version 1");
 
                                 // The version is set first. If a later step throws, the catch
-                                // returns the current result, and users already added keep their
-                                // new version.
+                                // reports no upgrade, so the partial upgrade collection is not
+                                // saved.
                                 objUser.MajorVersion = 2;
                                 objUser.MinorVersion = 5;
                                 //Set the SID up
@@ -1183,6 +1185,8 @@ namespace SyraRia.Icons
             {
                 if (m_objLogger != null)
                     m_objLogger.Error("Exception Occured in DataBaseUpgrade(): " + ex.Message);
+
+                bRet = false;
             }
 
             return bRet;
