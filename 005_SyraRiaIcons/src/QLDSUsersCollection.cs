@@ -586,8 +586,7 @@ namespace SyraRia.Icons
         /// <returns></returns>
         public bool UpdateQLData(string strUserName, string strDomainName, string strQLDataUri, eFingerType objSrcFingerType, eFingerType objDestFingerType)
         {
-            // This method never sets blnRet, so it always returns false even after a successful
-            // move.
+            // Returns true only when the entry was found and moved to a finger.
             bool blnRet = false;
             if (1 == IsValid(strUserName, strDomainName))
             {
@@ -625,6 +624,7 @@ namespace SyraRia.Icons
                         {
                             objUser.AddQLData(objSrcFingerType, objQLData);
                         }
+                        blnRet = true;
                         break;
                     }
                 }
