@@ -179,7 +179,7 @@ namespace SyraRia.Icons
 
                         // A failed decrypt leaves objDeserialize as it was, normally null. In that
                         // case the type check below throws, the exception is caught, and Load
-                        // returns null, which callers treat as "no database".
+                        // returns null, which callers treat as "no database" when no file exists.
                         objReturn = (QLIconUsersCollection)objDeserialize;
                     }
 
@@ -283,6 +283,8 @@ namespace SyraRia.Icons
 
                     if (objCollection == null)
                     {
+                        if (File.Exists(GetFileName(QLIconDBType)))
+                            return;
                         objCollection = new QLIconUsersCollection();
                         objCollection.AddUser(objUser);
                         Save(objCollection, QLIconDBType);
@@ -774,13 +776,13 @@ namespace SyraRia.Icons
                             bRet = true;
                         }
                     }
-                    else
+                    else if (!File.Exists(GetFileName(QLIconDBType)))
                     {
                         if (m_objLogger != null)
                             m_objLogger.Trace("No Database, Loading default value");
 
-                        // Couldn't find file (or error occured while parsing).
-                        //  have to create defaults for user
+                        // Couldn't find file: have to create defaults for user. A file that
+                        //  exists but can't be read is left untouched.
                         QLIconUsersCollection objEmptyIconCollection = new QLIconUsersCollection();
                         objUser_out = new QLIconUser();
                         objEmptyIconCollection.CreateUser(strUserName, strDomain, out objUser_out);
@@ -1342,6 +1344,8 @@ namespace SyraRia.Icons
             {
                 if (m_objLogger != null)
                     m_objLogger.Error("Exception Occured in DataBaseUpgrade(): " + e.Message);
+
+                bRet = false;
             }
 
             return bRet;
