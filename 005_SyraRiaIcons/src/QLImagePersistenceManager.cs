@@ -134,8 +134,9 @@ namespace SyraRia.Icons
                         }
                     }
                     // Runs whether or not decryption succeeded; on failure obj stays null and the
-                    // cast gives null, which the finally block replaces with an empty store. A
-                    // decrypted object of another type throws here and ends in the same place.
+                    // cast gives null, which the finally block replaces with an empty store only
+                    // when no store file exists. A decrypted object of another type throws here
+                    // and ends in the same place.
                     objQLImageCollection = (QLImageCollection)obj;
                 }
             }
@@ -148,12 +149,10 @@ namespace SyraRia.Icons
             }
             finally
             {
-                // Load never returns null: when the file name is empty, decryption yields nothing,
-                // the cast fails or any exception is caught, a new empty collection is built and
-                // written back. An unreadable store is therefore overwritten with an empty one,
-                // and every later null check on Load's result in this class never takes its
-                // branch.
-                if (objQLImageCollection == null)
+                // Load returns null only when a store file exists but could not be read; that file
+                // is left untouched. When the file name is empty or no store file exists, a new
+                // empty collection is built and written back.
+                if (objQLImageCollection == null && !System.IO.File.Exists(GetFileName()))
                 {
                     objQLImageCollection = new QLImageCollection();
                     // Save calls GetFileName and the key lookup again, so a first Load with no
@@ -380,7 +379,7 @@ namespace SyraRia.Icons
                     }
                     bRes = true;
                 }
-                else
+                else if (!System.IO.File.Exists(GetFileName()))
                 {
                     // Cannot be reached for the same reason: Load has already replaced a missing
                     // store with a saved empty one.
@@ -422,7 +421,7 @@ namespace SyraRia.Icons
                 bool bIsAlreadyExist = false;
                 QLImageCollection objUserCollection = null;
                 objUserCollection = Load();
-                if (objUserCollection == null)
+                if (objUserCollection == null && !System.IO.File.Exists(GetFileName()))
                 {
                     objUserCollection = new QLImageCollection();
                 }
@@ -505,10 +504,11 @@ namespace SyraRia.Icons
                     Save(objUserCollection);
                     bRes = true;
                 }
-                else
+                else if (!System.IO.File.Exists(GetFileName()))
                 {
-                    // This branch cannot be reached because Load never returns null; it only
-                    // mirrors the empty-store recreation that Load already performs.
+                    // This branch cannot be reached because Load returns null only when a store
+                    // file exists; it only mirrors the empty-store recreation that Load already
+                    // performs.
                     QLImageCollection objNewUserCollection = new QLImageCollection();
                     Save(objNewUserCollection);
                     bRes = true;
