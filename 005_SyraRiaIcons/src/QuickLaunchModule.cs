@@ -748,6 +748,7 @@ namespace SyraRia.Icons
                     QLIcon objQLIcon=null;
                     eFingerType objFinderType=default(eFingerType);
                     eQLIconDataBaseType objQLIconDBType=eQLIconDataBaseType.QLIcon_DataBase_None;
+                    bRet = true;
                     foreach (QLData objQLData in objQLDataList)
                     {
                         objFinderType=default(eFingerType);
@@ -757,10 +758,15 @@ namespace SyraRia.Icons
                         // store types.
                         objQLIconList = new List<QLIcon>();
                         objQLIconList.Add(objQLIcon);
-                        AddQLIconForUser(strUserName, strDomainName,objQLIconDBType, objQLIconList);
-                        // Set even if the add failed, because AddQLIconForUser's result is
-                        // ignored; true means at least one item was removed.
-                        bRet = true;
+                        // An add refused because the icon already exists is not a failure.
+                        if (!AddQLIconForUser(strUserName, strDomainName,objQLIconDBType, objQLIconList)
+                            && !IsQLIconExistForUser(strUserName, strDomainName, objQLIconDBType, objQLIcon.QLIconUri))
+                        {
+                            // Put the item back on its finger so it is not lost, and report
+                            // that not every item was stored again as an icon.
+                            AddQLDataForUser(strUserName, strDomainName, objQLData);
+                            bRet = false;
+                        }
                     }
                 }
             }
