@@ -1068,7 +1068,7 @@ namespace SyraRia.OAE
                                 {
                                     foreach (Lib.AFSSTemplate temp_1 in rTemplateListFlash)
                                     {
-                                        if (temp_1.UserID == temp.UserID && temp_1.FingerIndex == temp.FingerIndex)
+                                        if (Encoding.Unicode.GetString(temp_1.UserID) == Encoding.Unicode.GetString(temp.UserID) && temp_1.FingerIndex == temp.FingerIndex)
                                         {
                                             if (m_objLogger != null)
                                                 m_objLogger.Trace("Duplicated finger is " + duplicatedTemplate.FingerIndex);
@@ -1268,6 +1268,7 @@ namespace SyraRia.OAE
             {
                 if (m_objLogger != null)
                     m_objLogger.Trace(ex.ToString());
+                return 0;
             }
             finally
             {
@@ -1625,6 +1626,7 @@ namespace SyraRia.OAE
             {
                 int deleteCount = 0;
                 int[] deleteList =new int[20];
+                bRet = true;
                 for (int iIndex = 0; iIndex < templateCount; ++iIndex)
                 {
                     Lib.AFSSTemplate template = null;
@@ -1687,7 +1689,6 @@ namespace SyraRia.OAE
                     for (int iIndex = deleteCount - 1; iIndex >= 0; --iIndex)
                         pba.DeletePBATemplate(m_SensorName, (int)deleteList[iIndex]);
                 }
-                bRet = true;
             }
             else
                 bRet = false;
@@ -1935,7 +1936,7 @@ namespace SyraRia.OAE
                 {
                     foreach (Lib.AFSSUserInfo pEnrolledFingerData in pEnrolledFingerList)
                     {
-                        if (pEnrolledFingerData.UserID != pUserID)
+                        if (Encoding.Unicode.GetString(pEnrolledFingerData.UserID) != Encoding.Unicode.GetString(pUserID))
                         {
                             bResult = true;
                             break;
@@ -2427,9 +2428,7 @@ namespace SyraRia.OAE
                             Lib.AFSSPayload aPayload_temp = new Lib.AFSSPayload(Lib.ePayloadType.OTHER, pUpdatedData, (byte)nSize);
                             pList.Add(aPayload_temp);
 
-                            m_client.ReqPayloadUpdateWithPassPhrase(strPassPhrase, pUserID, pList);
-
-                            bResult = true;
+                            bResult = (m_client.ReqPayloadUpdateWithPassPhrase(strPassPhrase, pUserID, pList) == Lib.AT_RESULT.OK);
                             break;
                         }
                     }
@@ -2444,6 +2443,8 @@ namespace SyraRia.OAE
                     int templateCount, maximumTemplateCount, authIndex;
                     bool PBAState = false, SSOState = false;
                     Lib.AT_RESULT objResult;
+
+                    bool bUpdated = false;
 
                     if (m_objLogger != null) m_objLogger.Trace("bef GetPBAStatus()");
 
@@ -2531,6 +2532,9 @@ namespace SyraRia.OAE
                                                 {
                                                     // Update the blob
                                                     objResult = pba.UpdatePBACredentialBlob(m_SensorName, cipherText_, nIndex);
+                                                    if (objResult != Lib.AT_RESULT.OK)
+                                                        return false;
+                                                    bUpdated = true;
 
 
                                                 }
@@ -2561,8 +2565,12 @@ namespace SyraRia.OAE
                                     }
 
                                 }
+                                else
+                                {
+                                    return false;
+                                }
                             }
-                            bResult = true;
+                            bResult = bUpdated;
                         }
                     }
                 }
