@@ -490,11 +490,11 @@ namespace SyraRia.OAE.Transactions
                 ThreadState state = m_thdworkerThread.ThreadState;
                 // A Thread object can only be started once, so a finished or aborted thread is
                 // replaced with a new one below.
-                if (state == ThreadState.Unstarted)
+                if ((state & ThreadState.Unstarted) != 0)
                 {
                     m_thdworkerThread.Start();
                 }
-                else if (state == ThreadState.Running)
+                else if ((state & (ThreadState.Stopped | ThreadState.Aborted)) == 0)
                 {
                     // This exception will be raised whenever the transaction controller fails to queue the current transaction
                     // procuredure as part of processing non-forcibly(for lower priority) returning transaction start.
