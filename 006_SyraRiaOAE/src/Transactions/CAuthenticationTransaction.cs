@@ -159,6 +159,7 @@ namespace SyraRia.OAE.Transactions
         protected override void StartOperationThreadProc()
         {
             // Starting to process the operation in thread.
+            bool bIsMutexAquired = false;
             try
             {
                 if (m_objLogger != null)
@@ -168,7 +169,7 @@ namespace SyraRia.OAE.Transactions
                 
                 m_objmessageHandler.WindowMessageRecieved += new WindowMessageDelegate(m_messageHandler_WindowMessageRecieved);
 
-                bool bIsMutexAquired = false;
+                bIsMutexAquired = false;
                 
                 if (m_bIsNeedAcquireMutex)
                 {
@@ -415,6 +416,7 @@ namespace SyraRia.OAE.Transactions
                         {
                             // Release Mutex after completing authentication successfully or with failure.
                             m_objtransactionHelper.ReleaseMutex();
+                            bIsMutexAquired = false;
                             if (m_objLogger != null)
                             {
                                 m_objLogger.Trace("StartOperationThreadProc() Release Mutex success");
@@ -440,6 +442,11 @@ namespace SyraRia.OAE.Transactions
             }
             finally
             {
+                if (bIsMutexAquired)
+                {
+                    m_objtransactionHelper.ReleaseMutex();
+                    bIsMutexAquired = false;
+                }
                 m_bAuthenticationInProgress = false;
                 m_bTransactionInProgress = false;
 
