@@ -114,7 +114,10 @@ namespace SyraRia.OAE.Transactions
             bool result = false;
             try
             {
-                CreateMutex();
+                if (m_transactionMutex == null)
+                {
+                    CreateMutex();
+                }
                 //Wait for the mutex to be available.
                 result = m_transactionMutex.WaitOne(100, false);
                 if (result == false)
@@ -145,6 +148,16 @@ namespace SyraRia.OAE.Transactions
                         this.m_Logger.Error("Acquire Mutex fail");
                     }
                 }
+            }
+            catch (AbandonedMutexException exp)
+            {
+                // The wait still grants ownership when the previous owner exited without releasing.
+                if (m_Logger != null)
+                {
+                    this.m_Logger.Trace("Acquired abandoned mutex: " + exp.Message);
+                }
+                result = true;
+                this.m_mutexCounter++;
             }
             catch (Exception exp)
             {
@@ -186,10 +199,13 @@ namespace SyraRia.OAE.Transactions
                         // throws.
                         m_transactionMutex.ReleaseMutex();
                     }
-                    // The handle is always closed, even when nothing was released, so the next
-                    // AcquireMutex reopens it through CreateMutex.
-                    m_transactionMutex.Close();
-                    m_transactionMutex = null;
+                    // The handle is closed once the count reaches zero, even when nothing was released,
+                    // so the next AcquireMutex reopens it through CreateMutex.
+                    if (this.m_mutexCounter == 0)
+                    {
+                        m_transactionMutex.Close();
+                        m_transactionMutex = null;
+                    }
                     if (m_Logger != null)
                     {
                         this.m_Logger.Trace("Release Mutex success");
