@@ -41,7 +41,7 @@ namespace SyraRia.OAE.Transactions
         protected static extern IntPtr RegisterWindowMessage(string message);
 
         [DllImport("User32.DLL", SetLastError = true)]
-        protected static extern long BroadcastSystemMessage(uint type, ref uint sendTo, uint message, IntPtr wparam, IntPtr lparam);
+        protected static extern int BroadcastSystemMessage(uint type, ref uint sendTo, uint message, IntPtr wparam, IntPtr lparam);
 
         /// <summary>
         /// This event handler is called whenever a message is received.  This
@@ -124,8 +124,15 @@ namespace SyraRia.OAE.Transactions
                 uint dwRecipients = BSM_ALLDESKTOPS | BSM_APPLICATIONS;
                 // The sender's handle is passed as wParam. Receivers compare it with their own
                 // handle to ignore their own broadcast.
-                BroadcastSystemMessage(BSF_POSTMESSAGE, ref dwRecipients,
-                    (uint)MESSAGE_CODE_SYSTEM_MESSAGE, this.Handle, this.Handle);
+                if (BroadcastSystemMessage(BSF_POSTMESSAGE, ref dwRecipients,
+                    (uint)MESSAGE_CODE_SYSTEM_MESSAGE, this.Handle, this.Handle) <= 0)
+                {
+                    // All desktops need the SE_TCB_NAME privilege; without it the call fails, so the
+                    // message goes to applications on the current desktop.
+                    dwRecipients = BSM_APPLICATIONS;
+                    BroadcastSystemMessage(BSF_POSTMESSAGE, ref dwRecipients,
+                        (uint)MESSAGE_CODE_SYSTEM_MESSAGE, this.Handle, this.Handle);
+                }
             }
             catch (Exception exp)
             {
