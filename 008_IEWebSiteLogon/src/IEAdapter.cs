@@ -9,7 +9,19 @@ namespace IEWebSiteLogon
     /// </summary>
     public class IEAdapter : ITickable
     {
-        public InternetExplorer IE { get; protected set; }
+        private InternetExplorer ieInstance;
+        public InternetExplorer IE
+        {
+            get { return ieInstance; }
+            protected set
+            {
+                if (ieInstance != null)
+                    ieInstance.DownloadComplete -= ie_DownloadComplete;
+                ieInstance = value;
+                if (ieInstance != null)
+                    ieInstance.DownloadComplete += ie_DownloadComplete;
+            }
+        }
 
         public HTMLDocument Document { get { return IE == null ? null : IE.Document as HTMLDocument; } }
         public IHTMLDocument Doc { get { return IE == null ? null : IE.Document as IHTMLDocument; } }
