@@ -264,7 +264,7 @@ namespace IEWebSiteLogon
                     // The same submit element is already hooked, so no duplicate handlers are
                     // added.
                     if (null != _htmlClickedProxy &&
-                        _htmlClickedProxy.HTMLElement.Equals(submitElement) == true)
+                        _htmlClickedProxy.HTMLElement.Equals(submitElement != null ? (object)submitElement : formElement) == true)
                     {
                         return;
                     }
@@ -326,6 +326,7 @@ namespace IEWebSiteLogon
                         return false;
                     }
                 }
+                return false;
             }
             else
             {
