@@ -34,6 +34,9 @@ namespace IEWebSiteLogon
                     // For logons, a form with two editable text or email inputs is rejected, even
                     // if the second comes after the password.
                     bool bCheckTextFeild = (transType == TransactionType.TransactionType_Logon);
+                    username = null;
+                    password = null;
+                    submitButton = null;
                     if (ExtractForm(tempForm, bCheckTextFeild, ref username, ref password, ref submitButton))
                     {
                         form = tempForm;
@@ -173,6 +176,9 @@ namespace IEWebSiteLogon
                     return true;
                 }
 
+                username = null;
+                password = null;
+                submitButton = null;
             }
             catch (Exception)
             {
