@@ -114,6 +114,7 @@ namespace IEWebSiteLogon.UserAction
             {
                 BioAdapter.Cancel(PtrId);
                 if(_timerEvent != null){
+                    _timerResult = false;
                     _timerEvent.Set();
                 }
                 _otpThread.Join(2000);
@@ -232,7 +233,7 @@ namespace IEWebSiteLogon.UserAction
                         // Two codes from separate fetches, e.g. with _lastOTP "A": "A" is stale,
                         // so wait; "B" becomes otp1, wait; "C" becomes otp2. The method returns
                         // true and _lastOTP becomes "C".
-                        if (_lastOTP != otp)
+                        if (_lastOTP != otp && otp1 != otp)
                         {
                             if (String.IsNullOrEmpty(otp1))
                             {
@@ -276,8 +277,8 @@ namespace IEWebSiteLogon.UserAction
                 _vipTimerDlg.Cancel += this.vipTimerDlg_Closed;
                 _vipTimerDlg.Timeout += this.vipTimerDlg_Timeout;
             }
-            _vipTimerDlg.ShowDialog();
             _timerEvent = new ManualResetEvent(false);
+            _vipTimerDlg.ShowDialog();
             _timerEvent.WaitOne();
             return _timerResult;
         }
