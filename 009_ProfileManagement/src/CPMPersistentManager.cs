@@ -241,7 +241,9 @@ namespace ProfileManagement
                         strfilename += ".tsd";
                     }
 
-                    filestream = new FileStream(strfilename, FileMode.Create, FileAccess.Write);
+                    string strtmpfilename = strfilename + ".tmp";
+
+                    filestream = new FileStream(strtmpfilename, FileMode.Create, FileAccess.Write);
                     SymmetricAlgorithm sa = new RijndaelManaged();
 
                     PasswordDeriveBytes pdb = new PasswordDeriveBytes(m_strencdecguid + strPassword, new Guid(m_strencdecguid).ToByteArray());
@@ -268,7 +270,7 @@ namespace ProfileManagement
                         filestream = null;
                     }
 
-                    filestream = new FileStream(strfilename, FileMode.Open, FileAccess.Read);
+                    filestream = new FileStream(strtmpfilename, FileMode.Open, FileAccess.Read);
 
                     long iIndex = 0;
 
@@ -289,7 +291,7 @@ namespace ProfileManagement
                         filestream = null;
                     }
 
-                    filestream = new FileStream(strfilename, FileMode.Truncate, FileAccess.ReadWrite);
+                    filestream = new FileStream(strtmpfilename, FileMode.Truncate, FileAccess.ReadWrite);
 
                     iIndex = 0;
 
@@ -488,6 +490,15 @@ namespace ProfileManagement
                     {
                         filestream.Close();
                         filestream = null;
+                    }
+
+                    if (File.Exists(strfilename))
+                    {
+                        File.Replace(strtmpfilename, strfilename, null);
+                    }
+                    else
+                    {
+                        File.Move(strtmpfilename, strfilename);
                     }
 
                     eRet = UserProfileStatus.Success;
