@@ -123,12 +123,12 @@ namespace ProfileManagement
         }
 
         /// <summary>
-        /// Because of the upper bound on the level, this overload only writes Information and Trace
-        /// entries.
+        /// This overload writes nothing for a level below the configured one or outside the enum
+        /// range.
         /// </summary>
         static public void LogLine(LogLevel logLevel, string function, string text, Exception e)
         {
-            if (_logFile == null || logLevel < _logLevel || logLevel > LogLevel.LogLevel_Trace)
+            if (_logFile == null || logLevel < _logLevel || logLevel > LogLevel.LogLevel_Fatal)
                 return;
 
             using (FileStream stream = _logFile.Open(FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
