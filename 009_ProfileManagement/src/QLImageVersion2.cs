@@ -117,9 +117,9 @@ namespace ProfileManagement
 
 			if (m_byQLImageData != null)
 			{
-				// The array's ToString gives the type name, not its contents, so any non-null
-				// image data adds the same text; the hash shows only whether data is present.
-				strTemp += m_byQLImageData.ToString().ToLower();
+				// The image bytes are added as text so that different image data gives a
+				// different hash.
+				strTemp += Convert.ToBase64String(m_byQLImageData);
 			}
 
 			strTemp += m_bQLImageIsExist.ToString().ToLower();
