@@ -352,6 +352,8 @@ namespace SyraRia.Controls.Hand
         void FingerControl_Loaded(object sender, RoutedEventArgs e)
         {
             Loaded -= new RoutedEventHandler(FingerControl_Loaded);
+            _FingerIconList.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(FingerIconList_CollectionChanged);
+            this._FingerIconList.Clear();
 
             //Load favorites
             MainWindow m = Application.Current.MainWindow as MainWindow;
@@ -705,14 +707,13 @@ namespace SyraRia.Controls.Hand
                     if (fc._ItemToAddAfterEnrollment != null)
                     {
                         // AddIcon applies the action and limit rules again. If it refuses, the
-                        // item is still dropped from the source finger and the pending state is
+                        // item stays on the source finger and the pending state is still
                         // cleared.
-                        fc.AddIcon(fc._ItemToAddAfterEnrollment);
-                        if (fc._DragSourceFinger != null)
+                        if (fc.AddIcon(fc._ItemToAddAfterEnrollment) && fc._DragSourceFinger != null)
                         {
                             fc._DragSourceFinger._FingerIconList.Remove(fc._ItemToAddAfterEnrollment);
-                            fc._DragSourceFinger = null;
                         }
+                        fc._DragSourceFinger = null;
 
                         fc._ItemToAddAfterEnrollment = null;
                     }
@@ -852,7 +853,7 @@ namespace SyraRia.Controls.Hand
             {
                 // CanAddIcon also requires an enrolled finger. An unenrolled finger returns false
                 // here without showing an error.
-                if (CanAddIcon(actualIcon))
+                if (CanAddIcon(actualIcon) && !_FingerIconList.Contains(actualIcon))
                 {
                     _FingerIconList.Add(actualIcon);
                     retval = true;
