@@ -204,9 +204,11 @@ namespace SyraRia.Controls.Hand
 
         private void HotFingerControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The handler runs once. The list is not cleared here, so a second Loaded would add
-            // every item twice.
+            // The handler runs once. The list is cleared first, since an earlier rebuild may
+            // already have filled it.
             this.Loaded -= HotFingerControl_Loaded;
+            _FingerIconList.CollectionChanged -= FingerIconList_CollectionChanged;
+            _FingerIconList.Clear();
 
             MainWindow wnd = Application.Current.MainWindow as MainWindow;
 
@@ -474,7 +476,7 @@ namespace SyraRia.Controls.Hand
                 ShowTooManyIconsError();
                 UpdateFingerDescription(false, Properties.Resources.txtPleaseRemoveShortcutFromFinger);
             }
-            else if (CanAddIcon(source))
+            else if (CanAddIcon(source) && !_FingerIconList.Contains(source))
             {
                 // check the hand status is disabled
                 // if current finger is the first shortcut item of this finger, we should check it
