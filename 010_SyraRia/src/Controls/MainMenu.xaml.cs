@@ -317,7 +317,16 @@ namespace SyraRia.Controls
                             if (UserChoiceKey != null)
                             {
                                 if (UserChoiceKey.GetValue("Progid") == null)
-                                    UserChoiceKey.SetValue("Progid", "IE.AssocFile.HTM");
+                                {
+                                    try
+                                    {
+                                        UserChoiceKey.SetValue("Progid", "IE.AssocFile.HTM");
+                                    }
+                                    catch (UnauthorizedAccessException uaex)
+                                    {
+                                        LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, "MainMenu.LaunchHelp", "threw", uaex);
+                                    }
+                                }
                                 UserChoiceKey.Close();
 
                                 Process.Start(helphtmlfile);
