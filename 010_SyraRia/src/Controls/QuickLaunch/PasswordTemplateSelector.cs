@@ -17,11 +17,10 @@ namespace SyraRia.Controls.QuickLaunch
         {
             string templateName = "PasswordTextBoxTemplate";
 
-            // Only the first test checks the type; the second and third dereference the item as
-            // ShortcutItem directly.
-            if ((item is ShortcutItem && (item as ShortcutItem).Kind == ShortcutKind.Application) ||
+            // The type test guards all three kind tests, which read the item as ShortcutItem.
+            if (item is ShortcutItem && (((item as ShortcutItem).Kind == ShortcutKind.Application) ||
                 ((item as ShortcutItem).Kind == ShortcutKind.Action) ||
-                ((item as ShortcutItem).Kind == ShortcutKind.Folder))
+                ((item as ShortcutItem).Kind == ShortcutKind.Folder)))
             {
                 templateName = "NotApplicableTextTemplate";
             }
