@@ -40,6 +40,7 @@ namespace SyraRia.Controls.QuickLaunch
         public event ItemDeleted OnItemDeleted;
 
         private MainWindow _MainWindow;
+        private object _EditedItem;
 
         private ListSortDirection _ListSortDirection;
         private string _TitleNameForSort = string.Empty;
@@ -94,7 +95,9 @@ namespace SyraRia.Controls.QuickLaunch
         {
             // Changing selection always leaves edit mode, which saves any text typed for the
             // previously selected row before the new item is reported.
+            _EditedItem = e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
             ShowPassword = false;
+            _EditedItem = null;
 
             if (OnSelectedItemChanged != null)
             {
@@ -118,15 +121,6 @@ namespace SyraRia.Controls.QuickLaunch
                 _ListView.Items.SortDescriptions.Add(new SortDescription(_TitleNameForSort, _ListSortDirection));
             }
         }
-        /// <summary>
-        /// Both PreviewMouseLeftButtonUp and Click call the handler, so one mouse click can run it
-        /// twice.
-        /// </summary>
-        private void Print_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
-        {
-            HandlePrintClicked(sender);
-        }
-
         private void Print_click(object sender, RoutedEventArgs e)
         {
             HandlePrintClicked(sender);
@@ -147,11 +141,6 @@ namespace SyraRia.Controls.QuickLaunch
             HandleHideClicked(sender);
         }
 
-        private void Hide_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
-        {
-            HandleHideClicked(sender);
-        }
-
         /// <summary>
         /// Shared by Hide and Print buttons; rows for applications, actions and folders get both
         /// buttons hidden but still taking space.
@@ -166,10 +155,6 @@ namespace SyraRia.Controls.QuickLaunch
             }
         }
 
-        /// <summary>
-        /// Same double-firing as Print applies here, so the confirmation can appear twice per
-        /// click.
-        /// </summary>
         private void HandleHideClicked(object sender)
         {
             ShortcutItem myShortcutItem = (sender as FrameworkElement).DataContext as ShortcutItem;
@@ -201,7 +186,7 @@ namespace SyraRia.Controls.QuickLaunch
         }
 
         /// <summary>
-        /// Runs on both true and false; any non-empty text in the selected row's edit box is saved
+        /// Runs on both true and false; any non-empty text in the edited row's edit box is saved
         /// as the default user's password, then the rows are re-templated.
         /// </summary>
         private static void OnShowPasswordChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -213,7 +198,8 @@ namespace SyraRia.Controls.QuickLaunch
                 // Get the SelectedItem TextBox LV Cell.
 
                 // Get the ListViewItem and Selected Item.
-                ListViewItem myListViewItem = (ListViewItem)myGrid._ListView.ItemContainerGenerator.ContainerFromItem(myGrid._ListView.SelectedItem);
+                object myEditedItem = myGrid._EditedItem ?? myGrid._ListView.SelectedItem;
+                ListViewItem myListViewItem = (ListViewItem)myGrid._ListView.ItemContainerGenerator.ContainerFromItem(myEditedItem);
                 if (myListViewItem != null)
                 {
                     GridViewRowPresenter myGridViewRowPresenter = FindVisualChild<GridViewRowPresenter>(myListViewItem);
@@ -229,7 +215,7 @@ namespace SyraRia.Controls.QuickLaunch
                         if (!string.IsNullOrEmpty(myTextBox.Text))
                         {
                             // Save new or updated password from Grid (textbox)
-                            ShortcutItem myShortcutItem = myGrid._ListView.SelectedItem as ShortcutItem;
+                            ShortcutItem myShortcutItem = myEditedItem as ShortcutItem;
                             myShortcutItem.CreateOrUpdateIdentity(myShortcutItem.DefaultUsername, myTextBox.Text);
                         }
                     }
