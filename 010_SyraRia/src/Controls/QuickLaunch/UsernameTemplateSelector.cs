@@ -14,11 +14,11 @@ namespace SyraRia.Controls.QuickLaunch
         {
             string templateName = "UsernameTextTemplate";
 
-            // As in the password selector, the second and third tests do not check the item type
-            // first.
-            if ((item is ShortcutItem && (item as ShortcutItem).Kind == ShortcutKind.Application) ||
+            // The kind tests apply only once the item is known to be a shortcut item.
+            if (item is ShortcutItem &&
+                (((item as ShortcutItem).Kind == ShortcutKind.Application) ||
                 ((item as ShortcutItem).Kind == ShortcutKind.Action) ||
-                ((item as ShortcutItem).Kind == ShortcutKind.Folder))
+                ((item as ShortcutItem).Kind == ShortcutKind.Folder)))
             {
                 templateName = "NotApplicableTextTemplate";
             }
