@@ -227,6 +227,8 @@ namespace SyraRia.Dialogs
                     // Copies any edit back into the masked box so the two views agree after
                     // hiding.
                     _PasswordBox.Password = _PasswordTextBox.Text;
+                    if (_PasswordTextBox.Text != _selectedItem.RealDefaultPassword)
+                        _PasswordTextBoxUpdated = true;
                     _RevealPassword.ToolTip = Properties.Resources.txtRevealPassword;
                 }
                 else
@@ -473,8 +475,8 @@ namespace SyraRia.Dialogs
                 else if (!string.IsNullOrEmpty(_PasswordBox.Password) && _PasswordBox.Visibility == Visibility.Visible)
                 {
                     // The PasswordBox is enabled only for a shortcut that had no card, so its text
-                    // is a newly typed password. Otherwise it still holds the loaded default, and
-                    // null is passed instead of it.
+                    // is a newly typed password. Otherwise it holds the loaded default, passed as
+                    // null, unless a revealed edit was copied into it on hiding.
                     if (_PasswordBox.IsEnabled == true)
                     {
                         _selectedItem.CreateOrUpdateIdentity(_UserNameTextBox.Text, _PasswordBox.Password);
@@ -491,14 +493,14 @@ namespace SyraRia.Dialogs
                     }
                     else
                     {
-                        _selectedItem.CreateOrUpdateIdentity(_UserNameTextBox.Text, null);
+                        _selectedItem.CreateOrUpdateIdentity(_UserNameTextBox.Text, _PasswordTextBoxUpdated ? _PasswordBox.Password : null);
                         if (isContinue)
                         {
                             foreach (ShortcutItem item in _MainWindow.QuickLaunchList)
                             {
                                 if (item.Kind != ShortcutKind.Action && item.Kind != ShortcutKind.Application && item.Kind != ShortcutKind.Folder && _MainWindow.TrueAPI.CheckIsSameWebsite(item.LoginUriString, _TopLevelDomain) == true && item.Uri.ToString() != _selectedItem.Uri.ToString())
                                 {
-                                    item.CreateOrUpdateIdentity(_UserNameTextBox.Text, null);
+                                    item.CreateOrUpdateIdentity(_UserNameTextBox.Text, _PasswordTextBoxUpdated ? _PasswordBox.Password : null);
                                 }
                             }
                         }
