@@ -50,6 +50,7 @@ namespace SyraRia.Dialogs
             else
             {
                 txtRegisterTitle.Text = Properties.Resources.txtUpdateProfile;
+                _IsSubscribe = Settings.Default.subscribed;
                 txtRegisterHint.Visibility = Visibility.Hidden;
 
                 _TextBlock.IsEnabled = false;
