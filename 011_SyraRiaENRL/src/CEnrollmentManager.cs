@@ -340,7 +340,7 @@ namespace SyraRia.ENRL
                                 // The password is set and changes are committed only after
                                 // AddFinger returns 1, so a refused finger leaves the stored user
                                 // unchanged.
-                                if (1 == objEDSUser.AddFinger(objEnrollmentEvent.FingerTemplate))
+                                if (objEDSUser != null && 1 == objEDSUser.AddFinger(objEnrollmentEvent.FingerTemplate))
                                 {
                                     if (m_objLogger != null)
                                     {
@@ -364,12 +364,20 @@ namespace SyraRia.ENRL
                                         m_objLogger.Trace("Changes commit complete");
                                     }
                                 }
+                                else
+                                {
+                                    if (EnrollmentUpdate != null)
+                                    {
+                                        EnrollmentUpdate(0, "Enrollment Failed...", 0, "");
+                                    }
+                                    return;
+                                }
                             }
                         }
                     }
 
-                    // Success is reported even when the datastore write was skipped or AddFinger
-                    // did not return 1; it is not sent if an exception is thrown first.
+                    // Success is reported even when the datastore write was skipped; it is not
+                    // sent if an exception is thrown first.
                     if (EnrollmentUpdate != null)
                     {
                         EnrollmentUpdate(1, "Enrollment Completed Successfully", ((int)objEnrollmentEvent.FingerTemplate.FingerType), "");
