@@ -65,7 +65,11 @@ namespace SyraRia.FPL
                 byte[] lstbytMetadata = new byte[sDataLength];
                 inputStream.Read(lstbytMetadata, 0, sDataLength);
                 byte[] lstbytDecryptedMetadata;
-                UnLock(lstbytMetadata, m_lstbytUnlockingKeyForMetadata, m_lstbytIVforMetadata, out lstbytDecryptedMetadata);
+                if (!UnLock(lstbytMetadata, m_lstbytUnlockingKeyForMetadata, m_lstbytIVforMetadata, out lstbytDecryptedMetadata))
+                {
+                    m_objLogger.Trace("Metadata could not be decrypted, the file is not decrypted");
+                    return retVal;
+                }
                 string strMetadata = UnicodeEncoding.Unicode.GetString(lstbytDecryptedMetadata);
                 CFPLMetaData md = CFPLMetaData.ToMetaData(strMetadata);
 
@@ -156,6 +160,7 @@ namespace SyraRia.FPL
                 if (md.FileLength != outputStream.Length)
                 {
                     m_objLogger.Trace("Integrity check not verified");
+                    return retVal;
                 }
                 retVal = enumLockingResult.LOCKINGRESULT_OK;
                 m_objLogger.Trace("The encryption process completed successfully, return value = enumLockingResult.LOCKINGRESULT_OK");
