@@ -31,7 +31,7 @@ namespace SyraRia.FPL
         public static string GetUICulture()
         {
             int localeID;
-            localeID = (int)Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software").OpenSubKey("SyraRia").GetValue("LanguageID", 0x409);
+            localeID = (int)(Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\SyraRia", "LanguageID", 0x409) ?? 0x409);
             string cultString = "";
 
             switch (localeID)
