@@ -64,7 +64,8 @@ namespace SyraRia.FPLDS
 
         /// <summary>
         /// Returns null when the path is empty or when anything throws; the error is logged, not
-        /// rethrown. Callers treat null as having no stored users yet.
+        /// rethrown. Callers treat null as having no stored users yet, but Commit writes a new file
+        /// only when none exists.
         /// </summary>
         private FPLUsersCollection Load()
         {
@@ -173,11 +174,18 @@ namespace SyraRia.FPLDS
                 objTempUserCollection = Load();
                 if (objTempUserCollection == null)
                 {
-                    // Load returned null, so the file is rewritten holding only this user. This
-                    // also happens when an existing file fails to load.
-                    objTempUserCollection = new FPLUsersCollection();
-                    objTempUserCollection.AddUser(objFPLUser);
-                    Save(objTempUserCollection);
+                    // Load returned null. An existing file that could not be loaded is left
+                    // untouched; otherwise the file is written holding only this user.
+                    if (System.IO.File.Exists(GetFileName()))
+                    {
+                        if (m_objLogger != null) m_objLogger.Error("Existing data file could not be loaded; user not committed");
+                    }
+                    else
+                    {
+                        objTempUserCollection = new FPLUsersCollection();
+                        objTempUserCollection.AddUser(objFPLUser);
+                        Save(objTempUserCollection);
+                    }
                 }
                 else
                 {
@@ -337,6 +345,8 @@ namespace SyraRia.FPLDS
             catch (System.Exception ex)
             {
                 if (m_objLogger != null) m_objLogger.Error("Exception Occured in DataBaseUpgrade(): " + ex.Message);
+                bUpgraded = false;
+                upgradeUserCollection = null;
             }
             return bUpgraded;
         }
