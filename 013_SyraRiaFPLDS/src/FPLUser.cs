@@ -160,11 +160,10 @@ namespace SyraRia.FPLDS
 
                 foreach (FPLLockedItemInfo objLockedItem in m_lstobjLockedItems)
                 {
-                    lststrLockedItemNames.Add(objLockedItem.strItemPath);
+                    lststrLockedItemNames.Add(objLockedItem.strItemPath.ToLower());
                 }
-                // Duplicate check is case sensitive, unlike RemoveItem and GetLockedItem, so
-                // "C:\A" and "c:\a" can both be added.
-                if (!lststrLockedItemNames.Contains(strItemName))
+                // Duplicate check is case insensitive, like RemoveItem and GetLockedItem.
+                if (!lststrLockedItemNames.Contains(strItemName.ToLower()))
                 {
                     m_lstobjLockedItems.Add(objNewLockedItem);
                 }
