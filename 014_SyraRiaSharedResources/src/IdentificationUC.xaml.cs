@@ -70,13 +70,13 @@ namespace SyraRia.SharedResources
         }
 
         /// <summary>
-        /// Setting the property to null makes ToString on NewValue throw. The same holds for
+        /// Setting the property to null clears the label. The same holds for
         /// UserName and WebsiteURL.
         /// </summary>
         static void ChangsytaNor(DependencyObject sender,
             DependencyPropertyChangedEventArgs e)
         {
-            (sender as IdentificationUC).lblMsg.Content = e.NewValue.ToString();
+            (sender as IdentificationUC).lblMsg.Content = Convert.ToString(e.NewValue);
         }
 
         public static readonly DependencyProperty UserNameProperty =
@@ -92,7 +92,7 @@ namespace SyraRia.SharedResources
         static void ChangeUserName(DependencyObject sender,
             DependencyPropertyChangedEventArgs e)
         {
-            (sender as IdentificationUC).lblUsername.Content = e.NewValue.ToString();
+            (sender as IdentificationUC).lblUsername.Content = Convert.ToString(e.NewValue);
         }
 
         public static readonly DependencyProperty WebsiteURLProperty =
@@ -108,7 +108,7 @@ namespace SyraRia.SharedResources
         static void ChangeWebsiteURL(DependencyObject sender,
             DependencyPropertyChangedEventArgs e)
         {
-            (sender as IdentificationUC).txtURL.Text = (e.NewValue.ToString());
+            (sender as IdentificationUC).txtURL.Text = (Convert.ToString(e.NewValue));
         }
 
         public static readonly DependencyProperty UserTileImageSourceProperty =
