@@ -131,7 +131,7 @@ namespace SyraRia.SharedResources
         /// </summary>
         private static void ChangsytaNorText(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            (sender as SyraRiaMessgaeBoxUC).txtMsg.Text = e.NewValue.ToString();
+            (sender as SyraRiaMessgaeBoxUC).txtMsg.Text = Convert.ToString(e.NewValue);
         }
 
         #region Routed Event Handling (Button.Click Event)
