@@ -260,6 +260,11 @@ namespace SyraRia.AUTH
             Mui.SetString(lblRevealPWDMessage, strMessage);
 
             // start the timer
+            if (m_Timer != null)
+            {
+                m_Timer.Elapsed -= m_Timer_Elapsed;
+                m_Timer.Close();
+            }
             m_Timer = new System.Timers.Timer();
             m_Timer.Interval = 1500;
             m_Timer.Elapsed += new ElapsedEventHandler(m_Timer_Elapsed);
@@ -268,8 +273,9 @@ namespace SyraRia.AUTH
 
         private void m_Timer_Elapsed(Object obj, EventArgs ev)
         {
-            m_Timer.Elapsed -= m_Timer_Elapsed;
-            m_Timer.Close();
+            System.Timers.Timer objTimer = (System.Timers.Timer)obj;
+            objTimer.Elapsed -= m_Timer_Elapsed;
+            objTimer.Close();
 
             // invoke into the main thread to change the gui. 
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new OnUpdateUIDelegate(OnUpdateUIDelegateThread));
