@@ -27,7 +27,7 @@ namespace SyraRia.AUTH
         [DllImport("User32.DLL", SetLastError = true,
         PreserveSig = true,
         EntryPoint = "BroadcastSystemMessage")]
-        protected static extern long BroadcastSystemMessage(uint type, ref uint sendTo, uint message, IntPtr wparam, IntPtr lparam);      
+        protected static extern int BroadcastSystemMessage(uint type, ref uint sendTo, uint message, IntPtr wparam, IntPtr lparam);      
         public event AUTHWindowMessageDelegate WindowMessageRecieved;
         private static Logger m_objLogger;
         private readonly int MESSAGE_AUTHStart_SYSTEM_MESSAGE;
@@ -67,8 +67,15 @@ namespace SyraRia.AUTH
                 // BSF_POSTMESSAGE posts the message, so the call returns without waiting for
                 // receivers. Both parameters carry this window's handle so that receivers can
                 // identify the sender.
-                BroadcastSystemMessage(BSF_POSTMESSAGE, ref ret, (uint)MESSAGE_AUTHStart_SYSTEM_MESSAGE,
-                    this.Handle, this.Handle);
+                if (BroadcastSystemMessage(BSF_POSTMESSAGE, ref ret, (uint)MESSAGE_AUTHStart_SYSTEM_MESSAGE,
+                    this.Handle, this.Handle) <= 0)
+                {
+                    // All desktops need the SE_TCB_NAME privilege; without it the call fails, so the
+                    // message goes to applications on the current desktop.
+                    ret = BSM_APPLICATIONS;
+                    BroadcastSystemMessage(BSF_POSTMESSAGE, ref ret, (uint)MESSAGE_AUTHStart_SYSTEM_MESSAGE,
+                        this.Handle, this.Handle);
+                }
             }
             catch (Exception ex)
             {
@@ -81,8 +88,15 @@ namespace SyraRia.AUTH
             {
                 if (m_objLogger != null) m_objLogger.Trace("Handle = {0}", this.Handle.ToString());
                 uint ret = BSM_APPLICATIONS | BSM_ALLDESKTOPS;
-                BroadcastSystemMessage(BSF_POSTMESSAGE, ref ret, (uint)MESSAGE_AUTHEnd_SYSTEM_MESSAGE,
-                    this.Handle, this.Handle);
+                if (BroadcastSystemMessage(BSF_POSTMESSAGE, ref ret, (uint)MESSAGE_AUTHEnd_SYSTEM_MESSAGE,
+                    this.Handle, this.Handle) <= 0)
+                {
+                    // All desktops need the SE_TCB_NAME privilege; without it the call fails, so the
+                    // message goes to applications on the current desktop.
+                    ret = BSM_APPLICATIONS;
+                    BroadcastSystemMessage(BSF_POSTMESSAGE, ref ret, (uint)MESSAGE_AUTHEnd_SYSTEM_MESSAGE,
+                        this.Handle, this.Handle);
+                }
             }
             catch (Exception ex)
             {

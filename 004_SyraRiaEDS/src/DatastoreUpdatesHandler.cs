@@ -26,7 +26,7 @@ namespace SyraRia.EDS
         protected static extern System.IntPtr RegisterWindowMessage(string message);
 
         [DllImport("User32.DLL", SetLastError = true)]
-        protected static extern long BroadcastSystemMessage(uint type, ref uint sendTo, uint message, System.IntPtr wparam, System.IntPtr lparam);
+        protected static extern int BroadcastSystemMessage(uint type, ref uint sendTo, uint message, System.IntPtr wparam, System.IntPtr lparam);
         #endregion
 
         /// <summary>
@@ -96,7 +96,13 @@ namespace SyraRia.EDS
 				// Sends to applications on every desktop.
 				uint targetApp = BSM_APPLICATIONS + BSM_ALLDESKTOPS;
 				// code sending a message that all applications can receive
-				BroadcastSystemMessage(BSF_POSTMESSAGE, ref targetApp, (uint)MESSAGE_CODE_SYSTEM_MESSAGE, this.Handle, this.Handle);
+				if (BroadcastSystemMessage(BSF_POSTMESSAGE, ref targetApp, (uint)MESSAGE_CODE_SYSTEM_MESSAGE, this.Handle, this.Handle) <= 0)
+				{
+					// All desktops need the SE_TCB_NAME privilege; without it the call fails, so the
+					// message goes to applications on the current desktop.
+					targetApp = BSM_APPLICATIONS;
+					BroadcastSystemMessage(BSF_POSTMESSAGE, ref targetApp, (uint)MESSAGE_CODE_SYSTEM_MESSAGE, this.Handle, this.Handle);
+				}
 			}
 			catch (Exception exc)
 			{
