@@ -27,7 +27,7 @@ namespace SyraRia.WDS
         /// </summary>
         public int GetUser(string strUserName, string strDomainName, ref WDSUser objUser)
         {
-            foreach (WDSUser objStored in Load())
+            foreach (WDSUser objStored in Load() ?? new List<WDSUser>())
             {
                 if (IsSameUser(objStored, strUserName, strDomainName))
                 {
@@ -40,7 +40,7 @@ namespace SyraRia.WDS
 
         /// <summary>
         /// Stores the user in place of the one with the same name and domain. A null user has
-        /// nothing to import and gives 1; 0 means the store could not be written.
+        /// nothing to import and gives 1; 0 means the store could not be read or written.
         /// </summary>
         public int ImportProfile(WDSUser objUser)
         {
@@ -49,6 +49,10 @@ namespace SyraRia.WDS
                 return 1;
             }
             List<WDSUser> lstUsers = Load();
+            if (lstUsers == null)
+            {
+                return 0;
+            }
             lstUsers.RemoveAll(objStored => IsSameUser(objStored, objUser.Name, objUser.Domain));
             lstUsers.Add(objUser);
             return Save(lstUsers) ? 1 : 0;
@@ -67,7 +71,8 @@ namespace SyraRia.WDS
         }
 
         /// <summary>
-        /// A missing or unreadable file gives an empty store.
+        /// A missing file gives an empty store; a file that exists but cannot be read gives null,
+        /// so that it is not replaced.
         /// </summary>
         private List<WDSUser> Load()
         {
@@ -81,7 +86,7 @@ namespace SyraRia.WDS
             {
                 return (List<WDSUser>)objStored;
             }
-            return new List<WDSUser>();
+            return System.IO.File.Exists(GetFileName()) ? null : new List<WDSUser>();
         }
 
         private bool Save(List<WDSUser> lstUsers)
