@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using NUnit.Framework;
 using SyraRia.TBAUtilities;
 
@@ -80,6 +81,31 @@ namespace SyraRia.Tests.TBAUtilities
             Assert.IsTrue(aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_WDS, ref otherKey, ref otherIV));
             Assert.AreNotEqual(key, otherKey);
             Assert.IsFalse(aes.DecryptObjectFromFile(otherKey, otherIV, path, out read));
+        }
+
+        // A file that cannot be opened fails the write at once; the open is not retried for ever.
+        [Test, NUnit.Framework.Timeout(10000)]
+        public void ObjectWrittenIntoAMissingFolderFails()
+        {
+            CAesEncrypt aes = new CAesEncrypt();
+            string key = "", iv = "";
+            Assert.IsTrue(aes.GetPrivateKey(CAesEncrypt.CERT_TYPE.CERT_EDS, ref key, ref iv));
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "store.dat");
+            Assert.IsFalse(aes.EncryptObjectToFile(new[] { "user", "domain" }, key, iv, path));
+        }
+    }
+
+    [TestFixture]
+    public class CSSSettingsManagerTests
+    {
+        // The manager has read nothing yet; the saver that is on must still be turned off.
+        [Test]
+        public void SaverIsTurnedOffWithoutBeingReadFirst()
+        {
+            const string Desktop = @"HKEY_CURRENT_USER\Control Panel\Desktop\";
+            Registry.SetValue(Desktop, "ScreenSaveActive", "1");
+            CSSSettingsManager.GetInstance().SetScreenSaverActive(false, "");
+            Assert.AreEqual("0", Registry.GetValue(Desktop, "ScreenSaveActive", null));
         }
     }
 

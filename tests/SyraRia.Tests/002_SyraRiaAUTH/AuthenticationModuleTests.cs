@@ -156,6 +156,22 @@ namespace SyraRia.Tests.AUTH
         }
 
         [Test]
+        public void WinLogonEndsALockLeftByAnEarlierTransaction()
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\SyraRia"))
+            {
+                key.SetValue("EnableLockAuth", 1, RegistryValueKind.DWord);
+                key.SetValue("LockTime", 1, RegistryValueKind.DWord);
+                key.SetValue("IsLockedNow", 1, RegistryValueKind.DWord);
+            }
+            AbortWhen(() => m_updates.Any(u => u.StartsWith("10 ")));
+            m_module.IdentifyUserForWinLogon(Key, IV);
+            Assert.IsTrue(m_updates.Any(u => u.StartsWith("10 ")));
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\SyraRia"))
+                Assert.AreEqual(0, key.GetValue("IsLockedNow"));
+        }
+
+        [Test]
         public void TouchControlIdentifiesTheEnrolledFinger()
         {
             Enroll("alice", eFingerType.FINGER_LEFT_THUMB);

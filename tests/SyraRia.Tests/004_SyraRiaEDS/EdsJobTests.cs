@@ -106,6 +106,31 @@ namespace SyraRia.EDS.Jobs
         }
 
         [Test]
+        public void AutoLogonUserNotYetStoredIsFound()
+        {
+            EDSUserCollection all;
+            m_eds.GetAllUsersInfo(out all);
+            Assert.IsTrue(m_eds.SetAutoLogonUsers(ref all, "gail", "jobs", "pw"));
+
+            string name, domain, password;
+            Assert.IsTrue(m_eds.GetAutoLogonUser(out name, out domain, out password));
+            Assert.AreEqual(@"jobs\gail:pw", domain + @"\" + name + ":" + password);
+        }
+
+        [Test]
+        public void EditKeptWhenListLoadedBeforeCommit()
+        {
+            EDSUser user;
+            m_eds.GetUser("hank", "jobs", out user);
+            user.Password = "pw";
+            user.Theme = "Dark";
+            ArrayList list;
+            m_eds.GetAllUser(out list);
+            Assert.AreEqual(1, m_eds.Commit());
+            Assert.AreEqual("Dark", m_eds.GetTheme("hank", "jobs"));
+        }
+
+        [Test]
         public void SerialNumberStored()
         {
             string number;
@@ -115,16 +140,25 @@ namespace SyraRia.EDS.Jobs
         }
 
         [Test]
-        public void FileThatDoesNotDecryptReadsAsEmptyStore()
+        public void FileThatDoesNotDecryptIsNotReplaced()
         {
             string path = "";
             CDBUtilities.GetInstance().GetDataDirPath(ref path);
-            File.WriteAllBytes(path + "Syraria.eds", new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+            byte[] data = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 };
+            File.WriteAllBytes(path + "Syraria.eds", data);
             EDSUserCollection all;
-            ArrayList list;
-            bool needSave;
-            Assert.AreEqual(1, m_eds.GetAllUsersInfo(out all));
-            Assert.AreEqual(0, all.GetAllEDSUser(out list, out needSave));
+            int iRead = m_eds.GetAllUsersInfo(out all);
+            m_eds.SetSerialNumber("AAAAA-BBBBB");
+            EDSUser user;
+            m_eds.GetUser("ivan", "jobs", out user);
+            user.Password = "pw";
+            m_eds.Commit();
+            byte[] kept = File.ReadAllBytes(path + "Syraria.eds");
+            // The later tests start from an empty store again.
+            CEDSPersistenceManager.GetInstance().Save(new EDSUserCollection());
+
+            Assert.AreEqual(0, iRead);
+            CollectionAssert.AreEqual(data, kept);
         }
     }
 }

@@ -80,5 +80,31 @@ namespace SyraRia.Tests.Icons
             CollectionAssert.AreEqual(new[] { "a.png", "b.png" }, images.Select(i => i.QLImageUri));
             CollectionAssert.AreEqual(new byte[] { 1 }, images[0].QLImageData);
         }
+
+        [Test]
+        public void StoresThatCannotBeReadAreNotOverwritten()
+        {
+            string[] names = { "SyraRia.qlds", "SyraRia.Web.qlds", "SyraRia.Image.qlds" };
+            byte[] unreadable = System.Text.Encoding.ASCII.GetBytes("written under another key");
+            try
+            {
+                foreach (string strName in names)
+                    File.WriteAllBytes(DataFile(strName), unreadable);
+                List<QLData> data;
+                List<QLIcon> icons;
+                List<QLImage> images;
+                m_ql.GetQLDataForUser(User, Domain, out data);
+                m_ql.AddQLIconForUser(User, Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, new List<QLIcon> { new QLIcon { QLIconUri = Site + "/kept" } });
+                m_ql.GetQLIconForUser(User, Domain, eQLIconDataBaseType.QLIcon_DataBase_Website, out icons);
+                m_ql.GetQLImageList(out images);
+                foreach (string strName in names)
+                    CollectionAssert.AreEqual(unreadable, File.ReadAllBytes(DataFile(strName)), strName);
+            }
+            finally
+            {
+                foreach (string strName in names)
+                    File.Delete(DataFile(strName));
+            }
+        }
     }
 }

@@ -209,5 +209,12 @@ namespace SyraRia.Tests.OAE
             Assert.IsTrue(m_oae.GetPasswordFromBlobData(User, Domain, out password));
             Assert.AreEqual("changed", password);
         }
+
+        [Test]
+        public void UpdatePasswordOfAUserWithNoFingerInTheSensorStoresNothing()
+        {
+            EnrollIntoSensor("alice", eFingerType.FINGER_RIGHT_INDEX);
+            Assert.IsFalse(m_oae.UpdatePassword("nobody", Domain, "changed", false));
+        }
     }
 }

@@ -120,6 +120,19 @@ namespace SyraRia.Tests.WebSiteLogon
         }
 
         [Test]
+        public void LoginFormAfterASearchFormIsFilledIn()
+        {
+            Hold("shop.test", "alice", "pa55");
+            HTMLDocumentClass page = Open("http://www.shop.test/login", "<form><input type=\"text\" name=\"q\"><input type=\"submit\" value=\"Search\"></form>" + LoginPage);
+            PassCheck(page, "master");
+            HTMLElementClass form = (HTMLElementClass)page.forms[1];
+            Until(() => Read(() => form.Submits) == 1);
+            Assert.AreEqual("alice", Element(page, "user").value);
+            Assert.AreEqual("pa55", Element(page, "pass").value);
+            Assert.AreEqual(0, ((HTMLElementClass)page.forms[0]).Submits);
+        }
+
+        [Test]
         public void WrongPasswordIsRefusedAndNothingIsFilledIn()
         {
             Hold("shop.test", "alice", "pa55");

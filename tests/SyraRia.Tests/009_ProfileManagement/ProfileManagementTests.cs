@@ -69,6 +69,19 @@ namespace SyraRia.Tests.ProfileBackup
 		}
 
 		[Test]
+		public void FailedSaveKeepsTheOldBackup()
+		{
+			UserProfileCollection objCollection;
+			CPMPersistentManager.GetInstance().Load("secret", m_strFile, out objCollection);
+			// An entry the serializer cannot write makes the save fail part way.
+			objCollection.UserProfiles.Add(new System.Diagnostics.Stopwatch());
+			Assert.AreEqual(UserProfileStatus.Error, CPMPersistentManager.GetInstance().Save(objCollection, "secret", m_strFile));
+			File.Delete(m_strFile + ".tmp");
+			Assert.AreEqual(UserProfileStatus.Success, CPMPersistentManager.GetInstance().Load("secret", m_strFile, out objCollection));
+			Assert.AreEqual(1, objCollection.UserProfiles.Count);
+		}
+
+		[Test]
 		public void WrongPassphraseAndBrokenCrcAreRefused()
 		{
 			PM_FLAGS eEffective;

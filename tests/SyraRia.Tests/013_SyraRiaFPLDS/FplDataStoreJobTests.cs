@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using NUnit.Framework;
 using SyraRia.FPLDS;
+using SyraRia.TBAUtilities;
 
 namespace SyraRia.Tests.FPLDS
 {
@@ -25,6 +27,26 @@ namespace SyraRia.Tests.FPLDS
             FPLUser stored = all.lstobjUser.Find(u => u.strUserName == name);
             CollectionAssert.Contains(stored.strListUserGuid, guid);
             Assert.IsTrue(stored.objLockedItems.Exists(i => i.strItemPath == path));
+        }
+
+        [Test]
+        public void NewUserLeavesAStoreThatCannotBeReadUntouched()
+        {
+            string dir = "";
+            CDBUtilities.GetInstance().GetDataDirPath(ref dir);
+            string file = dir + "SyraRia.fplds";
+            byte[] unreadable = System.Text.Encoding.ASCII.GetBytes("written under another key");
+            try
+            {
+                File.WriteAllBytes(file, unreadable);
+                FPLUser user = null;
+                CFPLDataStore.GetInstance().GetUser("new" + Guid.NewGuid().ToString("N") + "@jobs", ref user);
+                CollectionAssert.AreEqual(unreadable, File.ReadAllBytes(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Test]

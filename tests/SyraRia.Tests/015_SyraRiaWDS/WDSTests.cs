@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using NUnit.Framework;
+using SyraRia.TBAUtilities;
 using SyraRia.WDS;
 
 namespace SyraRia.Tests.WDS
@@ -19,6 +21,25 @@ namespace SyraRia.Tests.WDS
             Assert.AreEqual(2, found.IsWebLogOnActive);
             Assert.AreEqual(0, CWebsiteLogOnDatastore.GetInstance().GetUser(name, "OTHER", ref found));
             Assert.AreEqual(1, CWebsiteLogOnDatastore.GetInstance().ImportProfile(null));
+        }
+
+        [Test]
+        public void ImportLeavesAStoreThatCannotBeReadUntouched()
+        {
+            string dir = "";
+            CDBUtilities.GetInstance().GetDataDirPath(ref dir);
+            string file = dir + "SyraRia.wds";
+            byte[] unreadable = System.Text.Encoding.ASCII.GetBytes("written under another key");
+            try
+            {
+                File.WriteAllBytes(file, unreadable);
+                Assert.AreEqual(0, CWebsiteLogOnDatastore.GetInstance().ImportProfile(new WDSUser { Name = "wdsnew", Domain = "DOM", IsWebLogOnActive = 1 }));
+                CollectionAssert.AreEqual(unreadable, File.ReadAllBytes(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
