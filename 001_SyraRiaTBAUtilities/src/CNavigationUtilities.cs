@@ -6,7 +6,7 @@ namespace SyraRia.TBAUtilities
 {
     /// <summary>
     /// Reads and writes the sensor's navigation settings in the registry. The setters notify no
-    /// one, so call PostNavUpdatsytaNor after changing values for running programs to pick them
+    /// one, so call PostNavUpdateMessage after changing values for running programs to pick them
     /// up.
     /// </summary>
     public class CNavigationUtilities
@@ -170,7 +170,7 @@ namespace SyraRia.TBAUtilities
             }
         }
 
-        public void PostNavUpdatsytaNor()
+        public void PostNavUpdateMessage()
         {
             try
             {
@@ -182,7 +182,7 @@ namespace SyraRia.TBAUtilities
             {
                 if (m_objLogger != null)
                 {
-                    m_objLogger.Trace("Exception Occured in PostNavUpdatsytaNor(): " + e.Message);
+                    m_objLogger.Trace("Exception Occured in PostNavUpdateMessage(): " + e.Message);
                 }
             }
         }

@@ -646,9 +646,9 @@ namespace SyraRia.TBAUtilities
 
     #region WindowsSessionManager
 
-    public delegate void WindowsSessionMessageDelegate(WindowsSessionChangsytaNors msg, Int64 data);
+    public delegate void WindowsSessionMessageDelegate(WindowsSessionChangeMessages msg, Int64 data);
 
-    public enum WindowsSessionChangsytaNors
+    public enum WindowsSessionChangeMessages
     {
         /// <summary>
         /// Values 1 to 9 match the WTS_ codes delivered with WM_WTSSESSION_CHANGE. The power values

@@ -66,53 +66,53 @@ namespace SyraRia.TBAUtilities
                 if (WTS_CONSOLE_CONNECT == m.WParam.ToInt32())
                 {
                      if (WindowsSessionMessageRecieved != null)
-                    WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_CONSOLE_CONNECT, (long)m.WParam);
+                    WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_CONSOLE_CONNECT, (long)m.WParam);
                 }
                 
                 //2: console session disconnected. 
                 else if (WTS_CONSOLE_DISCONNECT == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                    WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_CONSOLE_DISCONNECT, (long)m.WParam);
+                    WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_CONSOLE_DISCONNECT, (long)m.WParam);
                 }
 
                 // 3: remote session connected
                 else if (WTS_REMOTE_CONNECT == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                    WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_REMOTE_CONNECT, (long) m.WParam);
+                    WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_REMOTE_CONNECT, (long) m.WParam);
                 }
 
                 //4 remote session disconnected
                 else if (WTS_REMOTE_DISCONNECT == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                    WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_REMOTE_DISCONNECT, (long) m.WParam);
+                    WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_REMOTE_DISCONNECT, (long) m.WParam);
                 }
                 else if (WTS_SESSION_LOGON == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                        WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_SESSION_LOGON, (long)m.WParam);
+                        WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_SESSION_LOGON, (long)m.WParam);
                 }
                 else if (WTS_SESSION_LOGOFF == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                        WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_SESSION_LOGOFF, (long)m.WParam);
+                        WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_SESSION_LOGOFF, (long)m.WParam);
                 }
                 else if (WTS_SESSION_LOCK == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                        WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_SESSION_LOCK, (long)m.WParam);
+                        WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_SESSION_LOCK, (long)m.WParam);
                 }
                 else if (WTS_SESSION_UNLOCK == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                        WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_SESSION_UNLOCK, (long)m.WParam);
+                        WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_SESSION_UNLOCK, (long)m.WParam);
                 }
                 else if (WTS_SESSION_REMOTE_CONTROL == m.WParam.ToInt32())
                 {
                     if (WindowsSessionMessageRecieved != null)
-                        WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_SESSION_REMOTE_CONTROL, (long)m.WParam);
+                        WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_SESSION_REMOTE_CONTROL, (long)m.WParam);
                 }
             }
             // Every message, session changes included, still reaches the base handler so normal
@@ -136,7 +136,7 @@ namespace SyraRia.TBAUtilities
                         {
                             if (WindowsSessionMessageRecieved != null)
                             {
-                                WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_POWER_DC_TO_AC, (long)0);
+                                WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_POWER_DC_TO_AC, (long)0);
                             }
                         }
                     }
@@ -146,7 +146,7 @@ namespace SyraRia.TBAUtilities
                         {
                             if (WindowsSessionMessageRecieved != null)
                             {
-                                 WindowsSessionMessageRecieved(WindowsSessionChangsytaNors.MSG_WTS_POWER_AC_TO_DC, (long)0);
+                                 WindowsSessionMessageRecieved(WindowsSessionChangeMessages.MSG_WTS_POWER_AC_TO_DC, (long)0);
                             }
                         }
                     }

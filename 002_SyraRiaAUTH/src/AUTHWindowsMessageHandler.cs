@@ -57,7 +57,7 @@ namespace SyraRia.AUTH
                 m_objLogger = null;
             }
         }
-        public void FireAUTHStartSystemWidsytaNor()
+        public void FireAUTHStartSystemWideMessage()
         {
             try
             {
@@ -79,10 +79,10 @@ namespace SyraRia.AUTH
             }
             catch (Exception ex)
             {
-                if (m_objLogger != null) m_objLogger.Error("Exception Occured in FireAUTHStartSystemWidsytaNor(): " + ex.Message);
+                if (m_objLogger != null) m_objLogger.Error("Exception Occured in FireAUTHStartSystemWideMessage(): " + ex.Message);
             }
         }
-        public void FireAUTHEndSystemWidsytaNor()
+        public void FireAUTHEndSystemWideMessage()
         {
             try
             {
@@ -100,7 +100,7 @@ namespace SyraRia.AUTH
             }
             catch (Exception ex)
             {
-                if (m_objLogger != null) m_objLogger.Error("Exception Occured in FireAUTHEndSystemWidsytaNor(): " + ex.Message);
+                if (m_objLogger != null) m_objLogger.Error("Exception Occured in FireAUTHEndSystemWideMessage(): " + ex.Message);
             }
         }
         protected override void WndProc(ref Message m)

@@ -359,7 +359,7 @@ namespace SyraRia.AUTH
                 // flag, the system-wide end message and the handler removal therefore happen once
                 // the dialog has closed or startup has failed.
                 CAbstractAuthenticationManager.m_bTransactionInProgress = false;
-                m_objmessageHandler.FireAUTHEndSystemWidsytaNor();
+                m_objmessageHandler.FireAUTHEndSystemWideMessage();
                 if (this.m_isensor != null)
                 {
                     this.m_isensor.OAEUpdates -= new OAEEventHandler(this.EventsHandlerSensor);

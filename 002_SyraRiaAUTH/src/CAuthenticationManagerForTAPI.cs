@@ -373,7 +373,7 @@ namespace SyraRia.AUTH
 				// This runs even when startup throws, so the in-progress flag is cleared and the
 				// end message is always sent.
 				m_bTransactionInProgress = false;
-                this.m_objmessageHandler.FireAUTHEndSystemWidsytaNor();
+                this.m_objmessageHandler.FireAUTHEndSystemWideMessage();
                 if (m_GUIContainer != null)
                 {
                     // Removing a new delegate instance works because delegates compare equal by

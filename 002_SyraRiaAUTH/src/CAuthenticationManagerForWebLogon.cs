@@ -415,7 +415,7 @@ namespace SyraRia.AUTH
                 // uninitialized and released.
                 CAbstractAuthenticationManager.m_bTransactionInProgress = false;
 
-                m_objmessageHandler.FireAUTHEndSystemWidsytaNor();
+                m_objmessageHandler.FireAUTHEndSystemWideMessage();
 
                 if (m_GUIContainer != null)
                 {

@@ -505,7 +505,7 @@ namespace SyraRia.AUTH
         }
 
 
-        void m_SessionmessageHandler_WindowsSessionMessageRecieved(WindowsSessionChangsytaNors msg, long data)
+        void m_SessionmessageHandler_WindowsSessionMessageRecieved(WindowsSessionChangeMessages msg, long data)
         {
             try
             {
@@ -516,15 +516,15 @@ namespace SyraRia.AUTH
                 // received and ignored.
                 switch (msg)
                 {
-                    case WindowsSessionChangsytaNors.MSG_WTS_CONSOLE_DISCONNECT:
+                    case WindowsSessionChangeMessages.MSG_WTS_CONSOLE_DISCONNECT:
                         break;
-                    case WindowsSessionChangsytaNors.MSG_WTS_REMOTE_DISCONNECT:
+                    case WindowsSessionChangeMessages.MSG_WTS_REMOTE_DISCONNECT:
                         break;
-                    case WindowsSessionChangsytaNors.MSG_WTS_SESSION_LOCK:
+                    case WindowsSessionChangeMessages.MSG_WTS_SESSION_LOCK:
                         break;
-                    case WindowsSessionChangsytaNors.MSG_WTS_CONSOLE_CONNECT:
-                    case WindowsSessionChangsytaNors.MSG_WTS_REMOTE_CONNECT:
-                    case WindowsSessionChangsytaNors.MSG_WTS_SESSION_UNLOCK:
+                    case WindowsSessionChangeMessages.MSG_WTS_CONSOLE_CONNECT:
+                    case WindowsSessionChangeMessages.MSG_WTS_REMOTE_CONNECT:
+                    case WindowsSessionChangeMessages.MSG_WTS_SESSION_UNLOCK:
                         m_dtTimeStamp = DateTime.Now;
                         break;
                 }

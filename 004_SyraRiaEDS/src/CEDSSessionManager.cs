@@ -290,7 +290,7 @@ namespace SyraRia.EDS
                     m_objLogger.Trace("Firing datastore update message for other instances");
 
                 //fire off a global message to the datastore that it has updated
-                m_objEDSUpdateManager.FireSystemWidsytaNor();
+                m_objEDSUpdateManager.FireSystemWideMessage();
 
                 if (null != m_objLogger)
                     m_objLogger.Trace("Updating base use copy during commit");
@@ -326,7 +326,7 @@ namespace SyraRia.EDS
 					m_objLogger.Trace("Firing datastore update message for other instances");
 
 				//fire off a global message to the datastore that it has updated
-				m_objEDSUpdateManager.FireSystemWidsytaNor();
+				m_objEDSUpdateManager.FireSystemWideMessage();
 
 				if(null != m_objLogger)
 					m_objLogger.Trace("Updating base use copy during commit");
@@ -383,7 +383,7 @@ namespace SyraRia.EDS
 				// and no later Commit treats it as changed.
 				m_objSessionUser = uerement;
 				//fire off a global message to the datastore that it has updated
-				m_objEDSUpdateManager.FireSystemWidsytaNor();
+				m_objEDSUpdateManager.FireSystemWideMessage();
 
 				
 				if(null != m_objLogger)
@@ -422,7 +422,7 @@ namespace SyraRia.EDS
                     m_objLogger.Trace("Firing datastore update message for other instances");
 
                 //fire off a global message to the datastore that it has updated
-                m_objEDSUpdateManager.FireSystemWidsytaNor();
+                m_objEDSUpdateManager.FireSystemWideMessage();
 
             }
 
@@ -462,7 +462,7 @@ namespace SyraRia.EDS
                     m_objLogger.Trace("Firing datastore update message for other instances");
 
                 //fire off a global message to the datastore that it has updated
-                m_objEDSUpdateManager.FireSystemWidsytaNor();
+                m_objEDSUpdateManager.FireSystemWideMessage();
 
             }
 
@@ -485,7 +485,7 @@ namespace SyraRia.EDS
                     m_objLogger.Trace("Firing datastore update message for other instances");
 
                 //fire off a global message to the datastore that it has updated
-                m_objEDSUpdateManager.FireSystemWidsytaNor();
+                m_objEDSUpdateManager.FireSystemWideMessage();
 
             }
 
@@ -508,7 +508,7 @@ namespace SyraRia.EDS
 					m_objLogger.Trace("Firing datastore update message for other instances");
 
 				//fire off a global message to the datastore that it has updated
-				m_objEDSUpdateManager.FireSystemWidsytaNor();
+				m_objEDSUpdateManager.FireSystemWideMessage();
 
 			}
 
@@ -531,7 +531,7 @@ namespace SyraRia.EDS
 					m_objLogger.Trace("Firing datastore update message for other instances");
 
 				//fire off a global message to the datastore that it has updated
-				m_objEDSUpdateManager.FireSystemWidsytaNor();
+				m_objEDSUpdateManager.FireSystemWideMessage();
 
 			}
 
@@ -578,11 +578,11 @@ namespace SyraRia.EDS
         /// </summary>
         /// <param name="enumEDSUpdateMsg">enum for system wide update messages</param>
         /// <param name="lData">msg payload</param>
-        void m_messageHandler_WindowMessageRecieved(enumEDSUpdatsytaNors enumEDSUpdateMsg, IntPtr lData)
+        void m_messageHandler_WindowMessageRecieved(enumEDSUpdateMessages enumEDSUpdateMsg, IntPtr lData)
         {
             switch (enumEDSUpdateMsg)
             {
-                case enumEDSUpdatsytaNors.MSG_SYSTEM_MESSAGE:
+                case enumEDSUpdateMessages.MSG_SYSTEM_MESSAGE:
                     //refresh user here
                     try
                     {

@@ -85,7 +85,7 @@ namespace SyraRia.EDS
         /// <summary>
         /// Fires an event notifier to let client code know that datastore must be reloaded for updation
         /// </summary>
-        public void FireSystemWidsytaNor()
+        public void FireSystemWideMessage()
         {
 			try
 			{
@@ -108,7 +108,7 @@ namespace SyraRia.EDS
 			{
                 if (m_objLogger != null)
                 {
-                    m_objLogger.Error("Exception Occured in FireSystemWidsytaNor(): " + exc.Message);
+                    m_objLogger.Error("Exception Occured in FireSystemWideMessage(): " + exc.Message);
                 }
 			}
         }
@@ -126,7 +126,7 @@ namespace SyraRia.EDS
                     // fire the event
                     if (WindowMessageRecieved != null)
                     {
-                        WindowMessageRecieved(enumEDSUpdatsytaNors.MSG_TEST, m.WParam);
+                        WindowMessageRecieved(enumEDSUpdateMessages.MSG_TEST, m.WParam);
                     }
 			    }
                 else if (m.Msg == MESSAGE_CODE_SYSTEM_MESSAGE)
@@ -142,7 +142,7 @@ namespace SyraRia.EDS
                                 m_objLogger.Trace("Handle = {0}; WParam = {1}", Handle.ToString(), m.WParam.ToString());
                             }
                             // fire the event
-                            WindowMessageRecieved(enumEDSUpdatsytaNors.MSG_SYSTEM_MESSAGE, m.WParam);
+                            WindowMessageRecieved(enumEDSUpdateMessages.MSG_SYSTEM_MESSAGE, m.WParam);
                         }
                     }
                 }

@@ -8,9 +8,9 @@ namespace SyraRia.EDS
     /// Carries a window message kind plus a raw pointer payload; the pointer's meaning depends on
     /// the message and is not owned by the callee.
     /// </summary>
-    internal delegate void WindowMessageDelegate(enumEDSUpdatsytaNors msg, IntPtr data);
+    internal delegate void WindowMessageDelegate(enumEDSUpdateMessages msg, IntPtr data);
 
-    internal enum enumEDSUpdatsytaNors
+    internal enum enumEDSUpdateMessages
     {
         MSG_TEST,
         MSG_SYSTEM_MESSAGE

@@ -108,7 +108,7 @@ namespace SyraRia
             }));
 
             UpdateQuickLaunchList();
-            _DetailViewer.HidsytaNor();
+            _DetailViewer.HideMessage();
         }
 
         public BioLayConvert.TS_PRODUCT_TYPE ProductType { get; set; }
@@ -237,7 +237,7 @@ namespace SyraRia
                 Properties.Resources.txtEnrollFingerProblem, Properties.Resources.txtEnrollFingerProblem, Properties.Resources.txtErrorBiometricNotAllowed,
                 Properties.Resources.txtFullFlash, Properties.Resources.txtMultiSensorNotSupported };
             if (messages[(int)result] == null)
-                _DetailViewer.HidsytaNor();
+                _DetailViewer.HideMessage();
             else
                 _DetailViewer.ShowMessage(messages[(int)result], DetailViewer.MessageFlags.None, TimeSpan.FromSeconds(5));
         }

@@ -59,21 +59,21 @@ namespace SyraRia.SharedResources
         }
 
 
-        public static readonly DependencyProperty WelcomsytaNorProperty =
-            DependencyProperty.Register("WelcomsytaNor", typeof(String), typeof(IdentificationUC),
-            new FrameworkPropertyMetadata(new PropertyChangedCallback(ChangsytaNor)));
+        public static readonly DependencyProperty WelcomeMessageProperty =
+            DependencyProperty.Register("WelcomeMessage", typeof(String), typeof(IdentificationUC),
+            new FrameworkPropertyMetadata(new PropertyChangedCallback(ChangeMessage)));
 
-        public String WelcomsytaNor
+        public String WelcomeMessage
         {
-            get { return (String)GetValue(WelcomsytaNorProperty); }
-            set { SetValue(WelcomsytaNorProperty, value); }
+            get { return (String)GetValue(WelcomeMessageProperty); }
+            set { SetValue(WelcomeMessageProperty, value); }
         }
 
         /// <summary>
         /// Setting the property to null clears the label. The same holds for
         /// UserName and WebsiteURL.
         /// </summary>
-        static void ChangsytaNor(DependencyObject sender,
+        static void ChangeMessage(DependencyObject sender,
             DependencyPropertyChangedEventArgs e)
         {
             (sender as IdentificationUC).lblMsg.Content = Convert.ToString(e.NewValue);

@@ -116,7 +116,7 @@ namespace SyraRia.SharedResources
         #region Interop
         public static readonly DependencyProperty MessageProperty =
              DependencyProperty.Register("Message", typeof(string), typeof(SyraRiaMessgaeBoxUC),
-                 new FrameworkPropertyMetadata(new PropertyChangedCallback(ChangsytaNorText)));
+                 new FrameworkPropertyMetadata(new PropertyChangedCallback(ChangeMessageText)));
 
         public string Message
         {
@@ -129,7 +129,7 @@ namespace SyraRia.SharedResources
         /// Each change to Message is copied straight into the text block, so setting the property
         /// updates the visible text.
         /// </summary>
-        private static void ChangsytaNorText(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        private static void ChangeMessageText(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             (sender as SyraRiaMessgaeBoxUC).txtMsg.Text = Convert.ToString(e.NewValue);
         }

@@ -127,7 +127,7 @@ namespace SyraRia.OAE.Transactions
                         this.m_Logger.Trace("Broadcast Abort message to all the instances of OAE when Acquire Mutex");
                     }
                     //AcquireMutex failed so broadcast an Abort message to all the instances of OAE having mutex
-                    m_messageHandler.FireSystemWidsytaNor();
+                    m_messageHandler.FireSystemWideMessage();
                     //Wait for mutex again with longer timeout
                     result = m_transactionMutex.WaitOne(m_mutexTimeOut, false);
                 }                

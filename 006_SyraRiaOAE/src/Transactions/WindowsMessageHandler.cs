@@ -110,7 +110,7 @@ namespace SyraRia.OAE.Transactions
         /// This function will fire the user-defined message across the entire
         /// system.  It will not recieve its own message on the first pass.
         /// </summary>
-        public void FireSystemWidsytaNor()
+        public void FireSystemWideMessage()
         {
             try
             {
@@ -138,7 +138,7 @@ namespace SyraRia.OAE.Transactions
             {
                 if (m_objLogger != null)
                 {
-                    m_objLogger.Error("Exception Occured in FireSystemWidsytaNor(): " + exp.Message);
+                    m_objLogger.Error("Exception Occured in FireSystemWideMessage(): " + exp.Message);
                 }
             }
         }

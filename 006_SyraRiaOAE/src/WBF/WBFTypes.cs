@@ -38,53 +38,53 @@ namespace SyraRia.OAE.WBF
     /// Each value equals the numeric iCode that WBFEvent(int, int) maps to it, so renumbering here
     /// breaks that mapping.
     /// </summary>
-    public enum eWBFUpdatsytaNors : int
+    public enum eWBFUpdateMessages : int
     {
-        WBFUpdatsytaNor_None = 0,				        // No current events
-	    WBFUpdatsytaNor_SessionSuccessfullyOpened = 1,	// Successfully Opened Session
-	    WBFUpdatsytaNor_SessionSuccessfullyClosed = 2,	// Successfully Closed Session
-        WBFUpdatsytaNor_OperationSuccessfullyStarted = 3,
-	    WBFUpdatsytaNor_GoodSwipe = 4,
-        WBFUpdatsytaNor_BadSwipe = 5,
-        WBFUpdatsytaNor_SwipeYourFinger=6,
-	    WBFUpdatsytaNor_PlaceYourFinger=7,
-	    WBFUpdatsytaNor_EnrollSuccessful=8,
-	    WBFUpdatsytaNor_SwipeFailure=9,
+        WBFUpdateMessage_None = 0,				        // No current events
+	    WBFUpdateMessage_SessionSuccessfullyOpened = 1,	// Successfully Opened Session
+	    WBFUpdateMessage_SessionSuccessfullyClosed = 2,	// Successfully Closed Session
+        WBFUpdateMessage_OperationSuccessfullyStarted = 3,
+	    WBFUpdateMessage_GoodSwipe = 4,
+        WBFUpdateMessage_BadSwipe = 5,
+        WBFUpdateMessage_SwipeYourFinger=6,
+	    WBFUpdateMessage_PlaceYourFinger=7,
+	    WBFUpdateMessage_EnrollSuccessful=8,
+	    WBFUpdateMessage_SwipeFailure=9,
 
-	    WBFUpdatsytaNor_EnrollFailure=10,
-        WBFUpdatsytaNor_EnrollInProgress=11,
-        WBFUpdatsytaNor_VerifySuccessful=12,
-	    WBFUpdatsytaNor_IdentificationSuccessful=13,
-	    WBFUpdatsytaNor_VerifyFailure=14,
-	    WBFUpdatsytaNor_FingerNotIdentified=15,
-	    WBFUpdatsytaNor_OperationAborted=16,
-	    WBFUpdatsytaNor_OperationNotStarted=17,
-	    WBFUpdatsytaNor_IdentificationFailure=18,
+	    WBFUpdateMessage_EnrollFailure=10,
+        WBFUpdateMessage_EnrollInProgress=11,
+        WBFUpdateMessage_VerifySuccessful=12,
+	    WBFUpdateMessage_IdentificationSuccessful=13,
+	    WBFUpdateMessage_VerifyFailure=14,
+	    WBFUpdateMessage_FingerNotIdentified=15,
+	    WBFUpdateMessage_OperationAborted=16,
+	    WBFUpdateMessage_OperationNotStarted=17,
+	    WBFUpdateMessage_IdentificationFailure=18,
 
-	    WBFUpdatsytaNor_TemplateRemoved=19,
-	    WBFUpdatsytaNor_SystemNotInitialized=20,
-        WBFUpdatsytaNor_TransactionAlreadyInProgress = 21,
-	    WBFUpdatsytaNor_UnknownError = 22,
-	    WBFUpdatsytaNor_InvalidSessionHandle= 23,
-	    WBFUpdatsytaNor_ExceptionOccured=24,
+	    WBFUpdateMessage_TemplateRemoved=19,
+	    WBFUpdateMessage_SystemNotInitialized=20,
+        WBFUpdateMessage_TransactionAlreadyInProgress = 21,
+	    WBFUpdateMessage_UnknownError = 22,
+	    WBFUpdateMessage_InvalidSessionHandle= 23,
+	    WBFUpdateMessage_ExceptionOccured=24,
 
-        WBFUpdatsytaNor_InvalidUnitId=25,
-        WBFUpdatsytaNor_TemplateAlreadyExist = 26,
-        WBFUpdatsytaNor_DuplicateTemplate=27,
-        WBFUpdatsytaNor_Register_Event_Monitor_Successful=28,
-        WBFUpdatsytaNor_Register_Event_Monitor_Failure = 29,
+        WBFUpdateMessage_InvalidUnitId=25,
+        WBFUpdateMessage_TemplateAlreadyExist = 26,
+        WBFUpdateMessage_DuplicateTemplate=27,
+        WBFUpdateMessage_Register_Event_Monitor_Successful=28,
+        WBFUpdateMessage_Register_Event_Monitor_Failure = 29,
 
-        WBFUpdatsytaNor_Event_Monitor_Already_Registered=30,
-        WBFUpdatsytaNor_Unregister_Event_Monitor_Successful=31,
-        WBFUpdatsytaNor_Unregister_Event_Monitor_Failure=32,
-        WBFUpdatsytaNor_Background_Identification_FUS_User=33,
-        WBFUpdatsytaNor_Background_Identification_Current_User = 34,
+        WBFUpdateMessage_Event_Monitor_Already_Registered=30,
+        WBFUpdateMessage_Unregister_Event_Monitor_Successful=31,
+        WBFUpdateMessage_Unregister_Event_Monitor_Failure=32,
+        WBFUpdateMessage_Background_Identification_FUS_User=33,
+        WBFUpdateMessage_Background_Identification_Current_User = 34,
 
-        WBFUpdatsytaNor_Background_Identification_Failure=35,
-        WBFUpdatsytaNor_Trigger_FUS_Successful = 36,
-        WBFUpdatsytaNor_Trigger_FUS_Failure=37,
-	    WBFUpdatsytaNor_Event_Sensor_Status = 38,
-	    WBFUpdatsytaNor_UnitID_Changed = 39
+        WBFUpdateMessage_Background_Identification_Failure=35,
+        WBFUpdateMessage_Trigger_FUS_Successful = 36,
+        WBFUpdateMessage_Trigger_FUS_Failure=37,
+	    WBFUpdateMessage_Event_Sensor_Status = 38,
+	    WBFUpdateMessage_UnitID_Changed = 39
 
 };
 
@@ -98,9 +98,9 @@ namespace SyraRia.OAE.WBF
         /// Field initialisers give None before any constructor body runs, so a failed constructor
         /// still leaves a defined state.
         /// </summary>
-        protected eWBFUpdatsytaNors m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_None;
+        protected eWBFUpdateMessages m_EventType = eWBFUpdateMessages.WBFUpdateMessage_None;
         protected eWBFRejectDetail m_UsageFeedback = eWBFRejectDetail.WBFRejectDetail_None;
-        public eWBFUpdatsytaNors EventType { get { return m_EventType; } set { m_EventType = value; } }
+        public eWBFUpdateMessages EventType { get { return m_EventType; } set { m_EventType = value; } }
         public eWBFRejectDetail UsageFeedback { get { return m_UsageFeedback;} set { m_UsageFeedback = value;} }
         /// <summary>
         /// Shared by every instance; stays null if the logger could not be obtained, so every use
@@ -135,7 +135,7 @@ namespace SyraRia.OAE.WBF
             {
                 // Reset explicitly so every path out of the switch, including the catch, leaves
                 // both properties consistent.
-                m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_None;
+                m_EventType = eWBFUpdateMessages.WBFUpdateMessage_None;
                 m_UsageFeedback = eWBFRejectDetail.WBFRejectDetail_None;
 
                 // Mapping is by literal number, not by casting, so an unknown code cannot produce
@@ -144,25 +144,25 @@ namespace SyraRia.OAE.WBF
 	            {
 		            // Zero means no current event; the detail is cleared as well.
 		            case 0:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_None;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_None;
                             m_UsageFeedback = eWBFRejectDetail.WBFRejectDetail_None;
                             break;
                     case 1:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_SessionSuccessfullyOpened;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_SessionSuccessfullyOpened;
                             break;
                     case 2:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_SessionSuccessfullyClosed;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_SessionSuccessfullyClosed;
                             break;
                     case 3:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_OperationSuccessfullyStarted;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_OperationSuccessfullyStarted;
                             break;
                     case 4:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_GoodSwipe;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_GoodSwipe;
 			                        break;
 		            case 5:
 			                        // Only a bad swipe carries a reason; every other event keeps
 			                        // UsageFeedback at None.
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_BadSwipe;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_BadSwipe;
 
                                     // Out of range or negative details fall to the default and
                                     // report None rather than an undefined reject value.
@@ -208,144 +208,144 @@ namespace SyraRia.OAE.WBF
 
 			                        break;
 		            case 6:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_SwipeYourFinger;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_SwipeYourFinger;
 			                        break;
 
 		            case 7:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_PlaceYourFinger;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_PlaceYourFinger;
 			                        break;
 
 		            case 8:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_EnrollSuccessful;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_EnrollSuccessful;
 			                        break;
 
 		            case 9:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_SwipeFailure;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_SwipeFailure;
 			                        break;
 
 		            case 10:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_EnrollFailure;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_EnrollFailure;
 			                        break;
 
                     case 11:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_EnrollInProgress;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_EnrollInProgress;
 			                        break;
 
                     case 12:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_VerifySuccessful;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_VerifySuccessful;
 			                        break;
 
 		            case 13:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_IdentificationSuccessful;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_IdentificationSuccessful;
 			                        break;
 
 		            case 14:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_VerifyFailure;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_VerifyFailure;
 			                        break;
 
 		            case 15:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_FingerNotIdentified;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_FingerNotIdentified;
 			                        break;
 
 		            case 16:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_OperationAborted;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_OperationAborted;
 			                        break;
 
 		            case 17:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_OperationNotStarted;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_OperationNotStarted;
 			                        break;
 
 		            case 18:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_IdentificationFailure;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_IdentificationFailure;
 			                        break;
 
 		            case 19:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_TemplateRemoved;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_TemplateRemoved;
 			                        break;
 
 		            case 20:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_SystemNotInitialized;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_SystemNotInitialized;
 			                        break;
 
 		            case 21:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_TransactionAlreadyInProgress;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_TransactionAlreadyInProgress;
 			                        break;
 
 		            case 22:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_UnknownError;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_UnknownError;
 			                        break;
 
 		            case 23:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_InvalidSessionHandle;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_InvalidSessionHandle;
 			                        break;
 
 		            case 24:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_ExceptionOccured;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_ExceptionOccured;
 			                        break;
 
 		            case 25:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_InvalidUnitId;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_InvalidUnitId;
 			                        break;
 
 		            case 26:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_TemplateAlreadyExist;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_TemplateAlreadyExist;
 			                        break;
 
 		            case 27:
-			                        m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_DuplicateTemplate;
+			                        m_EventType = eWBFUpdateMessages.WBFUpdateMessage_DuplicateTemplate;
 			                        break;
 
                     case 28:
-                                    m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Register_Event_Monitor_Successful;
+                                    m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Register_Event_Monitor_Successful;
                             break;
 
                     case 29:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Register_Event_Monitor_Failure;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Register_Event_Monitor_Failure;
                             break;
 
                     case 30:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Event_Monitor_Already_Registered;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Event_Monitor_Already_Registered;
                             break;
 
                     case 31:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Unregister_Event_Monitor_Successful;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Unregister_Event_Monitor_Successful;
                             break;
 
                     case 32:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Unregister_Event_Monitor_Failure;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Unregister_Event_Monitor_Failure;
                             break;
 
                     case 33:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Background_Identification_FUS_User;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Background_Identification_FUS_User;
                             break;
 
                     case 34:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Background_Identification_Current_User;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Background_Identification_Current_User;
                             break;
 
                     case 35:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Background_Identification_Failure;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Background_Identification_Failure;
                             break;
 
                     case 36:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Trigger_FUS_Successful;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Trigger_FUS_Successful;
                             break;
 
                     case 37:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Trigger_FUS_Failure;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Trigger_FUS_Failure;
                             break;
 
                     case 38:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_Event_Sensor_Status;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_Event_Sensor_Status;
                             break;
 
                     case 39:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_UnitID_Changed;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_UnitID_Changed;
                             break;
                     // Unknown codes, including negatives and anything above 39, are reported as
                     // None with no detail rather than raising an error.
                     default:
-                            m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_None;
+                            m_EventType = eWBFUpdateMessages.WBFUpdateMessage_None;
                             m_UsageFeedback = eWBFRejectDetail.WBFRejectDetail_None;
                             break;
                 } 
@@ -370,7 +370,7 @@ namespace SyraRia.OAE.WBF
         {
             try
             {
-                m_EventType = eWBFUpdatsytaNors.WBFUpdatsytaNor_None;
+                m_EventType = eWBFUpdateMessages.WBFUpdateMessage_None;
                 m_UsageFeedback = eWBFRejectDetail.WBFRejectDetail_None;
             }
             catch (System.Exception ex)

@@ -21,7 +21,7 @@ namespace SyraRia.Controls
         public static readonly DependencyProperty ScrollEnabledProperty = DependencyProperty.Register("ScrollEnabled", typeof(bool), typeof(DetailViewer), new UIPropertyMetadata(true, OnScrollEnabledChangedCallback));
         public static readonly DependencyProperty ViewProperty = DependencyProperty.Register("View", typeof(ViewState), typeof(DetailViewer), new UIPropertyMetadata(ViewState.Message, OnViewChangedCallback));
         private MainWindow _MainWindow;
-        private DispatcherTimer _HidsytaNorTimer;
+        private DispatcherTimer _HideMessageTimer;
         private DispatcherTimer _NextMessageTimer;
         DispatcherTimer _ErrorMessageTimer;
         private string _NextMessage;
@@ -88,9 +88,9 @@ namespace SyraRia.Controls
             {
                 bool timerStopped = false;
 
-                if (_HidsytaNorTimer != null)
+                if (_HideMessageTimer != null)
                 {
-                    _HidsytaNorTimer.Stop();
+                    _HideMessageTimer.Stop();
 
                     timerStopped = true;
                 }
@@ -105,9 +105,9 @@ namespace SyraRia.Controls
                 _NextMessage = string.Empty;
 
                 // Both timers are created in the constructor, so after construction this branch
-                // always ends in HidsytaNor, which shows the default hint.
+                // always ends in HideMessage, which shows the default hint.
                 if (timerStopped)
-                    HidsytaNor(false);
+                    HideMessage(false);
             }
             else
             {
@@ -176,8 +176,8 @@ namespace SyraRia.Controls
             _AnimatedScrollViewer.SizeChanged += new SizeChangedEventHandler(_AnimatedScrollViewer_SizeChanged);
             _AnimatedScrollViewer.ScrollChanged += new ScrollChangedEventHandler(_AnimatedScrollViewer_ScrollChanged);
 
-            _HidsytaNorTimer = new DispatcherTimer();
-            _HidsytaNorTimer.Tick += new EventHandler(_HidsytaNorTimer_Tick);
+            _HideMessageTimer = new DispatcherTimer();
+            _HideMessageTimer.Tick += new EventHandler(_HideMessageTimer_Tick);
             _NextMessageTimer = new DispatcherTimer();
             _NextMessageTimer.Tick += new EventHandler(_NextMessageTimer_Tick);
             _ErrorMessageTimer = new DispatcherTimer();
@@ -219,15 +219,15 @@ namespace SyraRia.Controls
             // combined with other text.
             if (_MessageText.Text == SyraRia.Properties.Resources.txtAddQuickLaunch)
             {
-                HidsytaNor();
+                HideMessage();
             }
         }
 
         ~DetailViewer()
         {
-            if (_HidsytaNorTimer != null)
+            if (_HideMessageTimer != null)
             {
-                _HidsytaNorTimer.Stop();
+                _HideMessageTimer.Stop();
             }
 
             if (_NextMessageTimer != null)
@@ -362,24 +362,24 @@ namespace SyraRia.Controls
         #endregion
         #region Messages
 
-        private void _HidsytaNorTimer_Tick(object sender, EventArgs e)
+        private void _HideMessageTimer_Tick(object sender, EventArgs e)
         {
-            HidsytaNor();
-            _HidsytaNorTimer.Stop();
+            HideMessage();
+            _HideMessageTimer.Stop();
             _MainWindow._HandControl.updateFingerControlDescription();
             _MainWindow._HotKeyControl.updateHotKeyControlDescription();
         }
 
-        internal void HidsytaNor()
+        internal void HideMessage()
         {
-            HidsytaNor(true);
+            HideMessage(true);
         }
 
         /// <summary>
         /// The message is never left blank. It falls back to a hint that depends on sensor
         /// connection, shown with no buttons and no timeout.
         /// </summary>
-        internal void HidsytaNor(bool switchView)
+        internal void HideMessage(bool switchView)
         {
             _MessageText.Text = string.Empty;
             if (MainWindow._sensorConnected)
@@ -438,7 +438,7 @@ namespace SyraRia.Controls
             // Both timers are stopped first so that only the newest message's duration applies.
             // This is also the only place the next-message timer is stopped, which makes it fire
             // once.
-            _HidsytaNorTimer.Stop();
+            _HideMessageTimer.Stop();
             _NextMessageTimer.Stop();
 
             if (messageText == SyraRia.Properties.Resources.txtSlideTheSelectedFinger)
@@ -557,8 +557,8 @@ namespace SyraRia.Controls
             {
                 if (string.IsNullOrEmpty(nextMessage))
                 {
-                    _HidsytaNorTimer.Interval = duration;
-                    _HidsytaNorTimer.Start();
+                    _HideMessageTimer.Interval = duration;
+                    _HideMessageTimer.Start();
                 }
                 else
                 {

@@ -498,7 +498,7 @@ namespace SyraRia.Controls.Hand
                 _FingerIconList.Add(source);
                 ret = true;
 
-                _MainWindow._DetailViewer.HidsytaNor();
+                _MainWindow._DetailViewer.HideMessage();
 
                 // automatically turn on quicklaunch if QuickLaunch hasn't been enabled and Full or Trial mode.
                 if (((int)_MainWindow.ProductType != 0) && (_MainWindow.ProductType != BioLayConvert.TS_PRODUCT_TYPE.TS_PRODUCT_TRIAL_EXPIRED) && SyraRia.Properties.Settings.Default.QuickLaunch == false)
