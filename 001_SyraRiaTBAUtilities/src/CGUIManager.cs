@@ -33,7 +33,6 @@ namespace SyraRia.TBAUtilities
                 // Runs before the dialogs are created, so the strings and the culture of the
                 // constructing thread are set before any dialog text is loaded.
                 SetLanguage();
-                m_objdialog = new CIdentifyDialog();
                 m_objMsgdlg = new CMessageBoxDlg();
                 m_objlogger = NLog.LogManager.GetLogger("SyraRia.TBAUtilities.log");
             }
@@ -48,7 +47,6 @@ namespace SyraRia.TBAUtilities
         #endregion
 
         #region Public Members
-        CIdentifyDialog m_objdialog = null;
         CMessageBoxDlg m_objMsgdlg = null;
 
         /* Method to launch the dialog (for User) on a new thread */

@@ -201,7 +201,6 @@ namespace SyraRia.TBAUtilities
                     if (!string.IsNullOrEmpty(strScrnSavePath))
                     {
                         bActive = true;
-                        m_bSSActive = true;
                     }
                 }
                 m_bSSActive = bActive;
