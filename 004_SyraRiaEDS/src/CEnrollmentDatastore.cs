@@ -303,8 +303,6 @@ namespace SyraRia.EDS
                         BackupFingerprintDataObj.Data,
                         userName,
                         isSecuritySensor);
-                    // This trace and the one in the catch block check the logger for null, like
-                    // the other logging calls in this class.
                     if (m_objLogger != null)
                     {
                         m_objLogger.Trace("call ImportFingerprintData() result is " + iRet.ToString());
