@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
+using SyraRia.TBAUtilities;
 
 namespace SyraRia.ProfileManagement
 {
@@ -62,7 +63,7 @@ namespace SyraRia.ProfileManagement
                 using (FileStream filestream = new FileStream(strfilename, FileMode.Open, FileAccess.Read))
                 using (CryptoStream cs = new CryptoStream(filestream, GetTransform(false), CryptoStreamMode.Read))
                 {
-                    objCollection_out = (CTSUserProfileCollection)new BinaryFormatter().Deserialize(cs);
+                    objCollection_out = (CTSUserProfileCollection)new BinaryFormatter { Binder = new CProfileTypesBinder() }.Deserialize(cs);
                 }
             }
             catch (Exception)

@@ -735,6 +735,7 @@ namespace ProfileManagement
                                 cs = new CryptoStream(memorystream, ct, CryptoStreamMode.Read);
 
                                 BinaryFormatter bf = new BinaryFormatter();
+                                bf.Binder = new SyraRia.TBAUtilities.CProfileTypesBinder();
 
                                 UserProfileCollection objProfCollection = null;
 
@@ -954,6 +955,7 @@ namespace ProfileManagement
                             cs = new CryptoStream(filestream, ct, CryptoStreamMode.Read);
 
                             BinaryFormatter bf= new BinaryFormatter();
+                            bf.Binder = new SyraRia.TBAUtilities.CProfileTypesBinder();
 
                             Assembly objProfileManagementAssembly = null;
                             Assembly objEDSAssembly = null;
