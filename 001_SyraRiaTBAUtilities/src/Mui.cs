@@ -46,7 +46,7 @@ namespace SyraRia.TBAUtilities
         private static bool bNeedSetFont = false;
 
         // Increased to 1024 to avoid overflow (TP selected is huge)
-        private static string stringBuffer = new string(' ', BufferSize);
+        private static System.Text.StringBuilder stringBuffer = new System.Text.StringBuilder(BufferSize);
 
         // A function for get installtation directory of Tru Suite
         public static void GetInstallDirPath(ref string strPath)
@@ -295,12 +295,11 @@ namespace SyraRia.TBAUtilities
             {
                 try
                 {
-                    // The text is cut at the first '\0' in the shared stringBuffer. Any exception
-                    // here, including Substring when no '\0' is present, leaves strString empty,
-                    // so the English table is used instead.
+                    // The native call fills the shared stringBuffer up to its '\0'. Any exception
+                    // here leaves strString empty, so the English table is used instead.
                     int copiedString = Win32Api.SysDefLoadString(resourceDll, stringId, stringBuffer, BufferSize);
                     if (copiedString != 0)
-                        strString = stringBuffer.Substring(0, stringBuffer.IndexOf('\0'));
+                        strString = stringBuffer.ToString();
                 }
                 catch (Exception)
                 {
@@ -367,7 +366,7 @@ namespace SyraRia.TBAUtilities
                 int stringId = (int)xmalTextHash[stringName];
                 int copiedString =  Win32Api.SysDefLoadString(resourceDll, stringId, stringBuffer, BufferSize);       
                 if (copiedString != 0)
-                    strString = stringBuffer.Substring(0, stringBuffer.IndexOf('\0')); 
+                    strString = stringBuffer.ToString(); 
             }
 
             // No default language here

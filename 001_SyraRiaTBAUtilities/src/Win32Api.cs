@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace SyraRia.TBAUtilities
 
@@ -28,7 +29,7 @@ namespace SyraRia.TBAUtilities
              IntPtr muiHandle, 
              int stringId, 
              [MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPTStr)] 
-            string stringBuffer,
+            StringBuilder stringBuffer,
             int bufferSize);
         #endregion
 
