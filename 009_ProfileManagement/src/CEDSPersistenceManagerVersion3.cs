@@ -162,15 +162,15 @@ namespace ProfileManagement
 				LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, "Entering CEDSPersistenceManagerVersion3::DeleteUser()");
 				// Get all UserProfile object 
 				EDSUserCollectionVersion3 objUserCollection;
-				// The deletion below acts on a collection freshly rebuilt from the device, so
-				// removing a user from it does not remove anything stored.
+				// The collection holds only the current session's user, so only that user can be
+				// deleted.
 				if (GetAllUsersInfo(out objUserCollection) == 1)
 				{	
 					// Delete the specific user info
 					if (objUserCollection.DeleteUser(strUserName, strDomainName) == 1)
 					{
 						// Save changes
-						if (Save(objUserCollection))
+						if (new BioLayer().SetvCard(new vCard()))
 						{
 							intResult = 1;
 						}

@@ -82,6 +82,16 @@ namespace SyraRia.Tests.ProfileBackup
 		}
 
 		[Test]
+		public void DeletingTheSessionUserClearsItsvCard()
+		{
+			new BioLayer().SetvCard(new vCard("nick", "", "", "", "", "", ""));
+			Assert.AreEqual(1, CEDSPersistenceManagerVersion3.GetInstance().DeleteUser(System.Environment.UserName, System.Environment.UserDomainName));
+			vCard card = new vCard();
+			new BioLayer().GetvCard(ref card);
+			Assert.IsNull(card.Nickname);
+		}
+
+		[Test]
 		public void WrongPassphraseAndBrokenCrcAreRefused()
 		{
 			PM_FLAGS eEffective;
