@@ -47,8 +47,9 @@ namespace SyraRia.FPL
         /// <summary>
         /// This method starts the unlock operation at the time of aunthentication
         /// </summary>
-        public void StartUnlockOperation(List<string> lststrItemsNames)
+        public bool StartUnlockOperation(List<string> lststrItemsNames)
         {
+            bool bStarted = false;
             try
             {
                 m_objLogger.Trace("Entering CFPLManager::StartUnlockOperation()");
@@ -63,6 +64,7 @@ namespace SyraRia.FPL
 
                     //Start Unlocking the User's items
                     m_objLockingManager.StartUnlockingItem(lststrItemsNames, lststrUserFVGuidHashes);
+                    bStarted = true;
                 }
             }
             catch (Exception oExc)
@@ -76,6 +78,7 @@ namespace SyraRia.FPL
                 m_objLogger.Trace("Exiting CFPLManager::StartUnlockOperation()");
                
             }
+            return bStarted;
         }
     }
 }

@@ -124,8 +124,8 @@ namespace SyraRia.FPL
         /// <returns>Returns 1 if the unlock operation was started, otherwise -1</returns>
         public int UnLockItem(string strUserName, string strDomainName, List<string> lststrItemName)
         {
-            // -1 on invalid names or exceptions, 1 as soon as the unlock operation has been
-            // started.
+            // -1 on invalid names, exceptions or an unlock that could not start, 1 as soon as the
+            // unlock operation has been started.
             int intResult = -1;
 
             try
@@ -144,8 +144,10 @@ namespace SyraRia.FPL
                     objFPLMgr = new CFPLManager(strUserName, strDomainName);
                     // Only the start of the unlock is awaited here; later failures are not
                     // reflected in the returned value.
-                    objFPLMgr.StartUnlockOperation(lststrItemName);
-                    intResult = 1;
+                    if (objFPLMgr.StartUnlockOperation(lststrItemName))
+                    {
+                        intResult = 1;
+                    }
 
                 }
             }

@@ -111,6 +111,13 @@ namespace SyraRia.Tests.FPL
         }
 
         [Test]
+        public void UnlockWithoutTheUsersGuidsIsNotReportedAsStarted()
+        {
+            BioLayer.FV.Remove(FVType.GUID_FV);
+            Assert.AreEqual(-1, CFPLModule.GetInstance().UnLockItem(Environment.UserName, Environment.UserDomainName, new List<string>()));
+        }
+
+        [Test]
         public void UnlockCommandTakesTheNamedItems()
         {
             List<string> lststrItems;
